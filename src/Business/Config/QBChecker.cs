@@ -1,0 +1,306 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Windows.Forms;
+using NorviDex.Resources;
+
+namespace NorviDex.Business.Config
+{
+    /// <summary>
+    /// Install-time check that a supported QuickBooks version and a usable edition are registered.
+    /// On failure it shows a message and kills the installer process.
+    /// </summary>
+    public class QBChecker
+    {
+        const char Splitter = ',';
+        private static Microsoft.Win32.RegistryKey qbsKey = null;
+        private static Microsoft.Win32.RegistryKey qbsKey6432 = null;
+        /// <summary>
+        /// These defaults apply only when QVT.txt is absent; if reading it fails, values from
+        /// ConstStrings are used instead.
+        /// </summary>
+        static float startVersion = 15;
+        static float endVersion = 20;
+        static string[] unAvailableEdition = { Resources.ConstStrings.UnavailableEdition };
+        static string installerPath = string.Empty;
+        private static void Log(string log)
+        {
+            string logFilePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + ConstStrings.SlashMilania + ConstStrings.QBPlugIn1 + ConstStrings.Slash + ConstStrings.Logs + ConstStrings.Slash + ConstStrings.Install;
+            FileStream fs = null;
+            if (File.Exists(logFilePath))
+            {
+                fs = File.Open(logFilePath, FileMode.Append);
+            }
+            else
+            {
+                fs = File.Open(logFilePath, FileMode.OpenOrCreate);
+            }
+            StreamWriter sw = new StreamWriter(fs);
+            sw.WriteLine(log);
+            sw.Flush();
+            sw.Close();
+            fs.Close();
+        }
+
+        /// <summary>
+        /// Any exception, such as a non-numeric version subkey name, is swallowed and the installer
+        /// is not killed, so the install continues.
+        /// </summary>
+        public static void run(bool verbose)
+        {
+            if (verbose) MessageBox.Show("Version Check starting");
+            try
+            {
+                bool result = false;
+                Initialize();
+                // Short-circuit order matters: CheckQBsKey sets the static keys that the other two
+                // checks read.
+                if (CheckQBsKey() && IsAvailableVersions() && IsAvailableEditions())
+                {
+                    result = true;
+                }
+                if (!result)
+                {
+                    ShowMessage();
+                    KillInstaller();
+                }
+            }
+            catch (Exception )
+            {
+                // ignored
+            }
+        }
+
+        /// <summary>
+        /// The 64-bit view is searched only when nothing was found under the native key. The
+        /// subResut array plus the break amount to "any version has a usable edition".
+        /// </summary>
+        private static bool IsAvailableEditions()
+        {
+            bool result = false;
+            if (qbsKey != null)
+            {
+                string[] subKeyQbVersionArray = qbsKey.GetSubKeyNames();
+                bool[] subResut = new bool[subKeyQbVersionArray.Length];
+                for (int i = 0; i < subKeyQbVersionArray.Length; i++)
+                {
+                    // OpenSubKey returns null if the subkey disappears between enumeration and
+                    // open, which would throw here.
+                    string[] editons = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Resources.ConstStrings.QBsKey + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]).GetSubKeyNames();
+                    subResut[i] = CheckEditions(editons, Resources.ConstStrings.QBsKey + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]);
+                    if (subResut[i])
+                    {
+                        break;
+                    }
+                }
+                foreach (bool t in subResut)
+                {
+                    result |= t;
+                }
+            }
+            // Version and edition checks run independently, so an install can pass with a version
+            // in range under one subkey and a usable edition under another.
+            if (!result && qbsKey6432 != null)
+            {
+                string[] subKeyQbVersionArray = qbsKey6432.GetSubKeyNames();
+                bool[] subResut = new bool[subKeyQbVersionArray.Length];
+                for (int i = 0; i < subKeyQbVersionArray.Length; i++)
+                {
+                    string[] editons = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Resources.ConstStrings.QBsKey6432 + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]).GetSubKeyNames();
+                    subResut[i] = CheckEditions(editons, Resources.ConstStrings.QBsKey6432 + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]);
+                    if (subResut[i])
+                    {
+                        break;
+                    }
+                }
+                foreach (bool t in subResut)
+                {
+                    result |= t;
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The process name is the installer file name with the EXE suffix removed. If
+        /// installerPath is empty because QVTTemp.txt was missing, no process matches and nothing
+        /// is killed.
+        /// </summary>
+        private static void KillInstaller()
+        {
+            Process[] processes = Process.GetProcessesByName(Path.GetFileName(installerPath).Replace(ConstStrings.EXE, string.Empty));
+            foreach (Process process in processes)
+            {
+                process.Kill();
+            }
+        }
+
+        /// <summary>
+        /// QVT.txt is read from the current directory. Line 1 is "start,end", for example "15,20";
+        /// line 2 is a comma-separated list of excluded editions. A missing file keeps the previous
+        /// values; a malformed file falls back to the ConstStrings values.
+        /// </summary>
+        private static void Initialize()
+        {
+            string path = Path.GetTempPath() + "QVTTemp.txt";
+            
+           try
+            {
+                 String QVT = Environment.CurrentDirectory + "\\QVT.txt";
+
+                 if (File.Exists(QVT))
+                 {
+                     StreamReader streamReader = new StreamReader(QVT);
+                     string[] firstLine = streamReader.ReadLine().Split(Splitter);
+                     // Single.Parse uses the current culture, so a comma-decimal locale reads
+                     // "15.5" differently; the split on commas also rules out decimal commas.
+                     startVersion = Single.Parse(firstLine[0]);
+                     endVersion = Single.Parse(firstLine[1]);
+                     string[] unavaibleEditions = streamReader.ReadLine().Split(Splitter);
+                     unAvailableEdition = new string[unavaibleEditions.Length];
+                     // Edition names are compared exactly, so spaces after the commas in the file
+                     // end up as part of the names.
+                     unavaibleEditions.CopyTo(unAvailableEdition, 0);
+                     streamReader.Close();
+                 }
+             
+             }
+            catch
+            {
+                 startVersion = Single.Parse(ConstStrings.StartVersion);
+                 endVersion = Single.Parse(ConstStrings.EndVersion);
+                 unAvailableEdition = new string[] { ConstStrings.UnavailableEdition };
+            }
+            // QVTTemp.txt in the temp folder supplies the running installer's path, used only by
+            // KillInstaller.
+            if (File.Exists(path))
+            {
+                StreamReader streamReader = new StreamReader(path);
+                installerPath = streamReader.ReadLine();
+                streamReader.Close();
+            }
+
+
+        }
+
+        private static void ShowMessage()
+        {
+            MessageBox.Show(Resources.ConstStrings.Message,
+                                    Resources.ConstStrings.MessageTitle,
+                                    MessageBoxButtons.OK,
+                                    MessageBoxIcon.Asterisk);
+            Log("\t  --  " + Resources.ConstStrings.Message);
+        }
+
+
+        private static bool CheckQBsKey()
+        {
+            bool result = false;
+            qbsKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Resources.ConstStrings.QBsKey);
+            qbsKey6432 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Resources.ConstStrings.QBsKey6432);
+
+            if (qbsKey != null || qbsKey6432 != null)
+            {
+                result = true;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The range is half-open: with 15 and 20, versions 15.0 through 19.x pass and 20.0 fails.
+        /// Any subkey name that is not a number throws and aborts the whole check.
+        /// </summary>
+        private static bool IsAvailableVersions()
+        {
+            bool result = false;
+            if (qbsKey != null)
+            {
+                string[] subVersions = qbsKey.GetSubKeyNames();
+
+                foreach (string t in subVersions)
+                {
+                    float ver = Single.Parse(t);
+                    if (startVersion <= ver && ver < endVersion)
+                    {
+                        result = true;
+                        break;
+                    }
+                }
+            }
+            if (!result && qbsKey6432 != null)
+            {
+                string[] subVersions6432 = qbsKey6432.GetSubKeyNames();
+                foreach (string t in subVersions6432)
+                {
+                    float ver = Single.Parse(t);
+                    if (startVersion <= ver && ver < endVersion)
+                    {
+                        result = true;
+                        break;
+                    }
+                }
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// An edition counts only if it is not excluded, has a Path value, and that file exists on
+        /// disk. The first match stops the loop.
+        /// </summary>
+        private static bool CheckEditions(string[] editons, string version)
+        {
+            bool result = false;
+            bool[] r = new bool[editons.Length];
+            for (int i = 0; i < editons.Length; i++)
+            {
+                if (CheckValueInValues(editons[i], unAvailableEdition))
+                {
+                    r[i] = false;
+                    continue;
+                }
+                else
+                {
+                    Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(version + Resources.ConstStrings.Slash + editons[i]);
+                    if (CheckValueInValues(Resources.ConstStrings.Path, key.GetValueNames()))
+                    {
+                        if (!File.Exists(key.GetValue(Resources.ConstStrings.Path).ToString()))
+                        {
+                            r[i] = false;
+                            continue;
+                        }
+                        else
+                        {
+                            r[i] = true;
+                            break;
+                        }
+                    }
+                    else
+                    {
+                        r[i] = false;
+                        continue;
+                    }
+                }
+            }
+            foreach (bool t in r)
+            {
+                result |= t;
+            }
+            return result;
+        }
+
+        private static bool CheckValueInValues(string stringValue, string[] strings)
+        {
+            bool result = false;
+            for (int i = 0; i < strings.Length; i++)
+            {
+                if (strings[i] == stringValue)
+                {
+                    result = true;
+                    break;
+                }
+            }
+            return result;
+        }
+    }
+}

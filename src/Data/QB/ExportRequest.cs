@@ -1,0 +1,387 @@
+using NorviDex.Business.Sync;
+using NorviDex.Common.Type;
+using NorviDex.Resources;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Xml;
+
+namespace NorviDex.Data.QB
+{
+    /// <summary>
+    /// Turns download requests into single qbXML requests and fills in current edit sequences for
+    /// change requests. The qbXML version is fixed when the object is built.
+    /// </summary>
+    public class ExportRequest
+    {
+        private readonly string companyPath;
+
+        private readonly bool isShellOrg;
+
+        public string xmlVersion;
+
+        public ExportRequest(string path, bool isShellOrg)
+        {
+            companyPath = path;
+            this.isShellOrg = isShellOrg;
+            xmlVersion = DAOPersistent.GetSupportedXMLVersion();
+        }
+
+        /// <summary>
+        /// Builds one query-by-ID request per modified object in modRequestXml. Returns null for
+        /// empty input.
+        /// </summary>
+        public XmlNode GetQBRequestNodeByID(string modRequestXml)
+        {
+            ArrayList arrayList = null;
+            if (string.IsNullOrEmpty(modRequestXml))
+            {
+                return null;
+            }
+            XmlDocument xmlDocument = new XmlDocument();
+            try
+            {
+                xmlDocument.LoadXml(ConstStrings.RequestXml);
+                Hashtable hashtable = MapBetweenIDsAndObjectType(modRequestXml);
+                XmlNode xmlNode = xmlDocument.SelectSingleNode(ConstStrings.QBXMLMsgsPath);
+                arrayList = new ArrayList();
+                foreach (DictionaryEntry item in hashtable)
+                {
+                    string value = item.Value.ToString();
+                    xmlNode.AppendChild(xmlDocument.ImportNode(GetQueryByIDNode(xmlDocument, value, item.Key.ToString()), deep: true));
+                    arrayList.Add(xmlNode.ParentNode);
+                }
+                // Every entry holds the same parent node, so item 0 carries all the appended
+                // queries.
+                return arrayList[0] as XmlNode;
+            }
+            catch (Exception)
+            {
+                return arrayList[0] as XmlNode;
+            }
+        }
+
+        /// <summary>
+        /// Maps each object's ListID or TxnID to its type name. A request with neither ID gets a
+        /// fresh GUID key so it still gets an entry. Hashtable.Add throws on a duplicate ID.
+        /// </summary>
+        private Hashtable MapBetweenIDsAndObjectType(string modXml)
+        {
+            XmlDocument xmlDocument = new XmlDocument();
+            xmlDocument.LoadXml(modXml);
+            Hashtable hashtable = new Hashtable();
+            foreach (XmlNode childNode in xmlDocument.SelectSingleNode(ConstStrings.QBXMLMsgsNode).ChildNodes)
+            {
+                string key = childNode.Name.Replace(ConstStrings.ModRq, string.Empty);
+                XmlNode xmlNode = childNode.SelectSingleNode(key + ConstStrings.ModRequestName + ConstStrings.ListIdNode);
+                if (xmlNode == null)
+                {
+                    xmlNode = childNode.SelectSingleNode(key + ConstStrings.ModRequestName + ConstStrings.TxnIdNode);
+                    if (xmlNode == null)
+                    {
+                        hashtable.Add(Guid.NewGuid().ToString(), key);
+                        continue;
+                    }
+                    hashtable.Add(xmlNode.InnerText, key);
+                }
+                else
+                {
+                    hashtable.Add(xmlNode.InnerText, key);
+                }
+            }
+            return hashtable;
+        }
+
+        /// <summary>
+        /// Fills the ID of the query template for the given type inside xmlDoc. Transaction types
+        /// use TxnID, all others use ListID.
+        /// </summary>
+        private XmlNode GetQueryByIDNode(XmlDocument xmlDoc, string type, string listId)
+        {
+            XmlNode result = xmlDoc.SelectSingleNode(ConstStrings.ListByIdPath + type + ConstStrings.QueryRq);
+            string text = string.Empty;
+            switch (type)
+            {
+                case "Bill":
+                case "BillPaymentCheck":
+                case "Check":
+                case "BillPaymentCreditCard":
+                case "JournalEntry":
+                case "Invoice":
+                case "ReceivePayment":
+                case "CreditCardCharge":
+                case "CreditCardCredit":
+                    text = ConstStrings.TxnIdNode;
+                    break;
+                default:
+                    text = ConstStrings.ListIdNode;
+                    break;
+            }
+            xmlDoc.SelectSingleNode(ConstStrings.ListByIdPath + type + ConstStrings.QueryRq + text).InnerText = listId;
+            return result;
+        }
+
+        /// <summary>
+        /// Wraps one request in a qbXML envelope at the negotiated version and tags it with
+        /// requestId as its new message set ID.
+        /// </summary>
+        private string AddQBHead(XmlNode requestBody, string requestId)
+        {
+            XmlDocument xmlDocument = new XmlDocument();
+            string text = ConstStrings.RequestHead.Replace(ConstStrings.DefaultVersion, xmlVersion);
+            xmlDocument.LoadXml(text + ConstStrings.RequestHeadXml);
+            XmlNode xmlNode = xmlDocument.SelectSingleNode(ConstStrings.QBXMLMsgsNode);
+            ((XmlElement)xmlNode).SetAttribute(ConstStrings.NewMessageSetId, requestId);
+            xmlNode.InnerXml = requestBody.OuterXml;
+            return xmlDocument.InnerXml;
+        }
+
+        /// <summary>
+        /// Each child of QBXMLMsgsRq becomes its own DownloadRequest. Returns null for empty input.
+        /// </summary>
+        public List<DownloadRequest> SplitToSingleRequest(string request)
+        {
+            if (string.IsNullOrEmpty(request))
+            {
+                return null;
+            }
+            List<DownloadRequest> result = new List<DownloadRequest>();
+            XmlDocument xmlDocument = new XmlDocument();
+            XmlDocument xmlDocument2 = new XmlDocument();
+            xmlDocument.LoadXml(request);
+            xmlDocument2.LoadXml(ConstStrings.RequestXml);
+            foreach (XmlNode childNode in xmlDocument.SelectSingleNode("QBXML/QBXMLMsgsRq").ChildNodes)
+            {
+                DownloadRequest downloadRequest = new DownloadRequest();
+                downloadRequest.RequestId = ((childNode.Attributes["requestID"] != null) ? childNode.Attributes["requestID"].Value : Guid.NewGuid().ToString());
+                downloadRequest.ReferentialId = string.Empty;
+                if (childNode.Attributes["referentialID"] != null)
+                {
+                    downloadRequest.ReferentialId = childNode.Attributes["referentialID"].Value;
+                    ((XmlElement)childNode).RemoveAttribute("referentialID");
+                }
+                if (childNode.Attributes["transactionType"] != null)
+                {
+                    downloadRequest.FeeType = childNode.Attributes["transactionType"].Value;
+                    ((XmlElement)childNode).RemoveAttribute("transactionType");
+                }
+                // milaniaID is required; a child without it throws.
+                downloadRequest.FenlerioId = childNode.Attributes["milaniaID"].Value;
+                ((XmlElement)childNode).RemoveAttribute("milaniaID");
+                // The list order sets priority: the first type whose isRqNodeType matches wins and
+                // is counted once as a download total.
+                List<SyncType> list = new List<SyncType>();
+                list.Add(new VendorType().withShellOrg(isShellOrg).Build());
+                list.Add(new AccountType().withShellOrg(isShellOrg).Build());
+                list.Add(new ClassType().withShellOrg(isShellOrg).Build());
+                list.Add(new JobType().withShellOrg(isShellOrg).Build());
+                list.Add(new BillType());
+                list.Add(new BillPaymentType());
+                list.Add(new VendorCreditType());
+                list.Add(new InvoiceType());
+                list.Add(new InvoicePaymentType());
+                list.Add(new JournalEntryType());
+                list.Add(new CreditCardType().withShellOrg(isShellOrg).Build());
+                SyncType syncType = null;
+                foreach (SyncType item in list)
+                {
+                    if (item.isRqNodeType(childNode))
+                    {
+                        SyncUtil.getSyncCounts().incrementCount(item.getSyncTypeByEnumOrgType(), SyncDirectionEnum.download, SyncCountStatusEnum.total);
+                        syncType = item;
+                        break;
+                    }
+                }
+                if (syncType == null)
+                {
+                    throw new Exception("unrecognized type: " + childNode.OuterXml);
+                }
+                downloadRequest.Type = syncType;
+                // Add requests use the milaniaID as their message set ID; all others use
+                // requestID, or a new GUID when none is given.
+                if (childNode.Name.Contains("AddRq"))
+                {
+                    downloadRequest.MessageSetId = downloadRequest.FenlerioId;
+                    downloadRequest.QueryXml = AddQBHead(childNode, downloadRequest.FenlerioId);
+                }
+                else
+                {
+                    downloadRequest.QueryXml = AddQBHead(childNode, downloadRequest.RequestId);
+                }
+                result.Add(downloadRequest);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Maps each returned object's ID to its EditSequence. For transactions linked to a
+        /// purchase order the value becomes, for example, "1234+" followed by LinkedTxn and
+        /// PurchaseOrder. Empty responses are skipped.
+        /// </summary>
+        private Hashtable MapEditSequenceAndIds(XmlDocument xmlDoc)
+        {
+            Hashtable hashtable = new Hashtable();
+            foreach (XmlNode childNode in xmlDoc.SelectSingleNode(ConstStrings.QBXMLMsgsRsNode).ChildNodes)
+            {
+                if (childNode.ChildNodes.Count == 0)
+                {
+                    continue;
+                }
+                string xpath = childNode.Name.Replace(ConstStrings.QueryRs, ConstStrings.Ret);
+                XmlNode xmlNode = childNode.SelectSingleNode(xpath + ConstStrings.ListIdNode);
+                XmlNode xmlNode2 = childNode.SelectSingleNode(xpath + ConstStrings.EditSequence);
+                string text = "";
+                XmlNodeList xmlNodeList = childNode.SelectNodes(xpath + "/" + ConstStrings.LinkedTxn);
+                if (xmlNodeList != null)
+                {
+                    foreach (object item in xmlNodeList)
+                    {
+                        XmlNode xmlNode3 = ((XmlNode)item).SelectSingleNode(ConstStrings.TxnType);
+                        if (xmlNode3 != null && ConstStrings.PurchaseOrder.Equals(xmlNode3.InnerText))
+                        {
+                            text = ConstStrings.LinkedTxn + ConstStrings.PurchaseOrder;
+                            break;
+                        }
+                    }
+                }
+                // List objects return here; the purchase-order marker is added only to transaction
+                // IDs.
+                if (xmlNode != null)
+                {
+                    if (xmlNode2 != null)
+                    {
+                        hashtable.Add(xmlNode.InnerText, xmlNode2.InnerText);
+                    }
+                    continue;
+                }
+                xmlNode = childNode.SelectSingleNode(xpath + ConstStrings.TxnIdNode);
+                if (xmlNode != null && xmlNode2 != null)
+                {
+                    if (!string.IsNullOrEmpty(text))
+                    {
+                        hashtable.Add(xmlNode.InnerText, xmlNode2.InnerText + "+" + text);
+                    }
+                    else
+                    {
+                        hashtable.Add(xmlNode.InnerText, xmlNode2.InnerText);
+                    }
+                }
+            }
+            return hashtable;
+        }
+
+        /// <summary>
+        /// Inserts the current EditSequence after the ID of each change request. Any error stops
+        /// the work and returns the request as it stands; an empty response returns an empty
+        /// string.
+        /// </summary>
+        public string ConstructExportModRequestWithEditSequence(string modRequestXml, string modResponseXml)
+        {
+            if (string.IsNullOrEmpty(modResponseXml))
+            {
+                return string.Empty;
+            }
+            XmlDocument xmlDocument = new XmlDocument();
+            XmlDocument xmlDocument2 = new XmlDocument();
+            try
+            {
+                xmlDocument.LoadXml(modResponseXml);
+                xmlDocument2.LoadXml(modRequestXml);
+                Hashtable hashtable = MapEditSequenceAndIds(xmlDocument);
+                XmlNode xmlNode = xmlDocument2.SelectSingleNode(ConstStrings.QBXMLMsgsNode);
+                foreach (XmlNode childNode in xmlNode.ChildNodes)
+                {
+                    string text = childNode.Name.Replace("Rq", string.Empty);
+                    string xpath = childNode.Name.Replace(ConstStrings.ModRq, string.Empty);
+                    string idNode;
+                    switch (xpath)
+                    {
+                        case "Bill":
+                        case "BillPaymentCheck":
+                        case "Check":
+                        case "BillPaymentCreditCard":
+                        case "VendorCredit":
+                        case "JournalEntry":
+                        case "Invoice":
+                        case "ReceivePayment":
+                        case "CreditCardCharge":
+                        case "CreditCardCredit":
+                            idNode = ConstStrings.TxnIdNode;
+                            break;
+                        default:
+                            idNode = ConstStrings.ListIdNode;
+                            break;
+                    }
+                    XmlNode idElement = childNode.SelectSingleNode(text + idNode);
+                    XmlElement editSequence = xmlDocument.CreateElement(ConstStrings.EditSequenceNodeName);
+                    bool linkedToPurchaseOrder = false;
+                    if (hashtable.Count > 0)
+                    {
+                        // Throws if the response holds no entry for this ID; the catch then ends
+                        // the loop.
+                        editSequence.InnerText = hashtable[idElement.InnerText].ToString();
+                        if (xpath.Equals("Bill"))
+                        {
+                            int index = editSequence.InnerText.IndexOf("+" + ConstStrings.LinkedTxn + ConstStrings.PurchaseOrder);
+                            // index > 0 means the marker follows a real edit sequence; it is cut
+                            // off, leaving only the sequence number.
+                            if (index > 0)
+                            {
+                                linkedToPurchaseOrder = true;
+                                editSequence.InnerText = editSequence.InnerText.Substring(0, index);
+                            }
+                        }
+                    }
+                    else
+                    {
+                        string guid = Guid.NewGuid().ToString();
+                        // With no response data, a GUID cut to EditSequenceMaxLen fills the slot;
+                        // for example, a length of 16 keeps the first 16 characters.
+                        editSequence.InnerText = guid.Remove(Convert.ToInt32(ConstStrings.EditSequenceMaxLen));
+                    }
+                    // The element is imported because it was created in the response document, and
+                    // it must sit directly after the ID element.
+                    childNode.SelectSingleNode(text).InsertAfter(xmlDocument2.ImportNode(editSequence, deep: true), idElement);
+                    bool linesRemoved = false;
+                    // Item lines of a bill linked to a purchase order are dropped from the change
+                    // request, and the user is warned to edit that bill by hand.
+                    if (xpath.Equals("Bill") & linkedToPurchaseOrder)
+                    {
+                        XmlNode modNode = childNode.SelectSingleNode(text);
+                        XmlNodeList itemLines = modNode.SelectNodes(ConstStrings.ItemLineMod);
+                        if (itemLines != null)
+                        {
+                            // Removing nodes while iterating works here because SelectNodes
+                            // returns a snapshot list.
+                            foreach (XmlNode itemLine in itemLines)
+                            {
+                                modNode.RemoveChild(itemLine);
+                                linesRemoved = true;
+                            }
+                        }
+                        XmlNode clearItemLines = modNode.SelectSingleNode(ConstStrings.ClearItemLines);
+                        if (clearItemLines != null)
+                        {
+                            modNode.RemoveChild(clearItemLines);
+                            linesRemoved = true;
+                        }
+                    }
+                    if (linesRemoved)
+                    {
+                        string refNumber = string.Empty;
+                        XmlNode refNumberNode = childNode.SelectSingleNode(text + "/" + ConstStrings.RefNumber);
+                        if (refNumberNode != null)
+                        {
+                            refNumber = refNumberNode.InnerText;
+                        }
+                        SyncUtil.addThreadActionLogEntry("*WARNING*: Bill " + refNumber + " was edited in PayDesk but we could not sync the changes to QuickBooks. Line Items on bills linked to a Purchase Order in QuickBooks cannot be edited in PayDesk. Please edit the bill in QuickBooks manually.");
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+            return xmlDocument2.InnerXml;
+        }
+    }
+}
