@@ -253,7 +253,7 @@ namespace NorviDex.Business.Import
             SyncUtil.getSyncCounts().incrementCount(
                 exRecord.Type.getSyncTypeByEnumOrgType(),
                 SyncDirectionEnum.download,
-                isSuccess ? SyncCountStatusEnum.successful : SyncCountStatusEnum.failed);
+                isSuccess ? SyncCountStatusEnum.success : SyncCountStatusEnum.failed);
         }
 
         private string getDetails(string statusCode, string statusMessage)
@@ -376,7 +376,7 @@ namespace NorviDex.Business.Import
 
                         // Location and journal entry changes are always answered locally with an
                         // unsupported response.
-                        case SyncTypeEnum.Location:
+                        case SyncTypeEnum.department:
                         case SyncTypeEnum.journalentry:
                             return false;
                         default:
@@ -468,7 +468,7 @@ namespace NorviDex.Business.Import
                     parentNode = ConstStrings.AccountRs;
                     break;
 
-                case SyncTypeEnum.Location:
+                case SyncTypeEnum.department:
                     document.LoadXml(ConstStrings.ClassModResponse);
                     parentNode = ConstStrings.ClassRs;
                     break;
@@ -1465,7 +1465,7 @@ namespace NorviDex.Business.Import
                             document.LoadXml(ConstStrings.RequestHead + ConstStrings.AccountFullNameRequest);
                             break;
 
-                        case SyncTypeEnum.Location:
+                        case SyncTypeEnum.department:
                             document.LoadXml(ConstStrings.RequestHead + ConstStrings.ClassFullNameRequest);
                             break;
                     }
@@ -1504,7 +1504,7 @@ namespace NorviDex.Business.Import
                         finalResult = document.InnerXml;
                         break;
 
-                    case SyncTypeEnum.Location:
+                    case SyncTypeEnum.department:
                         document.LoadXml(ConstStrings.RequestHead + ConstStrings.ClassQueryByFullName);
                         document.SelectSingleNode(ConstStrings.ClassFullNameNode).InnerText = fullName;
                         finalResult = document.InnerXml;

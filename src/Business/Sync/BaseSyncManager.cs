@@ -5,14 +5,11 @@ using System.Threading;
 using NorviDex.Common;
 using NorviDex.Data.QB;
 using NorviDex.Data.FENLERIO;
-using NorviDex.Data.QB.Migration.Persistent;
 using NorviDex.Source.Common;
 using NorviDex.Source.Business.Sync;
-using NorviDex.Implementation.Persistent;
 using NorviDex.Resources;
 using System.Collections.Generic;
 using NorviDex.Common.Type;
-using NorviDex.Data.Divvy.Persistent;
 using System.Linq;
 
 namespace NorviDex.Business.Sync {

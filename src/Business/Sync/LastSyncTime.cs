@@ -3,6 +3,7 @@ namespace NorviDex.Business.Sync
     using NorviDex.Common;
     using NorviDex.Common.Type;
     using NorviDex.Data.Database;
+    using PlogDataSetTableAdapters = NorviDex.Data.Database.PlogDataSetTableAdapters;
     using NorviDex.Resources;
     using System;
     using System.Data;
@@ -340,27 +341,27 @@ namespace NorviDex.Business.Sync
             if(syncTypeEnum is SyncTypeEnum ststeSyncTypeEnum) {
                 switch (ststeSyncTypeEnum)
                 {
-                    case SyncTypeEnum.Account:
+                    case SyncTypeEnum.account:
                         this.AccountLastSyncTime = time;
                         this.Update();
                         break;
-                    case SyncTypeEnum.Class:
+                    case SyncTypeEnum.department:
                         this.ClassLastSyncTime = time;
                         this.Update();
                         break;
-                    case SyncTypeEnum.Vendor:
+                    case SyncTypeEnum.vendor:
                         this.VendorLastSyncTime = time;
                         this.Update();
                         break;
-                    case SyncTypeEnum.Customer:
+                    case SyncTypeEnum.customer:
                         this.CustomerLastSyncTime = time;
                         this.Update();
                         break;
-                    case SyncTypeEnum.Item:
+                    case SyncTypeEnum.item:
                         this.ItemLastSyncTime = time;
                         this.Update();
                         break;
-                    case SyncTypeEnum.Invoice:
+                    case SyncTypeEnum.invoice:
                         this.InvoiceLastSyncTime = time;
                         this.Update();
                         break;

@@ -1,17 +1,39 @@
 using NorviDex.Business.Sync;
+using System.Xml;
 
-namespace NorviDex.Common.Type {
-    class VendorType : SyncType {
-        public override string getEntityName() { 
+namespace NorviDex.Common.Type
+{
+    internal class VendorType : SyncType
+    {
+        public override string getEntityName()
+        {
             return "Vendor";
         }
 
-        public override SyncTypeEnum getSyncTypeEnum() { 
+        public override SyncTypeEnum getSyncTypeEnum()
+        {
             return SyncTypeEnum.vendor;
         }
 
-        public override string getFenlerioName() { 
+        public override string getFenlerioName()
+        {
             return "Vendor";
+        }
+
+        /// <summary>
+        /// Vendor credits are excluded here, so VendorType does not pick up a VendorCredit node
+        /// that the base check would otherwise accept.
+        /// </summary>
+        public override bool isRetNodeType(XmlNode retNode)
+        {
+            var type = new VendorCreditType();
+            return !type.isRetNodeType(retNode) && base.isRetNodeType(retNode);
+        }
+
+        public override bool isRqNodeType(XmlNode rqNode)
+        {
+            var type = new VendorCreditType();
+            return !type.isRqNodeType(rqNode) && base.isRqNodeType(rqNode);
         }
     }
 }

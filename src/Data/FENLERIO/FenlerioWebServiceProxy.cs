@@ -6,7 +6,6 @@ using NorviDex.Common;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
 using NorviDex.Source.Common;
-using NorviDex.Source.DataAccess.Dao;
 
 namespace NorviDex.Data.FENLERIO
 {

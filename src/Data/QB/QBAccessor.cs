@@ -1,10 +1,8 @@
 using System.Security.Cryptography;
 
 using NorviDex.Source.Common;
-using NorviDex.Source.Business.Message;
 using NorviDex.Business.Sync;
 using NorviDex.Common;
-using NorviDex.Source.DataAccess.Dao;
 using NorviDex.Data.FENLERIO;
 
 namespace NorviDex.Data.QB

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;//InvalidEnumArgumentException
 using System.Runtime.InteropServices;
-using InteropQBXMLRP2;//I.e., Interop.QBXMLRP2.dll
+using Interop.QBXMLRP2;//I.e., Interop.QBXMLRP2.dll
 using System.Security.Cryptography;
 using NorviDex.Common;
 using NorviDex.Source.Common;

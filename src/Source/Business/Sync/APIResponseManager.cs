@@ -67,7 +67,7 @@ namespace NorviDex.Source.Business.Sync
         /// Same rules as GetQueryAPIResponse, but it needs no maxReturned and returns the base
         /// APIResponse.
         /// </summary>
-        public static APIResponse GetQbIdQueryAPIResponse(HttpWebResponse resp)
+        public static APIQueryResponse GetQbIdQueryAPIResponse(HttpWebResponse resp)
         {
             string resultString = null;
             try
@@ -84,7 +84,7 @@ namespace NorviDex.Source.Business.Sync
                     throw new Exception("Missing QbId Query");
                 }
 
-                return new APIResponse
+                return new APIQueryResponse
                 {
                     Status = status,
                     Message = msg,
