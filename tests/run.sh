@@ -7,7 +7,7 @@ packages="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: */
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 # The program keeps its workspace under XDG_CONFIG_HOME: the tests get a fresh one.
 export HOME="$(mktemp -d)" MONO_IOMAP=all
-export XDG_CONFIG_HOME="$HOME/.config"
+export XDG_CONFIG_HOME="$HOME/.config" MONO_REGISTRY_PATH="$HOME/registry"
 status=0
 xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow -xml "$HOME/results.xml" || status=$?
 totals="$(grep -o '<assembly [^>]*>' "$HOME/results.xml" | head -n 1)"

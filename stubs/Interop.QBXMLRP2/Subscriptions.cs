@@ -66,8 +66,9 @@ namespace Interop.QBXMLRP2
                 }
                 else if (n.EndsWith("SubscriptionQueryRq"))
                 {
+                    // A query by subscriber finds that subscriber's subscriptions of every kind.
                     string id = (string)r.Element("SubscriberID");
-                    var hits = Find(doc, n.Substring(0, n.Length - 7) + "Ret", id).ToList();
+                    var hits = Find(doc, id == null ? n.Substring(0, n.Length - 7) + "Ret" : null, id).ToList();
                     XElement query = CompanyFile.Status(r, hits.Count > 0 ? 0 : 1);
                     query.Add(hits);
                     rs.Add(query);
@@ -86,11 +87,12 @@ namespace Interop.QBXMLRP2
         }
 
         /// <summary>
-        /// The stored subscriptions of one kind, of the subscriber if one is given.
+        /// The stored subscriptions of one kind (of every kind for a null retName), of the
+        /// subscriber if one is given.
         /// </summary>
         private static System.Collections.Generic.IEnumerable<XElement> Find(XDocument doc, string retName, string subscriberId)
         {
-            return doc.Root.Elements(retName).Where(e => subscriberId == null || string.Equals((string)e.Element("SubscriberID"), subscriberId, StringComparison.OrdinalIgnoreCase));
+            return (retName == null ? doc.Root.Elements() : doc.Root.Elements(retName)).Where(e => subscriberId == null || string.Equals((string)e.Element("SubscriberID"), subscriberId, StringComparison.OrdinalIgnoreCase));
         }
     }
 }
