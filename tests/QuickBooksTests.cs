@@ -1,0 +1,147 @@
+using System;
+using System.IO;
+using Microsoft.Win32;
+using NorviDex.Business.Config;
+using NorviDex.Business.Sync;
+using NorviDex.Common;
+using NorviDex.Common.Type;
+using NorviDex.Data.QB;
+using NorviDex.Resources;
+using Xunit;
+
+namespace NorviDex.Tests
+{
+    /// <summary>
+    /// The QuickBooks side: registration, the install checks, the company file through the
+    /// request processor, and the pieces the sync builds its requests with.
+    /// </summary>
+    public class QuickBooksTests : TestBase
+    {
+        [Fact]
+        public void RegisterAddsSubscriptionsAndUnregisterRemovesThem()
+        {
+            string output;
+            Assert.Equal(0, Run(out output, "register"));
+            Assert.Contains("Registered: True", output);
+            Assert.Contains(ConstStrings.GUIDThree, output);
+            Assert.Contains(ConstStrings.GUIDFour, output);
+            Run(out output, "check");
+            Assert.Contains("Plug-in installed: True", output);
+            Assert.Contains("FenlerioQbListener.exe", output);
+
+            Assert.Equal(0, Run(out output, "unregister"));
+            Assert.Contains("Removed from QuickBooks: True", output);
+            Run(out output, "check");
+            Assert.Contains("Plug-in installed: False", output);
+            Assert.DoesNotContain(ConstStrings.GUIDThree, RegisterAndChecker.QuerySubscriptions());
+        }
+
+        [Fact]
+        public void InstallChecksFollowTheQuickBooksVersionKeys()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(ConstStrings.QBsKey, false);
+            TakeDialogTitles();
+            Assert.False(RegisterAndChecker.CheckTheQuickBooks());
+            QBChecker.run(false);
+            Assert.Equal(new[] { ConstStrings.StopInstallTitle, ConstStrings.MessageTitle }, TakeDialogTitles());
+
+            string program = Path.Combine(NewFolder(), "QBW32.exe");
+            File.WriteAllText(program, "");
+            using (RegistryKey edition = Registry.LocalMachine.CreateSubKey(ConstStrings.QBsKey + "\\25.0\\Pro"))
+            {
+                edition.SetValue(ConstStrings.Path, program);
+            }
+            Assert.True(RegisterAndChecker.CheckTheQuickBooks());
+            QBChecker.run(false);
+            Assert.Equal(new[] { ConstStrings.MessageTitle }, TakeDialogTitles());
+
+            Registry.LocalMachine.DeleteSubKeyTree(ConstStrings.QBsKey);
+            using (RegistryKey edition = Registry.LocalMachine.CreateSubKey(ConstStrings.QBsKey + "\\19.0\\Pro"))
+            {
+                edition.SetValue(ConstStrings.Path, program);
+            }
+            QBChecker.run(false);
+            Assert.Empty(TakeDialogTitles());
+            Registry.LocalMachine.CreateSubKey(ConstStrings.QBsKey + "\\19.0\\" + ConstStrings.Atomlimited).Close();
+            Assert.False(RegisterAndChecker.CheckTheQuickBooks());
+            TakeDialogTitles();
+        }
+
+        [Fact]
+        public void CompanyFileGivesItsNameAndVersionAndAMissingFileItsCode()
+        {
+            string file = NewCompanyFile();
+            Assert.Equal("Sample Company", DAOPersistent.GetQBCompanyName(file));
+            SyncUtil.qbStart(file);
+            try
+            {
+                Assert.Equal(ConstStrings.MaxVersion, DAOPersistent.GetSupportedXMLVersion());
+            }
+            finally
+            {
+                SyncUtil.qbStop();
+            }
+
+            QBExceptions error = Assert.Throws<QBExceptions>(() => SyncUtil.qbStart(file + ".missing"));
+            SyncUtil.qbStop();
+            Assert.Equal(ErrorCodes.MessageFileNotAccessible, error.ErrorCode);
+        }
+
+        [Fact]
+        public void FirstSyncQueriesEverythingAndLaterSyncsOnlyChangesAndDeletions()
+        {
+            string first = new VendorType().getQbModifiedQuery(LastSyncTime.GetDefaultTime(), "2026-12-13T10:00:00");
+            Assert.DoesNotContain("FromModifiedDate", first);
+            Assert.DoesNotContain("ListDeletedQueryRq", first);
+            Assert.Contains("<ToModifiedDate>2026-12-13T10:00:00</ToModifiedDate>", first);
+
+            string later = new VendorType().getQbModifiedQuery("2026-12-01T10:00:00", "2026-12-13T10:00:00");
+            Assert.Contains("<FromModifiedDate>2026-12-01T10:00:00</FromModifiedDate>", later);
+            Assert.Contains("<ListDelType>Vendor</ListDelType>", later);
+            Assert.Contains("<FromDeletedDate>2026-12-01T10:00:00</FromDeletedDate>", later);
+        }
+
+        [Fact]
+        public void ExportBatchIsSplitIntoOneRequestPerRecordKind()
+        {
+            SyncUtil.setSyncCounts(new FENLERIOSyncCounts());
+            string file = NewCompanyFile();
+            SyncUtil.qbStart(file);
+            ExportRequest export;
+            try
+            {
+                export = new ExportRequest(file, false);
+            }
+            finally
+            {
+                SyncUtil.qbStop();
+            }
+            var requests = export.SplitToSingleRequest(
+                "<QBXML><QBXMLMsgsRq onError=\"continueOnError\">"
+                + "<VendorAddRq requestID=\"1\" milaniaID=\"v1\"><VendorAdd><Name>New Vendor</Name></VendorAdd></VendorAddRq>"
+                + "<BillAddRq requestID=\"2\" milaniaID=\"b1\"><BillAdd><VendorRef><FullName>New Vendor</FullName></VendorRef></BillAdd></BillAddRq>"
+                + "<TxnDelRq requestID=\"3\" milaniaID=\"d1\"><TxnDelType>Bill</TxnDelType><TxnID>1-1</TxnID></TxnDelRq>"
+                + "</QBXMLMsgsRq></QBXML>");
+            Assert.Equal(new[] { "Vendor", "Bill", "Bill" }, requests.ConvertAll(r => r.Type.getEntityName()));
+            Assert.Equal(new[] { "v1", "b1", "d1" }, requests.ConvertAll(r => r.FenlerioId));
+            Assert.Equal("v1", requests[0].MessageSetId);
+            Assert.Contains("<TxnDelRq requestID=\"3\">", requests[2].QueryXml);
+            Assert.DoesNotContain("milaniaID", requests[1].QueryXml);
+        }
+
+        [Fact]
+        public void SyncTimesAreWrittenReadBackAndDeleted()
+        {
+            string file = NewCompanyFile();
+            LastSyncTime times = new LastSyncTime(file);
+            Assert.Equal(LastSyncTime.GetDefaultTime(), times.ItemLastSyncTime);
+            string now = LastSyncTime.GetDateTime();
+            times.markUploadComplete(new ItemType(), now);
+            Assert.Equal(now, new LastSyncTime(file.ToUpper()).ItemLastSyncTime);
+            Assert.Equal(now, DAOPersistent.GetLastSyncTime(file, "Item"));
+            Assert.True(LastSyncTime.Delete(file));
+            Assert.Equal(LastSyncTime.GetDefaultTime(), new LastSyncTime(file).ItemLastSyncTime);
+            Assert.False(LastSyncTime.Delete(file));
+        }
+    }
+}
