@@ -1,8 +1,34 @@
 // Part of the stand-in for the online service (see Program.cs): access to its data folder.
+//
+// Data folder layout (JSON and XML files, read anew on every call, so they can be edited while the
+// service runs; see sample-data/ for an example of each):
+//   accounts.json                 the accounts: login, password, orgName, isShellOrg, batchSize, companies
+//   sessions.json                 open sessions: session id -> login
+//   logs/<login>/                 uploaded session logs (Upload.cs)
+//   orgs/<login>/                 one org per login:
+//     preferences.json            sync preferences handed out by getSyncPreferences (name -> value);
+//                                 updateBankBalanceDate sets lastSyncBankBalanceDate in it
+//     settings.json               the service's own behaviour: maxReturned (page QuickBooks queries),
+//                                 syncBillsAndPayments, refuseConfirmations (refuse the next n
+//                                 updateExportResult calls), pageSize (chart of accounts), preferencesUrl
+//     lastsync.json               entity -> time up to which it was uploaded (updateLastSyncTime)
+//     qbfile.json                 what the program told of its company file: qbId (the lock),
+//                                 qbClosingDate, qbMultiCurrencyEnable, qbHomeCurrency, qbMajorVersion, ...
+//     received/<Entity>.xml       the records uploaded by importData, the latest of each id
+//     queue/*.xml                 export actions to hand out, one qbXML request each, in file name order;
+//                                 milaniaID defaults to the file name, requestID to a new GUID
+//     delivered/*.xml             queued actions whose results came back
+//     results.xml                 the results of updateExportResult
+//     qbids.json                  milaniaID -> QuickBooks ListID/TxnID from successful results
+//     billfxpay.json              milaniaID of a bill payment -> its BillFxPayData fields
+//     queries/*.xml               custom qbXML queries to hand out (getQueryActions)
+//     queryresults.xml            the answers to them (updateSyncQueryResult)
+//     trialbalance.json           chart of account balances posted by the trial balance report
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 
@@ -17,6 +43,16 @@ namespace ServiceReplacement
         public List<Company> Companies { get; set; } = new List<Company>();
         public bool IsShellOrg { get; set; }
         public int BatchSize { get; set; } = 50;
+    }
+
+    /// <summary>settings.json of an org.</summary>
+    public class OrgSettings
+    {
+        public int MaxReturned { get; set; }
+        public bool SyncBillsAndPayments { get; set; } = true;
+        public int RefuseConfirmations { get; set; }
+        public int PageSize { get; set; } = 100;
+        public string PreferencesUrl { get; set; }
     }
 
     public class Company
@@ -34,7 +70,7 @@ namespace ServiceReplacement
     {
         private static readonly JsonSerializerSettings settings = new JsonSerializerSettings
         {
-            ContractResolver = new CamelCasePropertyNamesContractResolver(),
+            ContractResolver = new DefaultContractResolver { NamingStrategy = new CamelCaseNamingStrategy(false, true) },
             Formatting = Formatting.Indented
         };
 
@@ -66,6 +102,26 @@ namespace ServiceReplacement
             File.WriteAllText(file, JsonConvert.SerializeObject(value, settings));
         }
 
+        /// <summary>Path of a file of the account's org folder, relative to the data folder.</summary>
+        public static string Org(Account account, string name)
+        {
+            return Path.Combine("orgs", SafeName(account.Login), name);
+        }
+
+        /// <summary>An XML file of the data folder; a missing file gives an empty root element.</summary>
+        public XElement ReadXml(string name, string root)
+        {
+            string file = PathOf(name);
+            return File.Exists(file) ? XElement.Load(file) : new XElement(root);
+        }
+
+        public void WriteXml(string name, XElement value)
+        {
+            string file = PathOf(name);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            value.Save(file);
+        }
+
         public Account FindAccount(string login)
         {
             return Read<List<Account>>("accounts.json").FirstOrDefault(a => string.Equals(a.Login, login, StringComparison.OrdinalIgnoreCase));
@@ -75,7 +131,8 @@ namespace ServiceReplacement
         public string NewSession(string login)
         {
             Dictionary<string, string> sessions = Read<Dictionary<string, string>>("sessions.json");
-            string id = Guid.NewGuid().ToString();
+            // Session ids are 20 characters long, as the program's session log names expect.
+            string id = Guid.NewGuid().ToString("N").Substring(0, 20);
             sessions[id] = login;
             Write("sessions.json", sessions);
             return id;
