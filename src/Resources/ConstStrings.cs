@@ -164,8 +164,8 @@ namespace NorviDex.Resources
         public const string CustomerRef = "CustomerRef";
         /// <summary>Customer type name (also the ListDelType value).</summary>
         public const string Customers = "Customer";
-        /// <summary>SQLite connection string up to the .db3 path, which is appended. WAL keeps a reader left open from blocking writes.</summary>
-        public const string DataSource = "Journal Mode=Wal;Data Source=";
+        /// <summary>SQLite connection string up to the .db3 path, which is appended.</summary>
+        public const string DataSource = "Data Source=";
         /// <summary>qbXML date-time without the offset; the caller appends the time zone (+hh:mm).</summary>
         public const string DateFormat = "yyyy-MM-dd'T'HH:mm:ss";
         public const string Debug = "Debug";

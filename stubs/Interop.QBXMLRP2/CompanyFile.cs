@@ -206,6 +206,7 @@ namespace Interop.QBXMLRP2
                     var refNumbers = r.Elements("RefNumber").Select(e => e.Value).ToList();
                     hits = hits.Where(h => h.Element("IsActive") == null || active == "All" || ((string)h.Element("IsActive") == "true") == (active == "ActiveOnly"))
                         .Where(h => refNumbers.Count == 0 || refNumbers.Contains((string)h.Element("RefNumber")))
+                        .Where(h => r.Element("AccountType") == null || (string)h.Element("AccountType") == (string)r.Element("AccountType"))
                         .Where(h => InRange(r, "ModifiedDate", h.Element("TimeModified")) && InRange(r, "TxnDate", h.Element("TxnDate")))
                         .ToList();
                 }
@@ -359,6 +360,10 @@ namespace Interop.QBXMLRP2
                         : n.StartsWith("Journal") && n.EndsWith("Line") ? Line(c, n) : Copy(c));
                 }
                 SetTotal(ret, kind);
+                foreach (XElement applied in ret.Elements("AppliedToTxnRet"))
+                {
+                    Link(Find((string)applied.Element("TxnID")), ret, kind, Dec(applied.Element("PaymentAmount")), now);
+                }
             }
             else
             {
@@ -500,6 +505,11 @@ namespace Interop.QBXMLRP2
                 return Status(r, 3120, NotFound(id));
             }
             ret.Remove();
+            foreach (XElement link in Root.Descendants("LinkedTxn").Where(l => (string)l.Element("TxnID") == id).ToList())
+            {
+                link.Parent.Element("IsPaid")?.SetValue("false");
+                link.Remove();
+            }
             XElement gone = new XElement(list ? "ListDeletedRet" : "TxnDeletedRet",
                 new XElement(list ? "ListDelType" : "TxnDelType", type),
                 new XElement(list ? "ListID" : "TxnID", id),
@@ -519,6 +529,22 @@ namespace Interop.QBXMLRP2
         }
 
         // ---- helpers ----
+
+        /// <summary>
+        /// Gives a transaction a payment applied to it: a LinkedTxn to the payment, and IsPaid once
+        /// the payments cover AmountDue.
+        /// </summary>
+        private static void Link(XElement target, XElement payment, string kind, decimal amount, string now)
+        {
+            if (target == null)
+            {
+                return;
+            }
+            target.Add(new XElement("LinkedTxn", new XElement("TxnID", Key(payment)), new XElement("TxnType", kind),
+                new XElement("TxnDate", (string)payment.Element("TxnDate")), new XElement("LinkType", "AMTTYPE"), new XElement("Amount", Money(-amount))));
+            target.SetElementValue("IsPaid", target.Elements("LinkedTxn").Sum(l => -Dec(l.Element("Amount"))) >= Dec(target.Element("AmountDue")) ? "true" : "false");
+            target.SetElementValue("TimeModified", now);
+        }
 
         /// <summary>
         /// A line Ret from a line Add or Mod, with a new TxnLineID.

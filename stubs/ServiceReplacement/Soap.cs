@@ -24,7 +24,8 @@ namespace ServiceReplacement
         {
             XElement operation = XDocument.Parse(ReadBody(context)).Root.Element(Env + "Body").Elements().First();
             string name = operation.Name.LocalName;
-            object[] result;
+            Account account = SessionAccount(operation);
+            object[] result = null;
             switch (name)
             {
                 case "login":
@@ -33,15 +34,64 @@ namespace ServiceReplacement
                 case "logout":
                     result = Logout(operation);
                     break;
-                case "getCompanyInfos":
-                    result = GetCompanyInfos(operation);
+                case "getLatestVersionUrl":
+                    result = Result(0, null, E("content", BaseUrl + "/upgrade"));
                     break;
                 default:
-                    SoapReply(context, 500, new XElement(Env + "Fault",
-                        new XElement("faultcode", "soap:Client"), new XElement("faultstring", "Unknown operation " + name)));
-                    return;
+                    if (account == null)
+                    {
+                        result = Result(InvalidSession, "Invalid session.");
+                        break;
+                    }
+                    result = OrgOperation(name, operation, account);
+                    HandleOtherSoap(name, operation, account, ref result);
+                    break;
             }
-            SoapReply(context, 200, new XElement(Ns + (name + "Response"), new XElement(Ns + (name + "Result"), result)));
+            if (result == null && name != "updateSyncQueryResult")
+            {
+                SoapReply(context, 500, new XElement(Env + "Fault",
+                    new XElement("faultcode", "soap:Client"), new XElement("faultstring", "Unknown operation " + name)));
+                return;
+            }
+            SoapReply(context, 200, new XElement(Ns + (name + "Response"), result == null ? null : new XElement(Ns + (name + "Result"), result)));
+        }
+
+        /// <summary>
+        /// Room for the operations of other files (e.g. the shell-org ones): sets result when it
+        /// knows the operation.
+        /// </summary>
+        partial void HandleOtherSoap(string name, XElement operation, Account account, ref object[] result);
+
+        /// <summary>The operations of an org's session; null for an unknown one.</summary>
+        private object[] OrgOperation(string name, XElement operation, Account account)
+        {
+            switch (name)
+            {
+                case "getCompanyInfos":
+                    return Result(0, null, E("companyInfos", account.Companies.Select(c => E("SoapCompanyInfo", E("login", c.Login), E("name", c.Name)))));
+                case "getSyncPreferences":
+                    return Result(0, null, E("syncPreferences", Preferences(account).Select(p => E("SoapNameValueS", E("name", p.Key), E("value", p.Value)))));
+                case "getSyncConfig":
+                    return Result(0, null, E("syncConfig", E("syncBillsAndPayments", Settings(account).SyncBillsAndPayments)));
+                case "getErrorPage":
+                    return Result(0, null, E("content", ErrorPage(account)));
+                case "queryExportActionsCount":
+                    return Result(0, null, E("actions", Queue(account).GroupBy(q => q.Name.LocalName)
+                        .Select(g => E("SoapActionInfo", E("count", g.Count()), E("type", g.Key)))));
+                case "importData":
+                    return Result(0, null, E("content", ImportData(account, Arg(operation, "message", "changedObjsXml"))));
+                case "getExportActions":
+                case "getExportActionsByBatch":
+                    return Result(0, null, E("content", ExportBatch(account, Arg(operation, "session", "id"))));
+                case "updateExportResult":
+                    return UpdateExportResult(account, Arg(operation, "exportResult"));
+                case "getQueryActions":
+                    return Result(0, null, E("content", QueryActions(account)));
+                case "updateSyncQueryResult":
+                    UpdateSyncQueryResult(account, Arg(operation, "queryResult"));
+                    return null;
+            }
+            return null;
         }
 
         private static void SoapReply(HttpListenerContext context, int status, XElement body)
@@ -95,16 +145,6 @@ namespace ServiceReplacement
         {
             bool ended = Store.EndSession(Arg(operation, "session", "id"));
             return Result(ended ? 0 : InvalidSession, ended ? null : "Invalid session.", E("value", ended));
-        }
-
-        private object[] GetCompanyInfos(XElement operation)
-        {
-            Account account = SessionAccount(operation);
-            if (account == null)
-            {
-                return Result(InvalidSession, "Invalid session.");
-            }
-            return Result(0, null, E("companyInfos", account.Companies.Select(c => E("SoapCompanyInfo", E("login", c.Login), E("name", c.Name)))));
         }
     }
 }

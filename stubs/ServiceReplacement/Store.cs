@@ -1,7 +1,7 @@
 // Part of the stand-in for the online service (see Program.cs): access to its data folder.
 //
 // Data folder layout (JSON and XML files, read anew on every call, so they can be edited while the
-// service runs; see sample-data/ for an example of each):
+// service runs; sample-data/ is a folder to start from):
 //   accounts.json                 the accounts: login, password, orgName, isShellOrg, batchSize, companies
 //   sessions.json                 open sessions: session id -> login
 //   logs/<login>/                 uploaded session logs (Upload.cs)
@@ -16,7 +16,8 @@
 //                                 qbClosingDate, qbMultiCurrencyEnable, qbHomeCurrency, qbMajorVersion, ...
 //     received/<Entity>.xml       the records uploaded by importData, the latest of each id
 //     queue/*.xml                 export actions to hand out, one qbXML request each, in file name order;
-//                                 milaniaID defaults to the file name, requestID to a new GUID
+//                                 milaniaID defaults to the file name, requestID to a new GUID and an
+//                                 add's referentialID (its temporary id, e.g. in a VendorRef) to TMP-<milaniaID>
 //     delivered/*.xml             queued actions whose results came back
 //     results.xml                 the results of updateExportResult
 //     qbids.json                  milaniaID -> QuickBooks ListID/TxnID from successful results

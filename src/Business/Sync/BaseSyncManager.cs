@@ -308,7 +308,7 @@ namespace NorviDex.Business.Sync {
             System.Data.SQLite.SQLiteCommand cmd = connection.CreateCommand();
             cmd.CommandText = "UPDATE synctime set company = @newcompany where objtype = @entity and lower(company) = @company";
             cmd.Parameters.AddWithValue("@newcompany", "fenlerio_" + _companypath);
-            cmd.Parameters.AddWithValue("@entity", entity);
+            cmd.Parameters.AddWithValue("@entity", entity.getEntityName());
             cmd.Parameters.AddWithValue("@company", company);
             Logger.Instance.logInfo("Migrating Entity: " + entity);
             Logger.Instance.logInfo(cmd.CommandText);

@@ -223,6 +223,7 @@ namespace NorviDex.Data.Database
                     }
                 }
 
+                reader.Close();
                 connection.Close();
 
                 // Also true when no milaniacompany column is found at all, because isPartOfPk

@@ -54,6 +54,7 @@ namespace NorviDex.Data.Database
                 response = (string)reader["response"];
             }
 
+            reader.Close();
             connection.Close();
             return response;
         }

@@ -68,6 +68,7 @@ namespace NorviDex.Data.QB
             {
                 result = (string)sQLiteDataReader["lastsynctime"];
             }
+            sQLiteDataReader.Close();
             sQLiteConnection.Close();
             return result;
         }

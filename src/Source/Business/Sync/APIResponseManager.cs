@@ -30,6 +30,7 @@ namespace NorviDex.Source.Business.Sync
             try
             {
                 resultString = new System.IO.StreamReader(resp.GetResponseStream()).ReadToEnd();
+                resp.Close();
                 JObject responseObj = JObject.Parse(resultString);
 
                 int status = (int)responseObj[RESPONSE_STATUS];
@@ -73,6 +74,7 @@ namespace NorviDex.Source.Business.Sync
             try
             {
                 resultString = new System.IO.StreamReader(resp.GetResponseStream()).ReadToEnd();
+                resp.Close();
                 JObject responseObj = JObject.Parse(resultString);
 
                 int status = (int)responseObj[RESPONSE_STATUS];
@@ -107,6 +109,7 @@ namespace NorviDex.Source.Business.Sync
             try
             {
                 string resultString = new System.IO.StreamReader(resp.GetResponseStream()).ReadToEnd();
+                resp.Close();
                 JObject responseObj = JObject.Parse(resultString);
 
                 int status = (int)responseObj[RESPONSE_STATUS];
@@ -143,6 +146,7 @@ namespace NorviDex.Source.Business.Sync
             try
             {
                 resultString = new System.IO.StreamReader(resp.GetResponseStream()).ReadToEnd();
+                resp.Close();
                 JObject responseObj = JObject.Parse(resultString);
 
                 int status = (int)responseObj[RESPONSE_STATUS];

@@ -108,9 +108,9 @@ namespace NorviDex.Source.Business.Sync
             postUrl.add(PARAM_SESSION_ID, sessionId);
             postUrl.add(PARAM_START, start.ToString());
 
-            // A synchronous request whose response is passed to the parser without being disposed
-            // here; an HTTP error status surfaces as a WebException from GetResponse rather than
-            // as a false result.
+            // A synchronous request whose response is passed to the parser, which closes it; an
+            // HTTP error status surfaces as a WebException from GetResponse rather than as a false
+            // result.
             HttpWebResponse response = (HttpWebResponse)WebRequest.Create(postUrl.ToString()).GetResponse();
             APIResponse apiResponse = APIResponseManager.GetAPIResponse(response);
             var status = apiResponse.Status;
