@@ -48,6 +48,7 @@ namespace NorviDex.Business.Sync {
         protected bool _syncPurchaseOrder;
         protected bool _enabled3WayMatch;
         protected bool _enableSyncTrialBalanceReport;
+        protected string _uploadQuery;
 
 
         public BaseSyncManager(string companyPath, string milaniacompany) {
@@ -728,6 +729,7 @@ namespace NorviDex.Business.Sync {
 
             SyncUtil.addThreadActionLogEntry("uploading for: " + entity);
             string queryFile = QBDServiceManager.GetQuery(session.id, entity, endTime, isDelete, DAOPersistent.GetSupportedXMLVersion());
+            _uploadQuery = queryFile;
             uploadEntityFromLinkedTxn(dispatcher, session, entity, endTime, queryFile, isDelete);
             if (queryFile != "") {
                 if (queryFile.Contains("<MaxReturned")) {
@@ -787,8 +789,8 @@ namespace NorviDex.Business.Sync {
             String modified = "";
             Dictionary<String, SyncType> map = new Dictionary<String, SyncType>();
             foreach (XmlNode node in doc.SelectNodes("/QBXML/QBXMLMsgsRs/*/*")) {
-                // on a full customer query, skip jobs that are closed or not awarded
-                if (query.Contains("<CustomerQueryRq") && !query.Contains ("<FromModifiedDate")
+                // on a full customer query (the request of this upload; query is its response), skip jobs that are closed or not awarded
+                if (_uploadQuery.Contains("<CustomerQueryRq") && !_uploadQuery.Contains ("<FromModifiedDate")
                     && (node.InnerXml.Contains("<JobStatus>Closed</JobStatus>")
                     || node.InnerXml.Contains("<JobStatus>NotAwarded</JobStatus>")))
                 {
