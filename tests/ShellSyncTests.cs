@@ -44,6 +44,10 @@ namespace NorviDex.Tests
             Assert.Equal(1, Run(out output, "sync", file, Company));
             Assert.Contains("No acknowledgement from Divvy", output);
 
+            File.WriteAllText(state, "{\"finish\":false}");
+            Assert.Equal(1, Run(out output, "sync", file, Company));
+            Assert.Contains("Sync request timed out", output);
+
             File.WriteAllText(state, "{\"status\":1,\"lastSessionStartDateTime\":\"" + DateTime.Now.ToString("s") + "\"}");
             Assert.Equal(1, Run(out output, "sync", file, Company));
             Assert.Contains("Sync is already running", output);
