@@ -56,10 +56,7 @@ namespace NorviDex.Tests
         public void UploadLeavesOutWhatTheRulesExcludeAndLinksBillLinesToTheirOrder()
         {
             string login = NewOrg("sample-data", false);
-            foreach (string action in Directory.GetFiles(Path.Combine(OrgFolder(login), "queue")))
-            {
-                File.Delete(action);
-            }
+            ClearQueue(login, null);
             File.WriteAllText(Path.Combine(OrgFolder(login), "settings.json"), "{\"maxReturned\": 1}");
             string file = NewProfile(login);
             AddRecords(file,
@@ -88,10 +85,7 @@ namespace NorviDex.Tests
         {
             string login = NewOrg("sample-data", false);
             string queue = Path.Combine(OrgFolder(login), "queue");
-            foreach (string action in Directory.GetFiles(queue).Where(f => !f.EndsWith("01-vendor-add.xml")))
-            {
-                File.Delete(action);
-            }
+            ClearQueue(login, "01-vendor-add.xml");
             File.WriteAllText(Path.Combine(OrgFolder(login), "settings.json"), "{\"refuseConfirmations\": 1}");
             string file = NewProfile(login);
             string output;
@@ -111,10 +105,7 @@ namespace NorviDex.Tests
         public void SyncTimesOfAnEarlierVersionAreHandedOverAndResetUploadsEveryVendor()
         {
             string login = NewOrg("sample-data", false);
-            foreach (string action in Directory.GetFiles(Path.Combine(OrgFolder(login), "queue")))
-            {
-                File.Delete(action);
-            }
+            ClearQueue(login, null);
             string file = NewProfile(login);
             using (var connection = new SQLiteConnection(SystemProperties.DataSource))
             {
@@ -176,6 +167,14 @@ namespace NorviDex.Tests
             Assert.NotEqual("0", Status(results, "06-bill-delete"));
             Assert.DoesNotContain(XElement.Load(file).Elements("BillRet"), b => (string)b.Element("RefNumber") == "CP-100");
             Assert.Contains("Sync Type: vendor, To FENLERIO: 2/2, To QB: 1/2, Errors: 1", output);
+        }
+
+        private static void ClearQueue(string login, string kept)
+        {
+            foreach (string action in Directory.GetFiles(Path.Combine(OrgFolder(login), "queue")).Where(f => kept == null || !f.EndsWith(kept)))
+            {
+                File.Delete(action);
+            }
         }
 
         private static string Status(XElement results, string milaniaId)
