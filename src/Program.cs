@@ -79,6 +79,10 @@ namespace NorviDex
                     {
                         return Fail(Usage);
                     }
+                    if (Profile.findProfileByQbFilePathAndMilaniaCompanyName(args[1], args[2]) == null)
+                    {
+                        return Fail("No profile for " + args[1] + " and " + args[2]);
+                    }
                     UploadLogManager.UploadLatestLog(args[1], args[2]);
                     return 0;
                 default:
@@ -94,7 +98,7 @@ namespace NorviDex
 
         /// <summary>
         /// Logs in, chooses the service company, reads the QuickBooks company name and saves the
-        /// profile. A failed login leaves the store as it was.
+        /// profile. A failed login or an unchosen company leaves the store as it was.
         /// </summary>
         private static int AddProfile(string companyFile, string login, string password, string company)
         {
@@ -115,6 +119,10 @@ namespace NorviDex
             WAIStubCompanyInfo chosen = Array.Find(companies, c => company == null ? companies.Length == 1 : c.Name == company);
             if (chosen == null)
             {
+                if (!existed)
+                {
+                    new Setter(companyFile).Remove();
+                }
                 return Fail("Choose one company: " + string.Join(", ", Array.ConvertAll(companies, c => c.Name)));
             }
             Setter setter = new Setter(companyFile);
@@ -139,7 +147,7 @@ namespace NorviDex
                 return Fail("No profile for " + companyFile + " and " + company);
             }
             QuickBookDispatcher dispatcher = BaseSyncManager.getFenlerioDispatcherInstance();
-            SoapSessionId session = BaseSyncManager.fenlerioLogin(ref dispatcher, profile.Login, profile.Password, false);
+            SoapSessionId session = BaseSyncManager.fenlerioLogin(ref dispatcher, profile.Login, profile.Password, true);
             if (session == null)
             {
                 return Fail("Login failed");

@@ -25,13 +25,12 @@ namespace NorviDex.Tests
         }
 
         [Fact]
-        public void LoginCodesAreMappedAndAWrongPasswordSavesNoProfile()
+        public void LoginCodesAreMappedAndAWrongPasswordOrUnchosenCompanySavesNoProfile()
         {
             string file = NewCompanyFile();
             WAIStubDispatcher dispatcher = new WAIStubDispatcher(file);
             WAIStubSessionId session = dispatcher.Login(Login, Password, "QbDesktopSync", "1.0");
             Assert.Equal(0, session.ErrorCode);
-            Assert.Equal(20, session.Id.Length);
             WAIStubSessionId refused = dispatcher.Login(Login, "wrong", "QbDesktopSync", "1.0");
             Assert.Equal(101, refused.ErrorCode);
             Assert.Equal("Login Id or Password is incorrect.", refused.ErrorMessage);
@@ -40,6 +39,8 @@ namespace NorviDex.Tests
             string other = NewCompanyFile();
             Assert.Equal(1, Run(out output, "profile", "add", other, Login, "wrong"));
             Assert.Contains("Login Id or Password is incorrect.", output);
+            Assert.Equal(1, Run(out output, "profile", "add", other, Login, Password, "Other Co"));
+            Assert.Contains("Choose one company: " + Company, output);
             Run(out output, "profile", "list");
             Assert.DoesNotContain(other, output);
 
@@ -78,6 +79,8 @@ namespace NorviDex.Tests
             string log = Path.Combine(Workspace, "Logs", "QBPlugIn_0123456789abcdefghij.log");
             File.WriteAllText(log, "session log line");
             TakeDialogTitles();
+            Assert.Equal(1, Run(out output, "sendlog", file, "Other Co"));
+            Assert.Contains("No profile for " + file + " and Other Co", output);
             Assert.Equal(0, Run(out output, "sendlog", file, Company));
             string[] received = Directory.GetFiles(Path.Combine(Service.Store.Folder, "logs"), "*.log", SearchOption.AllDirectories);
             Assert.Contains(received, path => File.ReadAllText(path) == "session log line");

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Xml.Linq;
 using NorviDex.Common;
 using NorviDex.Data.Database;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace NorviDex.Tests
@@ -138,7 +139,8 @@ namespace NorviDex.Tests
             string output;
             Assert.Equal(1, Run(out output, "sync", file, Company));
             Assert.Contains("Login failed", output);
-            Assert.Equal(new[] { "Login Error" }, TakeDialogTitles());
+            // The in-sync message has no caption; the bare service message would be "Login Error".
+            Assert.Empty(TakeDialogTitles());
 
             setter.Password = Password;
             setter.SaveSetting();
@@ -146,6 +148,26 @@ namespace NorviDex.Tests
             Assert.Equal(1, Run(out output, "sync", file, Company));
             Assert.Contains("Could not open the specified QuickBooks company data file.", output);
             Assert.Equal(new[] { "Error Occurred" }, TakeDialogTitles());
+        }
+
+        [Fact]
+        public void TrialBalancePostsDebitLessCreditOfEachAccountOnceADay()
+        {
+            string login = NewOrg("sample-data", false);
+            ClearQueue(login, null);
+            string file = NewProfile(login);
+            string output;
+            Assert.Equal(0, Run(out output, "sync", file, Company));
+            string posted = Path.Combine(OrgFolder(login), "trialbalance.json");
+            var balances = JObject.Parse(File.ReadAllText(posted)).Properties().ToDictionary(p => (string)p.Value["chartOfAccountName"], p => (string)p.Value["balance"]);
+            Assert.Equal(6, balances.Count);
+            Assert.Equal("12500.00", balances["Checking"]);
+            Assert.Equal("-450.00", balances["Accounts Payable"]);
+            Assert.Equal("-3000.00", balances["Consulting Income"]);
+
+            File.Delete(posted);
+            Assert.Equal(0, Run(out output, "sync", file, Company));
+            Assert.False(File.Exists(posted));
         }
 
         [Fact]

@@ -484,7 +484,7 @@ namespace NorviDex.Business.Sync
                     {
                         if (((int)ResultStatus.Success).ToString().Equals(result))
                         {
-                            SyncUtil.addThreadActionLogEntry(_expenseType + " Sync complete");
+                            SyncUtil.addThreadActionLogEntry(_expenseType + "Sync complete");
                             break;
                         }
                         else if (((int)ResultStatus.Failure).ToString().Equals(result))

@@ -10,12 +10,6 @@ namespace NorviDex.Data.Database
     /// </summary>
     public class PlogDataSet : DataSet
     {
-        public PlogDataSet()
-        {
-            this.Tables.Add(new SyncSettingDataTable());
-            this.Tables.Add(new SyncTimeDataTable());
-        }
-
         public class SyncSettingDataTable : DataTable
         {
             public SyncSettingDataTable() : base("SyncSetting")

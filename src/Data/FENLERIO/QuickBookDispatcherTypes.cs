@@ -2,7 +2,6 @@
 // wsdl.exe generates. The generated file was not part of the sources; only the fields the program
 // reads and sets are here.
 using System;
-using System.ComponentModel;
 using System.Xml.Serialization;
 
 namespace NorviDex.Data.FENLERIO
@@ -145,43 +144,69 @@ namespace NorviDex.Data.FENLERIO
         public SoapSyncConfig syncConfig;
     }
 
-    /// <summary>
-    /// Result holder shared by the completed-event arguments the delegates in
-    /// FenlerioWebServiceProxy.cs name; the program makes no asynchronous calls.
-    /// </summary>
-    public class WaiCompletedEventArgs<T> : AsyncCompletedEventArgs
+    // The argument types the delegates in FenlerioWebServiceProxy.cs name; the program makes no
+    // asynchronous calls.
+    public class importDataCompletedEventArgs
     {
-        private readonly object[] results;
-
-        internal WaiCompletedEventArgs(object[] results, Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState)
-        {
-            this.results = results;
-        }
-
-        public T Result
-        {
-            get
-            {
-                this.RaiseExceptionIfNecessary();
-                return ((T)(this.results[0]));
-            }
-        }
     }
 
-    public class importDataCompletedEventArgs : WaiCompletedEventArgs<WaiStringResult> { internal importDataCompletedEventArgs(object[] r, Exception e, bool c, object s) : base(r, e, c, s) { } }
-    public class getQueryActionsCompletedEventArgs : WaiCompletedEventArgs<WaiStringResult> { internal getQueryActionsCompletedEventArgs(object[] r, Exception e, bool c, object s) : base(r, e, c, s) { } }
-    public class queryExportActionsCountCompletedEventArgs : WaiCompletedEventArgs<WaiExportActionCountResult> { internal queryExportActionsCountCompletedEventArgs(object[] r, Exception e, bool c, object s) : base(r, e, c, s) { } }
-    public class queryImportActionsCompletedEventArgs : WaiCompletedEventArgs<WaiStringArrayResult> { internal queryImportActionsCompletedEventArgs(object[] r, Exception e, bool c, object s) : base(r, e, c, s) { } }
-    public class getExportActionsCompletedEventArgs : WaiCompletedEventArgs<WaiStringResult> { internal getExportActionsCompletedEventArgs(object[] r, Exception e, bool c, object s) : base(r, e, c, s) { } }
-    public class getExportActionsByBatchCompletedEventArgs : WaiCompletedEventArgs<WaiStringResult> { internal getExportActionsByBatchCompletedEventArgs(object[] r, Exception e, bool c, object s) : base(r, e, c, s) { } }
-    public class updateExportResultCompletedEventArgs : WaiCompletedEventArgs<WaiStringResult> { internal updateExportResultCompletedEventArgs(object[] r, Exception e, bool c, object s) : base(r, e, c, s) { } }
-    public class getSyncConfigCompletedEventArgs : WaiCompletedEventArgs<WaiSyncConfigResult> { internal getSyncConfigCompletedEventArgs(object[] r, Exception e, bool c, object s) : base(r, e, c, s) { } }
-    public class getLatestVersionUrlCompletedEventArgs : WaiCompletedEventArgs<WaiStringResult> { internal getLatestVersionUrlCompletedEventArgs(object[] r, Exception e, bool c, object s) : base(r, e, c, s) { } }
-    public class uploadLogFileCompletedEventArgs : WaiCompletedEventArgs<WaiStringResult> { internal uploadLogFileCompletedEventArgs(object[] r, Exception e, bool c, object s) : base(r, e, c, s) { } }
-    public class getErrorPageCompletedEventArgs : WaiCompletedEventArgs<WaiStringResult> { internal getErrorPageCompletedEventArgs(object[] r, Exception e, bool c, object s) : base(r, e, c, s) { } }
-    public class getCompanyInfosCompletedEventArgs : WaiCompletedEventArgs<WaiCompanyInfosResult> { internal getCompanyInfosCompletedEventArgs(object[] r, Exception e, bool c, object s) : base(r, e, c, s) { } }
-    public class getSyncPreferencesCompletedEventArgs : WaiCompletedEventArgs<WaiSyncPreferencesResult> { internal getSyncPreferencesCompletedEventArgs(object[] r, Exception e, bool c, object s) : base(r, e, c, s) { } }
-    public class canSyncCompletedEventArgs : WaiCompletedEventArgs<WaiBooleanResult> { internal canSyncCompletedEventArgs(object[] r, Exception e, bool c, object s) : base(r, e, c, s) { } }
-    public class loginCompletedEventArgs : WaiCompletedEventArgs<WaiLoginResult> { internal loginCompletedEventArgs(object[] r, Exception e, bool c, object s) : base(r, e, c, s) { } }
-    public class logoutCompletedEventArgs : WaiCompletedEventArgs<WaiBooleanResult> { internal logoutCompletedEventArgs(object[] r, Exception e, bool c, object s) : base(r, e, c, s) { } }
+    public class getQueryActionsCompletedEventArgs
+    {
+    }
+
+    public class queryExportActionsCountCompletedEventArgs
+    {
+    }
+
+    public class queryImportActionsCompletedEventArgs
+    {
+    }
+
+    public class getExportActionsCompletedEventArgs
+    {
+    }
+
+    public class getExportActionsByBatchCompletedEventArgs
+    {
+    }
+
+    public class updateExportResultCompletedEventArgs
+    {
+    }
+
+    public class getSyncConfigCompletedEventArgs
+    {
+    }
+
+    public class getLatestVersionUrlCompletedEventArgs
+    {
+    }
+
+    public class uploadLogFileCompletedEventArgs
+    {
+    }
+
+    public class getErrorPageCompletedEventArgs
+    {
+    }
+
+    public class getCompanyInfosCompletedEventArgs
+    {
+    }
+
+    public class getSyncPreferencesCompletedEventArgs
+    {
+    }
+
+    public class canSyncCompletedEventArgs
+    {
+    }
+
+    public class loginCompletedEventArgs
+    {
+    }
+
+    public class logoutCompletedEventArgs
+    {
+    }
 }

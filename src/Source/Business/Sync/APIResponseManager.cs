@@ -65,8 +65,8 @@ namespace NorviDex.Source.Business.Sync
         }
 
         /// <summary>
-        /// Same rules as GetQueryAPIResponse, but it needs no maxReturned and returns the base
-        /// APIResponse.
+        /// Same rules as GetQueryAPIResponse, but it needs no maxReturned and returns an
+        /// APIQueryResponse whose MaxReturned stays unset.
         /// </summary>
         public static APIQueryResponse GetQbIdQueryAPIResponse(HttpWebResponse resp)
         {
