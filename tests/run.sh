@@ -1,5 +1,6 @@
 #!/usr/bin/env bash
-# Builds everything and runs the tests under Mono and Xvfb; prints "N passed, N failed".
+# Builds everything and runs the tests under Mono and Xvfb; prints "N passed, N failed". Xvfb
+# runs with -noreset: a reset when its last client leaves refuses the connections made meanwhile.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 dotnet build tests/Tests.csproj -nologo -v q
@@ -9,7 +10,7 @@ runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 export HOME="$(mktemp -d)" MONO_IOMAP=all
 export XDG_CONFIG_HOME="$HOME/.config" MONO_REGISTRY_PATH="$HOME/registry"
 status=0
-xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow -xml "$HOME/results.xml" || status=$?
+xvfb-run -a -s -noreset mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow -xml "$HOME/results.xml" || status=$?
 totals="$(grep -o '<assembly [^>]*>' "$HOME/results.xml" | head -n 1)"
 passed="$(echo "$totals" | sed -n 's/.* passed="\([0-9]*\)".*/\1/p')"
 failed="$(echo "$totals" | sed -n 's/.* failed="\([0-9]*\)".*/\1/p')"
