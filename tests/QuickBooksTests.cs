@@ -99,6 +99,7 @@ namespace NorviDex.Tests
             Assert.Contains("<FromModifiedDate>2026-12-01T10:00:00</FromModifiedDate>", later);
             Assert.Contains("<ListDelType>Vendor</ListDelType>", later);
             Assert.Contains("<FromDeletedDate>2026-12-01T10:00:00</FromDeletedDate>", later);
+            Assert.Contains("<TxnDelType>PurchaseOrder</TxnDelType>", new PurchaseOrderType().getQbModifiedQuery("2026-12-01T10:00:00", "2026-12-13T10:00:00"));
         }
 
         [Fact]

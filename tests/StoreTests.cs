@@ -45,6 +45,23 @@ namespace NorviDex.Tests
             Assert.Null(Profile.findProfileByQbFilePathAndMilaniaCompanyName(removed, Company));
             Assert.NotEqual(LastSyncTime.GetDefaultTime(), new LastSyncTime(kept).VendorLastSyncTime);
             Assert.Equal(LastSyncTime.GetDefaultTime(), new LastSyncTime(removed).VendorLastSyncTime);
+
+            // A row that does not load is not saved over, and a write the store refuses is no success.
+            string unread = NewCompanyFile();
+            using (var connection = new SQLiteConnection(SystemProperties.DataSource))
+            {
+                connection.Open();
+                var insert = new SQLiteCommand("INSERT INTO setting (companypath, milaniacompany, email, password) VALUES (@path, @company, @login, 'kept')", connection);
+                insert.Parameters.AddWithValue("@path", unread);
+                insert.Parameters.AddWithValue("@company", Company);
+                insert.Parameters.AddWithValue("@login", Login);
+                insert.ExecuteNonQuery();
+                Assert.False(new Setter(unread).SaveSetting());
+                Assert.Equal(1L, new SQLiteCommand("SELECT count(*) FROM setting WHERE password = 'kept'", connection).ExecuteScalar());
+                Setter setter = new Setter(kept);
+                new SQLiteCommand("BEGIN EXCLUSIVE", connection).ExecuteNonQuery();
+                Assert.False(setter.SaveSetting());
+            }
         }
 
         [Fact]

@@ -90,7 +90,7 @@ namespace NorviDex.Common
 
             try
             {
-                byte[] passwordBytes = Encoding.ASCII.GetBytes(password);
+                byte[] passwordBytes = Encoding.UTF8.GetBytes(password);
                 byte[] entropyBytes = Encoding.ASCII.GetBytes(userId);
 
                 byte[] protectedPassword = ProtectedData.Protect(
@@ -136,7 +136,7 @@ namespace NorviDex.Common
                 byte[] userIdBytes = System.Text.Encoding.ASCII.GetBytes(userId);
                 byte[] passwordBytes = ProtectedData.Unprotect(
                     protectedPassword, userIdBytes, DataProtectionScope.LocalMachine);
-                passwordString = Encoding.ASCII.GetString(passwordBytes);
+                passwordString = Encoding.UTF8.GetString(passwordBytes);
             }
             catch (Exception)
             {

@@ -20,6 +20,8 @@ namespace NorviDex.Common
 
         private string companypath = string.Empty;
 
+        private bool loaded;
+
         public string CompanyPath
         {
             get { return companypath; }
@@ -438,13 +440,13 @@ namespace NorviDex.Common
                     preSessionAllowedVer = Convert.ToString(dataRow[Resources.ConstStrings.PreSessionAllowedVer]);
                 }
             }
-            // config is assigned only when the config file exists. Otherwise config stays null,
-            // the next line throws, and the constructor's catch hides the error.
+            // config is assigned only when the config file exists. Otherwise config stays null and
+            // the config values keep their defaults.
             if (SystemProperties.IsConfigFileExisting())
             {
                 config = new SystemProperties();
             }
-            if (!config.IsErrorOccurs)
+            if (config == null || !config.IsErrorOccurs)
             {
                 GetValuesFromCondigFileToReplace();
                 CheckRecoverConfigAndGetTimeout();
@@ -499,8 +501,8 @@ namespace NorviDex.Common
         }
 
         /// <summary>
-        /// Every failure is swallowed, so a Setter can be returned with defaults and no indication
-        /// of an error.
+        /// Every failure is swallowed, so a Setter can be returned with defaults or half-loaded
+        /// values; such a Setter does not save them over the stored settings.
         /// </summary>
         public Setter(string companyPath)
         {
@@ -509,6 +511,7 @@ namespace NorviDex.Common
                 companypath = companyPath;
                 DBFile.InitializeDBFile();
                 LoadSettingFromPlog();
+                loaded = true;
             }
             catch (Exception)
             {
@@ -572,11 +575,12 @@ namespace NorviDex.Common
 
         /// <summary>
         /// Inserts or updates the row keyed by companypath; an empty path writes nothing. The
-        /// password is stored encoded. Always returns true, even when the write fails.
+        /// password is stored encoded. Returns false when the write fails or the settings were not
+        /// loaded.
         /// </summary>
         public bool SaveSetting()
         {
-            bool result = true;
+            bool result = loaded;
             try
             {
                 string psw = EncryptDecrypt.EncodeString(password);
@@ -585,7 +589,7 @@ namespace NorviDex.Common
                 adapter.Connection = new SQLiteConnection(SystemProperties.DataSource);
                 PlogDataSet.SyncSettingDataTable syncSettings = adapter.GetData();
 
-                if (String.Empty != companypath)
+                if (loaded && String.Empty != companypath)
                 {
                     if (syncSettings.FindBycompanypath(companypath) == null)
                     {
@@ -607,6 +611,7 @@ namespace NorviDex.Common
             }
             catch (Exception)
             {
+                result = false;
             }
             return result;
         }
@@ -625,8 +630,8 @@ namespace NorviDex.Common
         }
 
         /// <summary>
-        /// Marks the row deleted and commits it through adapter.Update. Always returns true, even
-        /// when no row existed or the delete failed.
+        /// Marks the row deleted and commits it through adapter.Update. Returns true also when no
+        /// row existed, false when the delete failed.
         /// </summary>
         public bool Remove()
         {
@@ -650,6 +655,7 @@ namespace NorviDex.Common
             }
             catch (Exception)
             {
+                result = false;
             }
             return result;
         }

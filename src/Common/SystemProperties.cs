@@ -180,7 +180,8 @@ namespace NorviDex.Common
                      = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(ConstStrings.UserFolderKey);
                 if (regKeyMilania == null)
                     return "";
-                return regKeyMilania.GetValue(String.Empty).ToString();
+                using (regKeyMilania)
+                    return Convert.ToString(regKeyMilania.GetValue(String.Empty));
             }
         }
 
@@ -192,7 +193,8 @@ namespace NorviDex.Common
                    = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(ConstStrings.UserFolderKey);
                 if (regKeyMilania == null)
                     return "";
-                return regKeyMilania.GetValue(String.Empty).ToString();
+                using (regKeyMilania)
+                    return Convert.ToString(regKeyMilania.GetValue(String.Empty));
             }
         }
 

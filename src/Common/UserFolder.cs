@@ -76,8 +76,9 @@ namespace NorviDex.Common
 
             if (regAppKey != null)
             {
-                returnPath = GenerateFullPath(regAppKey.GetValue(String.Empty).ToString());
-                suc = true;
+                returnPath = GenerateFullPath(Convert.ToString(regAppKey.GetValue(String.Empty)));
+                suc = returnPath.Length > 0;
+                regAppKey.Close();
             }
 
             return suc;
@@ -169,8 +170,8 @@ namespace NorviDex.Common
                 if (!Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);
-                    Directory.CreateDirectory(path + ConstStrings.Logs);
                 }
+                Directory.CreateDirectory(path + ConstStrings.Logs);
 
             }
             catch (UnauthorizedAccessException)

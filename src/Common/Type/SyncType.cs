@@ -93,13 +93,13 @@ namespace NorviDex.Common.Type {
 
         protected virtual string getLastDelQuery() {
             return @"
-                <ListDeletedQueryRq>
-                    <ListDelType>${entityName}</ListDelType>
+                <${delKind}DeletedQueryRq>
+                    <${delKind}DelType>${entityName}</${delKind}DelType>
                     <DeletedDateRangeFilter>
                         ${delFromParam}
                         <ToDeletedDate>${endDate}</ToDeletedDate>
                     </DeletedDateRangeFilter>
-                </ListDeletedQueryRq>";
+                </${delKind}DeletedQueryRq>".Replace("${delKind}", isListType() ? "List" : "Txn");
         }
 
         public virtual bool isRetNodeType(XmlNode retNode) {

@@ -62,11 +62,11 @@ namespace NorviDex.Source.Common
                         fileName = filenames[filenames.Length - 1];
                         sessionId = Logger.Instance.getSessionId(fileName);
                     }
-                    else if (notify)
+                    else
                     {
-                        // With notify false and no files, fileName stays null and still reaches
-                        // sendLog.
-                        MessageBox.Show("There are no log files to send.", "System Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        // With no files nothing is sent; only notify says so.
+                        if (notify)
+                            MessageBox.Show("There are no log files to send.", "System Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return;
                     }
                 }

@@ -26,9 +26,8 @@ namespace NorviDex.Source.Common
         {
             if (node != null)
             {
-                // Takes the text of the first child, so a node with no children throws here
-                // instead of returning an empty string.
-                return node.FirstChild.InnerText;
+                // Takes the text of the first child; a node with no children gives an empty string.
+                return node.FirstChild == null ? "" : node.FirstChild.InnerText;
             }
             return "";
         }
