@@ -54,12 +54,15 @@ namespace NorviDex.Tests
             string workspace = Path.Combine(home, "Milania", "QBPlugIn");
             Directory.CreateDirectory(workspace);
             string db = Path.Combine(workspace, "Plog.db3");
-            Execute(db, "CREATE TABLE setting (companypath TEXT PRIMARY KEY, companystatus TEXT, milaniacompany TEXT, email TEXT, errorcode INTEGER, timecount TEXT, intervaltime TEXT, mseconds INTEGER, password TEXT, qbcompany TEXT, preseesionorgnum TEXT, presessionid TEXT, presessionorgnumver TEXT, currentlogfile TEXT, presessionorgname TEXT, presessionbatchsize TEXT, presessionbatchsizever TEXT, presessionallowed TEXT, presessionallowedver TEXT);"
+            Execute(db, "CREATE TABLE setting (companypath TEXT PRIMARY KEY, companystatus TEXT, milaniacompany TEXT, email TEXT, errorcode INTEGER, timecount TEXT, intervaltime TEXT, mseconds INTEGER, password TEXT, qbcompany TEXT, preseesionorgnum TEXT, presessionid TEXT, presessionorgnumver TEXT, currentlogfile TEXT, presessionorgname TEXT, presessionbatchsize TEXT, presessionbatchsizever TEXT, presessionallowed TEXT);"
                 + "CREATE TABLE errorrecovery (qbfile TEXT NOT NULL, response TEXT NOT NULL, PRIMARY KEY(qbfile));"
                 + "CREATE TABLE synctime (objtype TEXT, company TEXT, lastsynctime TEXT, currentstarttime TEXT, issynced TEXT, isdaylightsaving TEXT, PRIMARY KEY (objtype, company));"
                 + "INSERT INTO setting (companypath, milaniacompany, email, errorcode, mseconds, intervaltime) VALUES ('c:\\old.qbw', 'Old Co', 'old@example.com', 0, 0, 'never');");
 
             string output;
+            // The copy fails once while the old table lacks a column; once it has it, the next start upgrades.
+            Run("NorviDex.exe", out output, new Dictionary<string, string> { { "XDG_CONFIG_HOME", home } }, "profile", "list");
+            Execute(db, "ALTER TABLE setting ADD COLUMN presessionallowedver TEXT;");
             Assert.Equal(0, Run("NorviDex.exe", out output, new Dictionary<string, string> { { "XDG_CONFIG_HOME", home } }, "profile", "list"));
             Assert.Contains("c:\\old.qbw\t\tOld Co\told@example.com\tnever\t0", output);
             using (var connection = new SQLiteConnection("Data Source=" + db))
