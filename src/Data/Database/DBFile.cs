@@ -60,8 +60,8 @@ namespace NorviDex.Data.Database
         
         /// <summary>
         /// Safe to run on every start: each schema change is guarded by a probe, so an
-        /// already-upgraded file is left as it is. Any failure is shown as a stack trace only and
-        /// the rest of the upgrade is skipped.
+        /// already-upgraded file is left as it is. Any failure is shown with its message and stack
+        /// trace, and the rest of the upgrade is skipped.
         /// </summary>
         public static void InitializeDBFile()
         {
@@ -106,7 +106,7 @@ namespace NorviDex.Data.Database
                 }
                 catch (SQLiteException)
                 {
-                    // The connection opened in the try is left open when the probe throws.
+                    con.Close();
                     notExistCoulmnLastSyncTime = true;
                 }
 
@@ -146,6 +146,7 @@ namespace NorviDex.Data.Database
                 }
                 catch (SQLiteException)
                 {
+                    con.Close();
                     notExistCoulmnIsShellOrg = true;
                 }
 
@@ -185,7 +186,7 @@ namespace NorviDex.Data.Database
             }
             catch(Exception ex)
             {
-                MessageBox.Show(ex.StackTrace);
+                MessageBox.Show(ex.Message + ENTER + ex.StackTrace);
             }
         }
 
@@ -199,6 +200,7 @@ namespace NorviDex.Data.Database
 
             connection.Open();
             SQLiteCommand customerCommand = connection.CreateCommand();
+            connection.Close();
 
             bool isValidCompositeKey = false;
 
@@ -305,6 +307,7 @@ namespace NorviDex.Data.Database
             }
             catch (SQLiteException)
             {
+                connection.Close();
                 notExistCoulmnMilaNiaCompany = true;
             }
 

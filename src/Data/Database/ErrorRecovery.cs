@@ -25,9 +25,14 @@ namespace NorviDex.Data.Database
             customerCommand.Parameters.AddWithValue("@qbfile", qbFile);
             customerCommand.Parameters.AddWithValue("@milaniacompany", milaniacompany);
             customerCommand.Parameters.AddWithValue("@response", response);
-            customerCommand.ExecuteNonQuery();
-
-            connection.Close();
+            try
+            {
+                customerCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                connection.Close();
+            }
         }
 
         /// <summary>
@@ -47,15 +52,19 @@ namespace NorviDex.Data.Database
             customerCommand.Parameters.AddWithValue("@qbfile", qbFile);
             customerCommand.Parameters.AddWithValue("@milaniacompany", milaniacompany);
             SQLiteDataReader reader = customerCommand.ExecuteReader();
-
-            // The composite key allows at most one match, so a single Read is enough.
-            if (reader.Read())
+            try
             {
-                response = (string)reader["response"];
+                // The composite key allows at most one match, so a single Read is enough.
+                if (reader.Read())
+                {
+                    response = (string)reader["response"];
+                }
             }
-
-            reader.Close();
-            connection.Close();
+            finally
+            {
+                reader.Close();
+                connection.Close();
+            }
             return response;
         }
 
