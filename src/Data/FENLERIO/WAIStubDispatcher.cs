@@ -8,7 +8,8 @@ namespace NorviDex.Data.FENLERIO
     /// <summary>
     /// Wraps the SOAP dispatcher for one company file. Each public call catches every exception,
     /// retries only on WebException up to RetryTimes total attempts, and saves a timeout error code
-    /// to that company's settings when the attempts run out.
+    /// to that company's settings when the attempts run out. Any other exception in a call that
+    /// returns a string (GetErrorPage to UpdateExportResult) saves UnKnowException there instead.
     /// </summary>
     public class WAIStubDispatcher
     {
@@ -417,6 +418,7 @@ namespace NorviDex.Data.FENLERIO
             }
             catch (Exception)
             {
+                SetErrorCode(Common.ErrorCodes.UnKnowException);
             }
             counter = 0;
             return result.content;
@@ -451,6 +453,7 @@ namespace NorviDex.Data.FENLERIO
             }
             catch (Exception)
             {
+                SetErrorCode(Common.ErrorCodes.UnKnowException);
             }
             counter = 0;
             return result.content;
@@ -488,6 +491,7 @@ namespace NorviDex.Data.FENLERIO
             }
             catch (Exception)
             {
+                SetErrorCode(Common.ErrorCodes.UnKnowException);
             }
             counter = 0;
             return result.content;
@@ -520,6 +524,7 @@ namespace NorviDex.Data.FENLERIO
             }
             catch (Exception)
             {
+                SetErrorCode(Common.ErrorCodes.UnKnowException);
             }
             counter = 0;
             return result.content;
@@ -553,6 +558,7 @@ namespace NorviDex.Data.FENLERIO
             }
             catch (Exception)
             {
+                SetErrorCode(Common.ErrorCodes.UnKnowException);
             }
             counter = 0;
             return result.content;
