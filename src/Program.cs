@@ -130,7 +130,10 @@ namespace NorviDex
             setter.Password = password;
             setter.MilaniaCompany = chosen.Name;
             setter.QBCompany = DAOPersistent.GetQBCompanyName(companyFile);
-            setter.SaveSetting();
+            if (!setter.SaveSetting())
+            {
+                return Fail("Profile not saved: " + companyFile);
+            }
             Console.WriteLine("Saved profile: " + companyFile + "\t" + setter.QBCompany + "\t" + chosen.Name);
             return 0;
         }

@@ -11,8 +11,7 @@ namespace NorviDex.Data.Database
 
     /// <summary>
     /// Owns creation and in-place upgrade of the local SQLite settings file. Each step reopens its
-    /// own connection, so a failure midway leaves earlier steps applied; only each table rebuild in
-    /// changesForCohort1 is one transaction.
+    /// own connection, so a failure midway leaves earlier steps applied.
     /// </summary>
     public class DBFile
     {
@@ -246,44 +245,56 @@ namespace NorviDex.Data.Database
             {
                 connection = new SQLiteConnection(SystemProperties.DataSource);
                 connection.Open();
-                // The four steps run in one transaction: if one fails, Close rolls back the others,
-                // so setting stays as it was and no setting_copy is left for the next run.
-                SQLiteTransaction transaction = connection.BeginTransaction();
-                try
-                {
-                    DbCommand command = (DbCommand)connection.CreateCommand();
-                    // The column list must match the INSERT below and the current setting columns. A
-                    // row whose (companypath, milaniacompany) pair repeats makes the INSERT fail.
-                    string query = "CREATE TABLE setting_copy (companypath TEXT,companystatus TEXT,milaniacompany TEXT,email TEXT,errorcode INTEGER,timecount TEXT,intervaltime TEXT,mseconds INTEGER,password TEXT,qbcompany TEXT,preseesionorgnum TEXT,presessionid TEXT,presessionorgnumver TEXT,currentlogfile TEXT,presessionorgname TEXT,presessionbatchsize TEXT,presessionbatchsizever TEXT,presessionallowed TEXT,presessionallowedver TEXT,lastsynctime TEXT, isshellorg text,CONSTRAINT SETTING_PK PRIMARY KEY (companypath, milaniacompany));";
 
-                    command.CommandText = query;
-                    command.ExecuteNonQuery();
+                DbCommand command = (DbCommand)connection.CreateCommand();
+                // The column list must match the INSERT below and the current setting columns. A
+                // row whose (companypath, milaniacompany) pair repeats makes the INSERT fail; a
+                // setting_copy left by such a failure is dropped first on the next run.
+                string query = "DROP TABLE IF EXISTS setting_copy; CREATE TABLE setting_copy (companypath TEXT,companystatus TEXT,milaniacompany TEXT,email TEXT,errorcode INTEGER,timecount TEXT,intervaltime TEXT,mseconds INTEGER,password TEXT,qbcompany TEXT,preseesionorgnum TEXT,presessionid TEXT,presessionorgnumver TEXT,currentlogfile TEXT,presessionorgname TEXT,presessionbatchsize TEXT,presessionbatchsizever TEXT,presessionallowed TEXT,presessionallowedver TEXT,lastsynctime TEXT, isshellorg text,CONSTRAINT SETTING_PK PRIMARY KEY (companypath, milaniacompany));";
 
-                    command = (DbCommand)connection.CreateCommand();
-                    query = "INSERT INTO setting_copy (companypath, companystatus,milaniacompany, email, errorcode, timecount, intervaltime, mseconds, password,qbcompany, preseesionorgnum, presessionid, presessionorgnumver, currentlogfile,presessionorgname, presessionbatchsize, presessionbatchsizever, presessionallowed,presessionallowedver, lastsynctime, isshellorg) SELECT companypath, companystatus, milaniacompany, email, errorcode, timecount, intervaltime,mseconds, password, qbcompany, preseesionorgnum, presessionid, presessionorgnumver, currentlogfile,presessionorgname, presessionbatchsize, presessionbatchsizever, presessionallowed,presessionallowedver, lastsynctime, isshellorg FROM setting; ";
+                command.CommandText = query;
+                command.ExecuteNonQuery();
 
-                    command.CommandText = query;
-                    command.ExecuteNonQuery();
+                connection.Close();
 
-                    command = (DbCommand)connection.CreateCommand();
-                    // Dropped only after the copy succeeded.
-                    query = "DROP TABLE setting; ";
+                connection = new SQLiteConnection(SystemProperties.DataSource);
+                connection.Open();
 
-                    command.CommandText = query;
-                    command.ExecuteNonQuery();
+                command = (DbCommand)connection.CreateCommand();
+                query = "INSERT INTO setting_copy (companypath, companystatus,milaniacompany, email, errorcode, timecount, intervaltime, mseconds, password,qbcompany, preseesionorgnum, presessionid, presessionorgnumver, currentlogfile,presessionorgname, presessionbatchsize, presessionbatchsizever, presessionallowed,presessionallowedver, lastsynctime, isshellorg) SELECT companypath, companystatus, milaniacompany, email, errorcode, timecount, intervaltime,mseconds, password, qbcompany, preseesionorgnum, presessionid, presessionorgnumver, currentlogfile,presessionorgname, presessionbatchsize, presessionbatchsizever, presessionallowed,presessionallowedver, lastsynctime, isshellorg FROM setting; ";
 
-                    command = (DbCommand)connection.CreateCommand();
-                    query = "ALTER TABLE setting_copy RENAME TO setting; ";
+                command.CommandText = query;
+                command.ExecuteNonQuery();
 
-                    command.CommandText = query;
-                    command.ExecuteNonQuery();
+                connection.Close();
 
-                    transaction.Commit();
-                }
-                finally
-                {
-                    connection.Close();
-                }
+
+                connection = new SQLiteConnection(SystemProperties.DataSource);
+                connection.Open();
+
+                command = (DbCommand)connection.CreateCommand();
+                // Dropped only after the copy succeeded; if the copy throws, both setting and
+                // setting_copy remain and the next run builds setting_copy anew.
+                query = "DROP TABLE setting; ";
+
+                command.CommandText = query;
+                command.ExecuteNonQuery();
+
+                connection.Close();
+
+                connection = new SQLiteConnection(SystemProperties.DataSource);
+                connection.Open();
+
+                command = (DbCommand)connection.CreateCommand();
+                query = "ALTER TABLE setting_copy RENAME TO setting; ";
+
+                command.CommandText = query;
+                command.ExecuteNonQuery();
+
+                connection.Close();
+
+
+
             }
 
 
@@ -315,37 +326,42 @@ namespace NorviDex.Data.Database
             {
                 connection = new SQLiteConnection(SystemProperties.DataSource);
                 connection.Open();
-                // One transaction, as for setting above, so no errorrecovery_copy is left behind.
-                SQLiteTransaction transaction = connection.BeginTransaction();
-                try
-                {
-                    DbCommand command = (DbCommand)connection.CreateCommand();
-                    // Existing saved responses are not copied; the old table's rows are discarded by
-                    // the DROP below. The new key lets one company file hold one response per
-                    // milaniacompany.
-                    string query = "CREATE TABLE errorrecovery_copy (qbfile TEXT, milaniacompany TEXT, response TEXT, CONSTRAINT ERRORRECOVERY_PK PRIMARY KEY(qbfile, milaniacompany) ); ";
 
-                    command.CommandText = query;
-                    command.ExecuteNonQuery();
+                DbCommand command = (DbCommand)connection.CreateCommand();
+                // Existing saved responses are not copied; the old table's rows are discarded by
+                // the DROP below. The new key lets one company file hold one response per
+                // milaniacompany.
+                string query = "DROP TABLE IF EXISTS errorrecovery_copy; CREATE TABLE errorrecovery_copy (qbfile TEXT, milaniacompany TEXT, response TEXT, CONSTRAINT ERRORRECOVERY_PK PRIMARY KEY(qbfile, milaniacompany) ); ";
 
-                    command = (DbCommand)connection.CreateCommand();
-                    query = "DROP TABLE errorrecovery; ";
+                command.CommandText = query;
+                command.ExecuteNonQuery();
 
-                    command.CommandText = query;
-                    command.ExecuteNonQuery();
+                connection.Close();
 
-                    command = (DbCommand)connection.CreateCommand();
-                    query = "ALTER TABLE errorrecovery_copy RENAME TO errorrecovery; ";
+                connection = new SQLiteConnection(SystemProperties.DataSource);
+                connection.Open();
 
-                    command.CommandText = query;
-                    command.ExecuteNonQuery();
+                command = (DbCommand)connection.CreateCommand();
+                query = "DROP TABLE errorrecovery; ";
 
-                    transaction.Commit();
-                }
-                finally
-                {
-                    connection.Close();
-                }
+                command.CommandText = query;
+                command.ExecuteNonQuery();
+
+                connection.Close();
+
+                connection = new SQLiteConnection(SystemProperties.DataSource);
+                connection.Open();
+
+                command = (DbCommand)connection.CreateCommand();
+                query = "ALTER TABLE errorrecovery_copy RENAME TO errorrecovery; ";
+
+                command.CommandText = query;
+                command.ExecuteNonQuery();
+
+                connection.Close();
+
+
+
             }
         }
     }
