@@ -1,4 +1,6 @@
 using System;
+using System.Data.SQLite;
+using System.Globalization;
 using System.IO;
 using Microsoft.Win32;
 using NorviDex.Business.Config;
@@ -61,6 +63,18 @@ namespace NorviDex.Tests
                 edition.SetValue(ConstStrings.Path, program);
             }
             QBChecker.run(false);
+            Assert.Empty(TakeDialogTitles());
+            // A comma-decimal culture reads the version key the same way.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                QBChecker.run(false);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             Assert.Empty(TakeDialogTitles());
             Registry.LocalMachine.CreateSubKey(ConstStrings.QBsKey + "\\19.0\\" + ConstStrings.Atomlimited).Close();
             Assert.False(RegisterAndChecker.CheckTheQuickBooks());
@@ -142,6 +156,29 @@ namespace NorviDex.Tests
             Assert.True(LastSyncTime.Delete(file));
             Assert.Equal(LastSyncTime.GetDefaultTime(), new LastSyncTime(file).ItemLastSyncTime);
             Assert.False(LastSyncTime.Delete(file));
+
+            // Stored daylight flags other than today's stay when IsSyncedBefore is read.
+            using (var connection = new SQLiteConnection(SystemProperties.DataSource))
+            {
+                connection.Open();
+                foreach (string type in new[] { "Account", "Class", "Vendor" })
+                {
+                    var insert = new SQLiteCommand("INSERT INTO synctime VALUES (@type, @company, '2024-06-01T10:00:00-08:00', '', 'True', @daylight)", connection);
+                    insert.Parameters.AddWithValue("@type", type);
+                    insert.Parameters.AddWithValue("@company", file.ToLower());
+                    insert.Parameters.AddWithValue("@daylight", (!DateTime.Now.IsDaylightSavingTime()).ToString());
+                    insert.ExecuteNonQuery();
+                }
+                LastSyncTime stored = new LastSyncTime(file);
+                string vendorTime = stored.VendorLastSyncTime;
+                Assert.True(stored.IsSyncedBefore);
+                Assert.Equal(vendorTime, stored.VendorLastSyncTime);
+                // A row that cannot be read fails the load instead of leaving a half-loaded object.
+                var update = new SQLiteCommand("UPDATE synctime SET lastsynctime = NULL WHERE objtype = 'Account' AND company = @company", connection);
+                update.Parameters.AddWithValue("@company", file.ToLower());
+                update.ExecuteNonQuery();
+                Assert.ThrowsAny<Exception>(() => new LastSyncTime(file));
+            }
         }
     }
 }

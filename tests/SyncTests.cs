@@ -178,6 +178,11 @@ namespace NorviDex.Tests
             File.WriteAllText(Path.Combine(queue, "01-vendor-add.xml"), "<VendorAddRq referentialID=\"TMP-V1\"><VendorAdd><Name>Bay Utilities</Name></VendorAdd></VendorAddRq>");
             File.Delete(Path.Combine(queue, "04-bill-payment-add.xml"));
             File.WriteAllText(Path.Combine(queue, "06-bill-delete.xml"), "<TxnDelRq><TxnDelType>Bill</TxnDelType><TxnID>99999-1</TxnID></TxnDelRq>");
+            // Two adds with one temporary id: the second fails alone, the records after it still run.
+            foreach (string name in new[] { "05b", "05c" })
+            {
+                File.WriteAllText(Path.Combine(queue, name + "-journal-entry-add.xml"), "<JournalEntryAddRq referentialID=\"TMP-J1\"><JournalEntryAdd><RefNumber>JE-8</RefNumber></JournalEntryAdd></JournalEntryAddRq>");
+            }
             string file = NewProfile(login);
             string output;
             Assert.Equal(1, Run(out output, "sync", file, Company));
@@ -186,6 +191,7 @@ namespace NorviDex.Tests
             Assert.NotEqual("0", Status(results, "03-bill-add"));
             Assert.Equal("0", Status(results, "02-vendor-mod"));
             Assert.Equal("0", Status(results, "05-journal-entry-add"));
+            Assert.Equal("0", Status(results, "05b-journal-entry-add"));
             Assert.NotEqual("0", Status(results, "06-bill-delete"));
             Assert.DoesNotContain(XElement.Load(file).Elements("BillRet"), b => (string)b.Element("RefNumber") == "CP-100");
             Assert.Contains("Sync Type: vendor, To FENLERIO: 2/2, To QB: 1/2, Errors: 1", output);

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using NorviDex.Resources;
@@ -152,10 +153,10 @@ namespace NorviDex.Business.Config
                  {
                      StreamReader streamReader = new StreamReader(QVT);
                      string[] firstLine = streamReader.ReadLine().Split(Splitter);
-                     // Single.Parse uses the current culture, so a comma-decimal locale reads
-                     // "15.5" differently; the split on commas also rules out decimal commas.
-                     startVersion = Single.Parse(firstLine[0]);
-                     endVersion = Single.Parse(firstLine[1]);
+                     // Versions are read with a decimal point whatever the culture; the split on
+                     // commas also rules out decimal commas.
+                     startVersion = Single.Parse(firstLine[0], CultureInfo.InvariantCulture);
+                     endVersion = Single.Parse(firstLine[1], CultureInfo.InvariantCulture);
                      string[] unavaibleEditions = streamReader.ReadLine().Split(Splitter);
                      unAvailableEdition = new string[unavaibleEditions.Length];
                      // Edition names are compared exactly, so spaces after the commas in the file
@@ -219,7 +220,7 @@ namespace NorviDex.Business.Config
 
                 foreach (string t in subVersions)
                 {
-                    float ver = Single.Parse(t);
+                    float ver = Single.Parse(t, CultureInfo.InvariantCulture);
                     if (startVersion <= ver && ver < endVersion)
                     {
                         result = true;
@@ -232,7 +233,7 @@ namespace NorviDex.Business.Config
                 string[] subVersions6432 = qbsKey6432.GetSubKeyNames();
                 foreach (string t in subVersions6432)
                 {
-                    float ver = Single.Parse(t);
+                    float ver = Single.Parse(t, CultureInfo.InvariantCulture);
                     if (startVersion <= ver && ver < endVersion)
                     {
                         result = true;

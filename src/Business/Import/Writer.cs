@@ -733,6 +733,15 @@ namespace NorviDex.Business.Import
                         SyncUtil.getSyncCounts().incrementCount(
                                   exReq.Type.getSyncTypeByEnumOrgType(), SyncDirectionEnum.download, SyncCountStatusEnum.failed);
                     }
+                    catch (Exception e)
+                    {
+                        // Any other failure ends only this record: it is logged and counted as
+                        // failed, and the remaining records are still processed.
+                        SyncUtil.addThreadActionLogEntry("  1 QB Update failed due to:");
+                        SyncUtil.addThreadActionLogEntry("    " + e.Message);
+                        SyncUtil.getSyncCounts().incrementCount(
+                                  exReq.Type.getSyncTypeByEnumOrgType(), SyncDirectionEnum.download, SyncCountStatusEnum.failed);
+                    }
                 }
             }
             catch (Exception)
@@ -1135,8 +1144,8 @@ namespace NorviDex.Business.Import
                 else
                 {
                     SyncUtil.addThreadActionLogEntry("  1 payment transaction deletion failed: cannot find quickbooks payment transaction with TxnId=" + txnId);
-                    // A missing payment aborts the record with a plain Exception. That Exception
-                    // is not a QBExceptions, so it escapes to the outer catch and stops the batch.
+                    // A missing payment aborts the record with a plain Exception, which the
+                    // per-record handler logs and counts as failed.
                     throw new Exception("Failed to get TxnId for processing payment export.");
                 }
 

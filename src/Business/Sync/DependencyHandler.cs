@@ -166,7 +166,7 @@ namespace NorviDex.Business.Sync
         /// <summary>
         /// Appends a missing account after the last existing account record, or creates the account
         /// response block when the result has none; accounts already present return null and are
-        /// not reordered.
+        /// not reordered, and an account QuickBooks does not return adds nothing and returns null.
         /// </summary>
         private XmlNode InsertAccountRef(string listID, ref XmlNodeList accountRetList, ref XmlDocument document)
         {
@@ -174,6 +174,10 @@ namespace NorviDex.Business.Sync
             if (GetRetNodeIndex(listID, accountRetList) < 0)
             {
                 XmlNode ret = QueryQBObjectWithId(listID, "AccountRet");
+                if (ret == null)
+                {
+                    return AddedNode;
+                }
                 if (accountRetList.Count == 0)
                 {
                     XmlNodeList qrs = document.GetElementsByTagName(ConstStrings.AccountQueryRs);

@@ -431,7 +431,7 @@ namespace NorviDex.Business.Sync
                 // Acknowledgement poll: Locked or Considered means the service has accepted the
                 // request. With 6 polls and 10000 ms, the run gives up after about 50 s, because
                 // it throws on the sixth miss before sleeping. A response without a results key
-                // counts as an attempt but is retried at once, with no sleep.
+                // counts as a miss the same way.
                 int attempt = 0;
                 int maxAttempt = _ackPollCount;
                 int intervalMs = _intervalMs;
@@ -465,6 +465,12 @@ namespace NorviDex.Business.Sync
                     else
                     {
                         attempt ++;
+                        if (attempt == _ackPollCount)
+                        {
+                            SyncUtil.addThreadActionLogEntry("ERROR: No acknowledgement from " + _expenseType);
+                            throw new Exception("We could not initiate the " + _expenseType + " sync. Please wait a few minutes and try again (Error code: 03)");
+                        }
+                        Thread.Sleep(intervalMs);
                     }
                 }
                 SyncPhase = Sync.SyncPhase.DivvySyncInitEnd;
@@ -513,6 +519,13 @@ namespace NorviDex.Business.Sync
                     else
                     {
                         attempt ++;
+                        if (attempt == _syncPollCount)
+                        {
+                            QBDServiceManager.resetDivvySyncStatus(soapSessionId.id);
+                            SyncUtil.addThreadActionLogEntry("ERROR: " + _expenseType + " Sync request timed out.");
+                            throw new Exception("The sync request timed out. Please wait a few minutes and try again (Error code: 04)");
+                        }
+                        Thread.Sleep(intervalMs);
                     }                    
                 }
                 SyncPhase = Sync.SyncPhase.DivvySyncEnd;

@@ -48,9 +48,8 @@ namespace NorviDex.Business.Sync
         private string vendorSyncTime;
 
         /// <summary>
-        /// Any failure while loading is swallowed. Values assigned before the failure stay, so a
-        /// partly loaded object can result. The synced flags are set first so they always hold
-        /// "False" text even if loading fails early.
+        /// Any failure while loading is thrown on, so no partly loaded object is used or written
+        /// back. The synced flags are set first.
         /// </summary>
         public LastSyncTime(string qbFilePath)
         {
@@ -68,13 +67,13 @@ namespace NorviDex.Business.Sync
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
         /// <summary>
         /// Side effect: resets the daylight flags of account, class, vendor and customer to the
-        /// current DST state. Item and invoice flags are left as they are. Called from
-        /// IsSyncedBefore as well, so reading that property also resets these flags.
+        /// current DST state. Item and invoice flags are left as they are.
         /// </summary>
         public string GetInitialTime()
         {
@@ -166,8 +165,8 @@ namespace NorviDex.Business.Sync
             row = this.syncTimeTable.Rows.Find(keyValues);
             if (row != null)
             {
-                // The direct string cast assumes the column is never DBNull. A DBNull would throw,
-                // and the constructor would swallow it, stopping the remaining types from loading.
+                // The direct string cast assumes the column is never DBNull. A DBNull throws, and
+                // the constructor throws it on.
                 if (((string)row[ConstStrings.LastSyncTime]) != string.Empty)
                 {
                     this.accountSyncTime = (string)row[ConstStrings.LastSyncTime];
@@ -479,7 +478,7 @@ namespace NorviDex.Business.Sync
         {
             get
             {
-                string initialTime = this.GetInitialTime();
+                string initialTime = GetDefaultTime();
                 return ((this.accountSyncTime != initialTime) && ((this.classSyncTime != initialTime) && (this.vendorSyncTime != initialTime)));
             }
         }
