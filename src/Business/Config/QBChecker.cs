@@ -74,7 +74,7 @@ namespace NorviDex.Business.Config
 
         /// <summary>
         /// The 64-bit view is searched only when nothing was found under the native key. The
-        /// subResut array plus the break amount to "any version has a usable edition".
+        /// subResut array plus the break amount to "any version in range has a usable edition".
         /// </summary>
         private static bool IsAvailableEditions()
         {
@@ -85,6 +85,8 @@ namespace NorviDex.Business.Config
                 bool[] subResut = new bool[subKeyQbVersionArray.Length];
                 for (int i = 0; i < subKeyQbVersionArray.Length; i++)
                 {
+                    float ver = Single.Parse(subKeyQbVersionArray[i], CultureInfo.InvariantCulture);
+                    if (ver < startVersion || ver >= endVersion) continue;
                     // OpenSubKey returns null if the subkey disappears between enumeration and
                     // open, which would throw here.
                     string[] editons = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Resources.ConstStrings.QBsKey + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]).GetSubKeyNames();
@@ -99,14 +101,15 @@ namespace NorviDex.Business.Config
                     result |= t;
                 }
             }
-            // Version and edition checks run independently, so an install can pass with a version
-            // in range under one subkey and a usable edition under another.
+            // Only versions in range count, so the usable edition must be under a supported version.
             if (!result && qbsKey6432 != null)
             {
                 string[] subKeyQbVersionArray = qbsKey6432.GetSubKeyNames();
                 bool[] subResut = new bool[subKeyQbVersionArray.Length];
                 for (int i = 0; i < subKeyQbVersionArray.Length; i++)
                 {
+                    float ver = Single.Parse(subKeyQbVersionArray[i], CultureInfo.InvariantCulture);
+                    if (ver < startVersion || ver >= endVersion) continue;
                     string[] editons = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Resources.ConstStrings.QBsKey6432 + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]).GetSubKeyNames();
                     subResut[i] = CheckEditions(editons, Resources.ConstStrings.QBsKey6432 + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]);
                     if (subResut[i])

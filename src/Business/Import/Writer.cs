@@ -880,18 +880,17 @@ namespace NorviDex.Business.Import
                     string key = dictionaryEntry.Key;
                     string value = !string.IsNullOrEmpty(dictionaryEntry.Value) ? dictionaryEntry.Value : "0";
 
-                    int totalQty;
+                    double totalQty;
 
                     string currentTotal;
                     if (itemReceiptTotalQtyMap.TryGetValue(key, out currentTotal))
                     {
-                        // A non-integer quantity throws here. The catch then leaves the sum partly
-                        // updated.
-                        totalQty = int.Parse(currentTotal) + int.Parse(value);
+                        // Fractional quantities add up as they are.
+                        totalQty = Convert.ToDouble(currentTotal) + Convert.ToDouble(value);
                     }
                     else
                     {
-                        totalQty = int.Parse(value);
+                        totalQty = Convert.ToDouble(value);
                     }
 
                     itemReceiptTotalQtyMap[key] = totalQty.ToString();

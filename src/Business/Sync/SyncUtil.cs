@@ -205,15 +205,21 @@ namespace NorviDex.Business.Sync
 
         /// <summary>
         /// Any character above 127 becomes a decimal numeric reference: "é" (233) becomes
-        /// "&amp;#233;". Surrogate pairs are encoded one half at a time.
+        /// "&amp;#233;". A surrogate pair becomes one reference to its code point.
         /// </summary>
         public static string XmlEncode(string text)
         {
             char[] chars = text.ToCharArray();
             StringBuilder result = new StringBuilder();
+            char high = '\0';
             foreach (char c in chars)
             {
-                int idx = Convert.ToInt32(c);
+                if (char.IsHighSurrogate(c))
+                {
+                    high = c;
+                    continue;
+                }
+                int idx = char.IsLowSurrogate(c) ? char.ConvertToUtf32(high, c) : Convert.ToInt32(c);
                 if (idx > 127)
                 {
                     result.AppendFormat("&#{0};", idx);
