@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using NorviDex.Resources;
@@ -73,7 +74,7 @@ namespace NorviDex.Business.Config
 
         /// <summary>
         /// The 64-bit view is searched only when nothing was found under the native key. The
-        /// subResut array plus the break amount to "any version has a usable edition".
+        /// subResut array plus the break amount to "any version in range has a usable edition".
         /// </summary>
         private static bool IsAvailableEditions()
         {
@@ -84,6 +85,8 @@ namespace NorviDex.Business.Config
                 bool[] subResut = new bool[subKeyQbVersionArray.Length];
                 for (int i = 0; i < subKeyQbVersionArray.Length; i++)
                 {
+                    float ver = Single.Parse(subKeyQbVersionArray[i], CultureInfo.InvariantCulture);
+                    if (ver < startVersion || ver >= endVersion) continue;
                     // OpenSubKey returns null if the subkey disappears between enumeration and
                     // open, which would throw here.
                     string[] editons = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Resources.ConstStrings.QBsKey + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]).GetSubKeyNames();
@@ -98,14 +101,15 @@ namespace NorviDex.Business.Config
                     result |= t;
                 }
             }
-            // Version and edition checks run independently, so an install can pass with a version
-            // in range under one subkey and a usable edition under another.
+            // Only versions in range count, so the usable edition must be under a supported version.
             if (!result && qbsKey6432 != null)
             {
                 string[] subKeyQbVersionArray = qbsKey6432.GetSubKeyNames();
                 bool[] subResut = new bool[subKeyQbVersionArray.Length];
                 for (int i = 0; i < subKeyQbVersionArray.Length; i++)
                 {
+                    float ver = Single.Parse(subKeyQbVersionArray[i], CultureInfo.InvariantCulture);
+                    if (ver < startVersion || ver >= endVersion) continue;
                     string[] editons = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Resources.ConstStrings.QBsKey6432 + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]).GetSubKeyNames();
                     subResut[i] = CheckEditions(editons, Resources.ConstStrings.QBsKey6432 + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]);
                     if (subResut[i])
@@ -152,10 +156,10 @@ namespace NorviDex.Business.Config
                  {
                      StreamReader streamReader = new StreamReader(QVT);
                      string[] firstLine = streamReader.ReadLine().Split(Splitter);
-                     // Single.Parse uses the current culture, so a comma-decimal locale reads
-                     // "15.5" differently; the split on commas also rules out decimal commas.
-                     startVersion = Single.Parse(firstLine[0]);
-                     endVersion = Single.Parse(firstLine[1]);
+                     // Versions are read with a decimal point whatever the culture; the split on
+                     // commas also rules out decimal commas.
+                     startVersion = Single.Parse(firstLine[0], CultureInfo.InvariantCulture);
+                     endVersion = Single.Parse(firstLine[1], CultureInfo.InvariantCulture);
                      string[] unavaibleEditions = streamReader.ReadLine().Split(Splitter);
                      unAvailableEdition = new string[unavaibleEditions.Length];
                      // Edition names are compared exactly, so spaces after the commas in the file
@@ -219,7 +223,7 @@ namespace NorviDex.Business.Config
 
                 foreach (string t in subVersions)
                 {
-                    float ver = Single.Parse(t);
+                    float ver = Single.Parse(t, CultureInfo.InvariantCulture);
                     if (startVersion <= ver && ver < endVersion)
                     {
                         result = true;
@@ -232,7 +236,7 @@ namespace NorviDex.Business.Config
                 string[] subVersions6432 = qbsKey6432.GetSubKeyNames();
                 foreach (string t in subVersions6432)
                 {
-                    float ver = Single.Parse(t);
+                    float ver = Single.Parse(t, CultureInfo.InvariantCulture);
                     if (startVersion <= ver && ver < endVersion)
                     {
                         result = true;
