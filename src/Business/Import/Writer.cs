@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Xml;
 
@@ -886,14 +887,14 @@ namespace NorviDex.Business.Import
                     if (itemReceiptTotalQtyMap.TryGetValue(key, out currentTotal))
                     {
                         // Fractional quantities add up as they are.
-                        totalQty = Convert.ToDouble(currentTotal) + Convert.ToDouble(value);
+                        totalQty = Convert.ToDouble(currentTotal, CultureInfo.InvariantCulture) + Convert.ToDouble(value, CultureInfo.InvariantCulture);
                     }
                     else
                     {
-                        totalQty = Convert.ToDouble(value);
+                        totalQty = Convert.ToDouble(value, CultureInfo.InvariantCulture);
                     }
 
-                    itemReceiptTotalQtyMap[key] = totalQty.ToString();
+                    itemReceiptTotalQtyMap[key] = totalQty.ToString(CultureInfo.InvariantCulture);
                 }
             }
             catch (Exception)
