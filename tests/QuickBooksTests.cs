@@ -34,6 +34,15 @@ namespace NorviDex.Tests
             Run(out output, "check");
             Assert.Contains("Plug-in installed: False", output);
             Assert.DoesNotContain(ConstStrings.GUIDThree, RegisterAndChecker.QuerySubscriptions());
+
+            // The event subscription was removed elsewhere: its delete fails, and so does the unregister.
+            Assert.Equal(0, Run(out output, "register"));
+            var processor = new Interop.QBXMLRP2.RequestProcessor2Class();
+            processor.OpenConnection("", "");
+            processor.ProcessSubscription("<QBXML><QBXMLSubscriptionMsgsRq><SubscriptionDelRq><SubscriberID>" + ConstStrings.GUIDFour
+                + "</SubscriberID><SubscriptionType>UI</SubscriptionType></SubscriptionDelRq></QBXMLSubscriptionMsgsRq></QBXML>");
+            Run(out output, "unregister");
+            Assert.Contains("Removed from QuickBooks: False", output);
         }
 
         [Fact]
@@ -127,6 +136,8 @@ namespace NorviDex.Tests
             Assert.Equal("v1", requests[0].MessageSetId);
             Assert.Contains("<TxnDelRq requestID=\"3\">", requests[2].QueryXml);
             Assert.DoesNotContain("milaniaID", requests[1].QueryXml);
+            Assert.Contains("<VendorCreditQueryRq><TxnID>VC-1</TxnID></VendorCreditQueryRq>", export.GetQBRequestNodeByID(
+                "<QBXML><QBXMLMsgsRq><VendorCreditModRq><VendorCreditMod><TxnID>VC-1</TxnID><Memo>m</Memo></VendorCreditMod></VendorCreditModRq></QBXMLMsgsRq></QBXML>").OuterXml);
         }
 
         [Fact]

@@ -57,6 +57,11 @@ namespace NorviDex.Data.QB
             }
             catch (Exception)
             {
+                // With no query appended there is nothing to return, so the original error goes on.
+                if (arrayList == null || arrayList.Count == 0)
+                {
+                    throw;
+                }
                 return arrayList[0] as XmlNode;
             }
         }
@@ -106,6 +111,7 @@ namespace NorviDex.Data.QB
                 case "BillPaymentCheck":
                 case "Check":
                 case "BillPaymentCreditCard":
+                case "VendorCredit":
                 case "JournalEntry":
                 case "Invoice":
                 case "ReceivePayment":

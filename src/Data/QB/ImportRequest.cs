@@ -119,9 +119,9 @@ namespace NorviDex.Data.QB
             if (string.Empty.Equals(queryResultXml))
                 return objectNum;
 
-            // Any failure is swallowed and the partly filled table is returned. Hashtable.Add
-            // throws if a type key is already present, so a second successful call on the same
-            // instance ends here.
+            // Any failure empties the upload list and goes on to the caller. Hashtable.Add throws
+            // if a type key is already present, so a second successful call on the same instance
+            // fails here.
             try
             {
                 queryResultXMLDoc.LoadXml(queryResultXml);
@@ -153,7 +153,11 @@ namespace NorviDex.Data.QB
                     objectNum.Add(ConstStrings.Customers, customerNum);
                 }
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                retNodeList.Clear();
+                throw;
+            }
 
             return objectNum;
         }
@@ -293,7 +297,8 @@ namespace NorviDex.Data.QB
                 else if (node.Name.Contains(CustomerRet) || (node.Name.StartsWith("Item") && node.Name.EndsWith("Ret")) || node.Name.Contains(InvoiceRet))
                 {
                     XmlNode modifiedNode = node.SelectSingleNode(ConstStrings.TimeModified);
-                    id = node.SelectSingleNode(ConstStrings.ListID).InnerText;
+                    // Invoices carry a TxnID in place of a ListID.
+                    id = (node.SelectSingleNode(ConstStrings.ListID) ?? node.SelectSingleNode(ConstStrings.TxnID)).InnerText;
                     operation = GetObjectAction(ActionType.Mod, createdNode.InnerText, modifiedNode.InnerText, ObjectType.Customer.ToString(), id);
                     if (string.Empty != operation)
                     {

@@ -139,14 +139,18 @@ namespace NorviDex.Data.QB
             catch (Exception)
             {
                 // One counter is shared by all steps and reset only on success, so failures in one
-                // step use up the retries of the next. When retries run out the failure is
-                // swallowed and connectionIsOpen stays as it was.
+                // step use up the retries of the next. When retries run out the failure goes on to
+                // the caller and connectionIsOpen stays as it was.
                 counter++;
                 if (counter < retryTimes)
                 {
                     Thread.Sleep(this.timeInterval);
                     // The retry is recursive, so the stack depth grows with retryTimes.
                     this.OpenQBConnection();
+                }
+                else
+                {
+                    throw;
                 }
             }
         }
@@ -361,8 +365,6 @@ namespace NorviDex.Data.QB
                 ticket = qbProcessor.BeginSession(companyPath, mode);
 
                 qbResponse = qbProcessor.ProcessRequest(ticket, qbXmlRequest);
-
-                this.EndQBSession(ticket);
             }
             catch (COMException tempCOMException)
             {
@@ -383,8 +385,9 @@ namespace NorviDex.Data.QB
             }
             finally
             {
-                // The connection is closed even when the request succeeds, so each call to
-                // GetCompanyName opens and closes its own connection.
+                // The session is ended and the connection closed even when the request succeeds,
+                // so each call to GetCompanyName opens and closes its own connection.
+                this.EndQBSession(ticket);
                 this.CloseQBConnection();
             }
             return qbResponse;

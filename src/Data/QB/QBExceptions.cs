@@ -27,8 +27,8 @@ namespace NorviDex.Data.QB
         public QBExceptions(string message)
             : base()
         {
-            // Only this constructor sets the message. After the other constructors Message returns
-            // null, and setDefaultErrorCode throws NullReferenceException at its first Contains.
+            // This and the two-argument constructor set the message. After the parameterless one
+            // Message returns null, and setDefaultErrorCode matches it as an empty message.
             this.message = message;
 
         }
@@ -41,7 +41,7 @@ namespace NorviDex.Data.QB
         public QBExceptions(string message, Exception innerException)
             : base()
         {
-
+            this.message = message;
         }
 
         /// <summary>
@@ -69,6 +69,7 @@ namespace NorviDex.Data.QB
         /// </summary>
         public void setDefaultErrorCode()
         {
+            string message = this.message ?? string.Empty;
             // Matches are tried in this order and the first substring match wins. A message
             // holding several known texts gets the earliest code.
             if (message.Contains(ConstStrings.MessageXMLError))

@@ -62,13 +62,10 @@ namespace NorviDex.Data.QB
                         {
                             MessageBox.Show(ConstStrings.ErrorMessageOne +
                                  ENTER + TabKey + ConstStrings.ErrorCode +
-                                 resultStatusCode + ConstStrings.Comma +
                                  resultStatusCode + ENTER + TabKey
                                 + ConstStrings.Severity + resultStatusSeverity +
-                                ConstStrings.Comma +
-                                resultStatusSeverity + ENTER + TabKey +
-                                ConstStrings.ErrorMessage + resultStatusMessage
-                                + ConstStrings.Comma + resultStatusMessage +
+                                ENTER + TabKey +
+                                ConstStrings.ErrorMessage + resultStatusMessage +
                                 ENTER);
                         }
                     }
@@ -90,7 +87,8 @@ namespace NorviDex.Data.QB
         /// </summary>
         /// <param name="strResponse">String response.</param>
         /// <param name="verbose">If set to <c>true</c> verbose.</param>
-        private static void CheckStatusForAdding(string strResponse,
+        /// <returns><c>true</c>, if both subscriptions were added.</returns>
+        private static bool CheckStatusForAdding(string strResponse,
             bool verbose)
         {
             try
@@ -114,7 +112,7 @@ namespace NorviDex.Data.QB
 
                 bool okFile = CheckStatusResponseInfo(uiFileRsnList, verbose);
                 // Both the menu-extension and the UI-event subscription responses must pass for
-                // the add to count as successful. The result is only shown, never returned.
+                // the add to count as successful. The result is shown and returned.
                 haveRet = CheckStatusResponseInfo(uiEventRsnList, verbose);
                 if (okFile && haveRet)
                 {
@@ -133,6 +131,7 @@ namespace NorviDex.Data.QB
                             + ENTER + strResponse);
                     }
                 }
+                return okFile && haveRet;
             }
             catch (Exception e)
             {
@@ -140,6 +139,7 @@ namespace NorviDex.Data.QB
                 {
                     MessageBox.Show(e.ToString());
                 }
+                return false;
             }
         }
 
@@ -361,6 +361,8 @@ namespace NorviDex.Data.QB
                 // The listener path is taken from the startup folder of the current process, so
                 // registering from another folder points the CLSID at an executable there.
                 subKey.SetValue(null, Application.StartupPath + "\\FenlerioQbListener.exe");
+                subKey.Close();
+                key.Close();
             }
             catch (Exception e)
             {
@@ -647,9 +649,11 @@ namespace NorviDex.Data.QB
                 string responseXmlAdd = dealQB.HandleSubProcessQBRequestNoSession
                                             (qbXmlRequestAdd.ToString());
                 dealQB.CloseQBConnection();
-                // The return value reflects only whether an exception was thrown; a rejected
-                // subscription still returns true.
-                CheckStatusForAdding(responseXmlAdd, verbose);
+                // A rejected subscription returns false, as an exception does.
+                if (!CheckStatusForAdding(responseXmlAdd, verbose))
+                {
+                    return false;
+                }
             }
             catch (Exception e)
             {
@@ -694,12 +698,12 @@ namespace NorviDex.Data.QB
                 string delor0 = qbSubDelRsAttributes.GetNamedItem(ConstStrings.StatusCode).Value;
                 qbSubDelRsAttributes.GetNamedItem(ConstStrings.StatusSeverity).Value.ToString();
                 qbSubDelRsAttributes.GetNamedItem(ConstStrings.StatusMessage).Value.ToString();
-                XmlAttributeCollection qbSubDelRsAttributes2 = rsNodeList2.Item(0).Attributes;
-                // This reads the same first node again, so delor always equals delor0; the second
-                // delete response is never checked.
-                string delor = qbSubDelRsAttributes.GetNamedItem(ConstStrings.StatusCode).Value;
-                qbSubDelRsAttributes.GetNamedItem(ConstStrings.StatusSeverity).Value.ToString();
-                qbSubDelRsAttributes.GetNamedItem(ConstStrings.StatusMessage).Value.ToString();
+                XmlAttributeCollection qbSubDelRsAttributes2 = rsNodeList2.Item(1).Attributes;
+                // The second delete response, of the UI event subscription; a missing one throws
+                // and the exception path returns false.
+                string delor = qbSubDelRsAttributes2.GetNamedItem(ConstStrings.StatusCode).Value;
+                qbSubDelRsAttributes2.GetNamedItem(ConstStrings.StatusSeverity).Value.ToString();
+                qbSubDelRsAttributes2.GetNamedItem(ConstStrings.StatusMessage).Value.ToString();
 
                 //Check to see how the method process the request
                 string statusCode = ConstStrings.Num00;
