@@ -56,13 +56,13 @@ namespace NorviDex.Data.QB
         /// </summary>
         public static string GetLastSyncTime(string companyPath)
         {
-            SQLiteConnection sQLiteConnection = new SQLiteConnection(SystemProperties.DataSource);
+            using SQLiteConnection sQLiteConnection = new SQLiteConnection(SystemProperties.DataSource);
             sQLiteConnection.Open();
             SQLiteCommand sQLiteCommand = sQLiteConnection.CreateCommand();
             // Both sides are lowercased, so a path differing only in case still finds its row.
             sQLiteCommand.CommandText = "SELECT * FROM setting WHERE lower(companypath) = @company";
             sQLiteCommand.Parameters.AddWithValue("@company", companyPath.ToLower());
-            SQLiteDataReader sQLiteDataReader = sQLiteCommand.ExecuteReader();
+            using SQLiteDataReader sQLiteDataReader = sQLiteCommand.ExecuteReader();
             string result = null;
             if (sQLiteDataReader.Read() && sQLiteDataReader["lastsynctime"] != DBNull.Value)
             {

@@ -155,10 +155,10 @@ namespace NorviDex.Data.QB
             try
             {
                 //The location queried in the system register table
-                RegistryKey qbKey =
+                using RegistryKey qbKey =
                     Registry.LocalMachine.OpenSubKey
                     (ConstStrings.QuickBooksKey);
-                RegistryKey qbKey32 =
+                using RegistryKey qbKey32 =
                     Registry.LocalMachine.OpenSubKey
                     (ConstStrings.QBsKey6432);
                 // Two registry locations are checked, so an install is found under either registry
@@ -217,7 +217,8 @@ namespace NorviDex.Data.QB
                         ConstStrings.Slash;
                     // OpenSubKey returns null if the subkey cannot be opened; GetSubKeyNames then
                     // throws, and CheckTheQuickBooks treats the exception as a failed check.
-                    string[] subSubKeyNames = Registry.LocalMachine.OpenSubKey(buff + sCurrentUserkeyName[i]).GetSubKeyNames();
+                    using RegistryKey versionKey = Registry.LocalMachine.OpenSubKey(buff + sCurrentUserkeyName[i]);
+                    string[] subSubKeyNames = versionKey.GetSubKeyNames();
                     foreach (string item in subSubKeyNames)
                     {
                         if (item.ToLower() == ConstStrings.Atomlimited)
