@@ -61,6 +61,7 @@ namespace NorviDex.Tests
                 Setter setter = new Setter(kept);
                 new SQLiteCommand("BEGIN EXCLUSIVE", connection).ExecuteNonQuery();
                 Assert.False(setter.SaveSetting());
+                new SQLiteCommand("ROLLBACK", connection).ExecuteNonQuery();
             }
         }
 
