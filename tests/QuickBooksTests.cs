@@ -25,8 +25,8 @@ namespace NorviDex.Tests
             string output;
             Assert.Equal(0, Run(out output, "register"));
             Assert.Contains("Registered: True", output);
-            Assert.Contains(ConstStrings.GUIDThree, output);
-            Assert.Contains(ConstStrings.GUIDFour, output);
+            Assert.Contains(ConstStrings.MenuSubscriberId, output);
+            Assert.Contains(ConstStrings.CompanyFileEventSubscriberId, output);
             Run(out output, "check");
             Assert.Contains("Plug-in installed: True", output);
             Assert.Contains("FenlerioQbListener.exe", output);
@@ -35,13 +35,13 @@ namespace NorviDex.Tests
             Assert.Contains("Removed from QuickBooks: True", output);
             Run(out output, "check");
             Assert.Contains("Plug-in installed: False", output);
-            Assert.DoesNotContain(ConstStrings.GUIDThree, RegisterAndChecker.QuerySubscriptions());
+            Assert.DoesNotContain(ConstStrings.MenuSubscriberId, RegisterAndChecker.QuerySubscriptions());
 
             // The event subscription was removed elsewhere: its delete fails, and so does the unregister.
             Assert.Equal(0, Run(out output, "register"));
             var processor = new Interop.QBXMLRP2.RequestProcessor2Class();
             processor.OpenConnection("", "");
-            processor.ProcessSubscription("<QBXML><QBXMLSubscriptionMsgsRq><SubscriptionDelRq><SubscriberID>" + ConstStrings.GUIDFour
+            processor.ProcessSubscription("<QBXML><QBXMLSubscriptionMsgsRq><SubscriptionDelRq><SubscriberID>" + ConstStrings.CompanyFileEventSubscriberId
                 + "</SubscriberID><SubscriptionType>UI</SubscriptionType></SubscriptionDelRq></QBXMLSubscriptionMsgsRq></QBXML>");
             Run(out output, "unregister");
             Assert.Contains("Removed from QuickBooks: False", output);

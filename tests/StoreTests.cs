@@ -126,7 +126,7 @@ namespace NorviDex.Tests
         [Fact]
         public void PreUninstallAsksToCloseTheRunningDashboardElseCleansUp()
         {
-            string log = Path.Combine(Workspace, "Logs", ConstStrings.Install);
+            string log = Path.Combine(Workspace, "Logs", ConstStrings.InstallLog);
             File.Delete(log);
             string fakeDashboard = Path.Combine(NewFolder(), ConstStrings.MilaniaDashBoard);
             File.Copy("/bin/sleep", fakeDashboard);
@@ -136,14 +136,14 @@ namespace NorviDex.Tests
             string output;
             using (var dashboard = System.Diagnostics.Process.Start(fakeDashboard, "60"))
             {
-                Run("PreUninstall.exe", out output, null, ConstStrings.Uninstall1);
+                Run("PreUninstall.exe", out output, null, ConstStrings.UninstallSlashSwitch);
                 dashboard.Kill();
             }
             Assert.Contains(ConstStrings.Title, TakeDialogTitles());
             Assert.Contains("Please close Dashboard and try uninstaller again.", File.ReadAllText(log));
 
             Registry.LocalMachine.CreateSubKey(ConstStrings.InstallHistoryKey).Close();
-            Run("PreUninstall.exe", out output, null, ConstStrings.Uninstall1);
+            Run("PreUninstall.exe", out output, null, ConstStrings.UninstallSlashSwitch);
             Assert.Null(Registry.LocalMachine.OpenSubKey(ConstStrings.InstallHistoryKey));
             Assert.Empty(TakeDialogTitles());
         }

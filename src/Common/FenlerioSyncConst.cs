@@ -198,7 +198,7 @@ namespace NorviDex.Common
 
     enum UserFolders
     {
-        CurentUser,
+        CurrentUser,
         LocalMachine,
         AppData        
     }

@@ -148,7 +148,7 @@ namespace NorviDex.Common
             set { intervalTimeInt = value; }
         }
 
-        private string hostName = Resources.ConstStrings.DefualtHostAddress;
+        private string hostName = Resources.ConstStrings.DefaultHostAddress;
 
         public string HostName
         {
@@ -371,32 +371,32 @@ namespace NorviDex.Common
             bool result = true;
             if (string.IsNullOrEmpty(email))
             {
-                errorLog = Resources.ConstStrings.ErrorFiledInfoEmptyLeft + Resources.ConstStrings.Email + Resources.ConstStrings.ErrorFiledInfoEmptyRight;
+                errorLog = Resources.ConstStrings.ErrorFieldEmptyLeft + Resources.ConstStrings.Email + Resources.ConstStrings.ErrorFieldEmptyRight;
                 result = false;
             }
             if (string.IsNullOrEmpty(password))
             {
-                errorLog = Resources.ConstStrings.ErrorFiledInfoEmptyLeft + Resources.ConstStrings.Password + Resources.ConstStrings.ErrorFiledInfoEmptyRight;
+                errorLog = Resources.ConstStrings.ErrorFieldEmptyLeft + Resources.ConstStrings.Password + Resources.ConstStrings.ErrorFieldEmptyRight;
                 result = false;
             }
             if (string.IsNullOrEmpty(intervalTime))
             {
-                errorLog = Resources.ConstStrings.ErrorFiledInfoEmptyLeft + Resources.ConstStrings.IntervalTime + Resources.ConstStrings.ErrorFiledInfoEmptyRight;
+                errorLog = Resources.ConstStrings.ErrorFieldEmptyLeft + Resources.ConstStrings.IntervalTime + Resources.ConstStrings.ErrorFieldEmptyRight;
                 result = false;
             }
             if (string.IsNullOrEmpty(timecount))
             {
-                errorLog = Resources.ConstStrings.ErrorFiledInfoEmptyLeft + Resources.ConstStrings.TimeCount + Resources.ConstStrings.ErrorFiledInfoEmptyRight;
+                errorLog = Resources.ConstStrings.ErrorFieldEmptyLeft + Resources.ConstStrings.TimeCount + Resources.ConstStrings.ErrorFieldEmptyRight;
                 result = false;
             }
             if (string.IsNullOrEmpty(qbCompany))
             {
-                errorLog = Resources.ConstStrings.ErrorFiledInfoEmptyLeft + Resources.ConstStrings.QBCompany + Resources.ConstStrings.ErrorFiledInfoEmptyRight;
+                errorLog = Resources.ConstStrings.ErrorFieldEmptyLeft + Resources.ConstStrings.QBCompany + Resources.ConstStrings.ErrorFieldEmptyRight;
                 result = false;
             }
             if (string.IsNullOrEmpty(milaniaCompany))
             {
-                errorLog = Resources.ConstStrings.ErrorFiledInfoEmptyLeft + Resources.ConstStrings.MilaniaCompany + Resources.ConstStrings.ErrorFiledInfoEmptyRight;
+                errorLog = Resources.ConstStrings.ErrorFieldEmptyLeft + Resources.ConstStrings.MilaniaCompany + Resources.ConstStrings.ErrorFieldEmptyRight;
                 result = false;
             }
             return result;
@@ -429,7 +429,7 @@ namespace NorviDex.Common
                     password = EncryptDecrypt.DecodeString(Convert.ToString(dataRow[Resources.ConstStrings.Password]));
                     qbCompany = Convert.ToString(dataRow[Resources.ConstStrings.QBCompany]);
                     preSessionId = Convert.ToString(dataRow[Resources.ConstStrings.PreSessionId]);
-                    preSessionNum = Convert.ToString(dataRow[Resources.ConstStrings.PreSeesionOrgNum]);
+                    preSessionNum = Convert.ToString(dataRow[Resources.ConstStrings.PreSessionOrgNum]);
                     preSessionNumVer = Convert.ToString(dataRow[Resources.ConstStrings.PreSessionOrgNumVer]);
                     preSessionOrgName = Convert.ToString(dataRow[Resources.ConstStrings.PreSessionOrgName]);
                     LogManagerFile = Convert.ToString(dataRow[Resources.ConstStrings.CurrentLogFile]);
@@ -472,7 +472,7 @@ namespace NorviDex.Common
                         timeout = Convert.ToInt32(SystemProperties.TimeOut);
                         if (timeout <= 0 || timeout > 2147483)
                         {
-                            MessageBox.Show(Resources.ConstStrings.ErrorInConfigFile + "\r\n" + Resources.ConstStrings.ErrorInfo2, Resources.ConstStrings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            MessageBox.Show(Resources.ConstStrings.ErrorInConfigFile + "\r\n" + Resources.ConstStrings.TimeOutRangeError, Resources.ConstStrings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             errorCode = 100008;
                             KillCurrentProcessExceptListener();
                         }
@@ -623,7 +623,7 @@ namespace NorviDex.Common
         private void KillCurrentProcessExceptListener()
         {
             var currentProcess = Process.GetCurrentProcess();
-            if (currentProcess.ProcessName.ToLower() != Resources.ConstStrings.BListenerProcess.ToLower())
+            if (currentProcess.ProcessName.ToLower() != Resources.ConstStrings.ListenerProcess.ToLower())
             {
                 currentProcess.Kill();
             }

@@ -292,7 +292,7 @@ namespace NorviDex.Common
             catch (Exception e)
             {
                 MessageBox.Show(ConstStrings.ErrorInConfigFile + ENTER +
-                                   ConstStrings.ErrorInfo1 + ENTER +
+                                   ConstStrings.CorrectFileOrReinstall + ENTER +
                                    ConstStrings.Detail + ENTER +
                                    e.Message,
                                ConstStrings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);

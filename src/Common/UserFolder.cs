@@ -31,7 +31,7 @@ namespace NorviDex.Common
             String path = String.Empty;
             try
             {
-                if (!GetWorkSpace(out path, UserFolders.CurentUser))
+                if (!GetWorkSpace(out path, UserFolders.CurrentUser))
                 {
                     if (!GetWorkSpace(out path, UserFolders.LocalMachine))
                     {
@@ -63,10 +63,10 @@ namespace NorviDex.Common
             {
                 case UserFolders.AppData:
                     returnPath = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + 
-                        ConstStrings.SlashMilania+ConstStrings.QBPlugIn1;
+                        ConstStrings.SlashMilania+ConstStrings.SlashQBPlugIn;
                     suc = true;
                     break;
-                case UserFolders.CurentUser:
+                case UserFolders.CurrentUser:
                     regAppKey = Registry.CurrentUser.OpenSubKey(ConstStrings.UserFolderKey);
                     break;
                 case UserFolders.LocalMachine:
@@ -97,7 +97,7 @@ namespace NorviDex.Common
                 {
                     path = path + ConstStrings.Slash;
                 }
-                path = path + ConstStrings.NoSlashMilania + ConstStrings.QBPlugIn1 + ConstStrings.Slash +
+                path = path + ConstStrings.NoSlashMilania + ConstStrings.SlashQBPlugIn + ConstStrings.Slash +
                        Environment.UserName;
             }
             return path;
@@ -126,7 +126,7 @@ namespace NorviDex.Common
         /// <returns>message</returns>
         private static string GetMessage(string path, MessageType type)
         {
-            string message = ConstStrings.UnknowInGetWS;
+            string message = ConstStrings.UnknownWorkspaceError;
             switch (type)
             {
                 case MessageType.IllegalCharacters:
@@ -144,7 +144,7 @@ namespace NorviDex.Common
                     break;
                 case MessageType.Unknown:
                     message = ConstStrings.FailCreate + path + ENTER
-                              + ConstStrings.UnknowInGetWS + ENTER
+                              + ConstStrings.UnknownWorkspaceError + ENTER
                               + ConstStrings.MessageForUnknown;
                     break;
             }
@@ -160,7 +160,7 @@ namespace NorviDex.Common
         {
 
             string logDirectory = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) +
-                                ConstStrings.SlashMilania + ConstStrings.QBPlugIn1 + ConstStrings.Logs;
+                                ConstStrings.SlashMilania + ConstStrings.SlashQBPlugIn + ConstStrings.Logs;
             if (!Directory.Exists(logDirectory))
             {
                 Directory.CreateDirectory(logDirectory);

@@ -20,7 +20,7 @@ namespace NorviDex.Resources
         public const string AccountQueryRs = "AccountQueryRs";
         public const string AccountRef = "AccountRef";
         public const string AccountRet = "AccountRet";
-        public const string AccountRs = "AccountModRs";
+        public const string AccountModRs = "AccountModRs";
         public const string AckPollCount = "ackPollCount";
         /// <summary>Placeholder for the action (Add, Mod) in QBErrorContent.</summary>
         public const string ActionType = "#ActionType#";
@@ -43,9 +43,9 @@ namespace NorviDex.Resources
         /// <summary>Lower-case registry subkey of the QuickBooks Simple Start edition.</summary>
         public const string Atomlimited = "atomlimited";
         /// <summary>Guid format with braces: {xxxxxxxx-xxxx-xxxx-xxxx-xxxxxxxxxxxx}.</summary>
-        public const string B = "B";
+        public const string GuidBracesFormat = "B";
         /// <summary>Process name (without .exe) of the listener, which is never killed.</summary>
-        public const string BListenerProcess = "FenlerioQbListener";
+        public const string ListenerProcess = "FenlerioQbListener";
         public const string BadUsernameOrPassword = "The user name or password is not valid.";
         public const string Bill = "Bill";
         public const string BillAdd = "BillAdd";
@@ -74,7 +74,7 @@ namespace NorviDex.Resources
         /// <summary>Check bill payment query by TxnID; goes after RequestHead3, #txnId# is replaced.</summary>
         public const string BillPaymentCheckQueryByTxnId = "<QBXML><QBXMLMsgsRq onError=\"stopOnError\"><BillPaymentCheckQueryRq><TxnID>#txnId#</TxnID></BillPaymentCheckQueryRq></QBXMLMsgsRq></QBXML>";
         public const string BillPaymentCheckRet = "BillPaymentCheckRet";
-        public const string BillPaymentCheckRs = "BillPaymentCheckModRs";
+        public const string BillPaymentCheckModRs = "BillPaymentCheckModRs";
         public const string BillPaymentCreditCard = "BillPaymentCreditCard";
         public const string BillPaymentCreditCardAdd = "BillPaymentCreditCardAdd";
         public const string BillPaymentCreditCardAddRq = "BillPaymentCreditCardAddRq";
@@ -89,11 +89,11 @@ namespace NorviDex.Resources
         /// <summary>Whole bill query by TxnID with its line items (the TxnID text is filled in).</summary>
         public const string BillQueryRqLineItems = RequestHead + "<QBXML><QBXMLMsgsRq onError=\"stopOnError\"><BillQueryRq><TxnID></TxnID><IncludeLineItems>true</IncludeLineItems></BillQueryRq></QBXMLMsgsRq></QBXML>";
         public const string BillRet = "BillRet";
-        public const string BillRs = "BillModRs";
+        public const string BillModRs = "BillModRs";
         public const string BillableStatus = "BillableStatus";
         /// <summary>HKEY_CLASSES_ROOT path prefix of COM class keys.</summary>
-        public const string CLSIDOne = "CLSID\\";
-        public const string CLSIDTwo = "CLSID";
+        public const string ClsidKeyPrefix = "CLSID\\";
+        public const string CLSID = "CLSID";
         public const string COMCallbackInfo = "COMCallbackInfo";
         /// <summary>Service action that lists the chart of accounts for the trial balance report.</summary>
         public const string ChartOfAccountList = "getChartOfAccounts";
@@ -110,7 +110,7 @@ namespace NorviDex.Resources
         public const string ClassQueryByFullName = "<QBXML><QBXMLMsgsRq onError=\"stopOnError\"><ClassQueryRq><FullName></FullName></ClassQueryRq></QBXMLMsgsRq></QBXML>";
         public const string ClassRef = "ClassRef";
         public const string ClassRet = "ClassRet";
-        public const string ClassRs = "ClassModRs";
+        public const string ClassModRs = "ClassModRs";
         public const string ClearItemLines = "ClearItemLines";
         /// <summary>Clears a stored message set; goes after RequestHead, #oldMessageSetID# is replaced.</summary>
         public const string ClearRequestTemplate = "<QBXML><QBXMLMsgsRq onError=\"stopOnError\" oldMessageSetID=\"#oldMessageSetID#\"></QBXMLMsgsRq></QBXML>";
@@ -163,7 +163,7 @@ namespace NorviDex.Resources
         public const string CustomerQuery = RequestHead + "<QBXML><QBXMLMsgsRq onError=\"stopOnError\"><CustomerQueryRq /></QBXMLMsgsRq></QBXML>";
         public const string CustomerRef = "CustomerRef";
         /// <summary>Customer type name (also the ListDelType value).</summary>
-        public const string Customers = "Customer";
+        public const string Customer = "Customer";
         /// <summary>SQLite connection string up to the .db3 path, which is appended.</summary>
         public const string DataSource = "Data Source=";
         /// <summary>qbXML date-time without the offset; the caller appends the time zone (+hh:mm).</summary>
@@ -171,10 +171,10 @@ namespace NorviDex.Resources
         public const string Debug = "Debug";
         /// <summary>qbXML version in RequestHead, replaced by the negotiated version.</summary>
         public const string DefaultVersion = "4.0";
-        public const string DefualtHostAddress = "http://127.0.0.1:8085";
+        public const string DefaultHostAddress = "http://127.0.0.1:8085";
         public const string DeletedPath = "RequestTemplates/Deleted";
         public const string DeliverAlways = "DeliverAlways";
-        public const string DeliveryPolice = "DeliveryPolicy";
+        public const string DeliveryPolicy = "DeliveryPolicy";
         /// <summary>Start of the temporary ids the service gives records that are not yet in QuickBooks.</summary>
         public const string DependencyIdPrefix = "TMP-";
         public const string Detail = "Details:";
@@ -193,13 +193,13 @@ namespace NorviDex.Resources
         public const string Error = "Error";
         /// <summary>Column of the setting table; also the error code label in RegisterAndChecker.</summary>
         public const string ErrorCode = "errorcode";
-        public const string ErrorFiledInfoEmptyLeft = "The field \"";
-        public const string ErrorFiledInfoEmptyRight = "\" must not be empty.";
+        public const string ErrorFieldEmptyLeft = "The field \"";
+        public const string ErrorFieldEmptyRight = "\" must not be empty.";
         public const string ErrorInConfigFile = "There is an error in the configuration file (config.xml).";
-        public const string ErrorInfo1 = "Please correct the file or reinstall the application.";
-        public const string ErrorInfo2 = "The TimeOut value must be a number from 1 to 2147483.";
+        public const string CorrectFileOrReinstall = "Please correct the file or reinstall the application.";
+        public const string TimeOutRangeError = "The TimeOut value must be a number from 1 to 2147483.";
         public const string ErrorMessage = "Message: ";
-        public const string ErrorMessageOne = "QuickBooks returned an error:";
+        public const string QuickBooksReturnedError = "QuickBooks returned an error:";
         public const string EventTag = "EventTag";
         public const string ExchangeRate = "ExchangeRate";
         /// <summary>Attribute telling the service what was done (Add, Deactivate, Update, Delete).</summary>
@@ -216,11 +216,11 @@ namespace NorviDex.Resources
         public const string FromModifyDateNode = "/FromModifiedDate";
         public const string FullName = "FullName";
         /// <summary>CLSID of the listener, the same as RegisterAndChecker.guid.</summary>
-        public const string GUIDFive = "{62447F81-CC95-446F-8201-94F0614E49D5}";
+        public const string ListenerClsid = "{62447F81-CC95-446F-8201-94F0614E49D5}";
         /// <summary>Subscriber ID of the company file event subscription.</summary>
-        public const string GUIDFour = "{A8D6CA0E-A907-4130-B763-D11511742C8E}";
+        public const string CompanyFileEventSubscriberId = "{A8D6CA0E-A907-4130-B763-D11511742C8E}";
         /// <summary>Subscriber ID of the menu subscription.</summary>
-        public const string GUIDThree = "{97C67B5F-3925-422C-A076-3B10E2E20BB7}";
+        public const string MenuSubscriberId = "{97C67B5F-3925-422C-A076-3B10E2E20BB7}";
         public const string HasBeenBilled = "HasBeenBilled";
         public const string HelpMenu = "Milania Sync Help";
         public const string HostName = "HostName";
@@ -230,7 +230,7 @@ namespace NorviDex.Resources
         public const string ImportPath = "RequestTemplates/Import/";
         /// <summary>Start of time; anything before 1990-01-02 counts as never synced.</summary>
         public const string InitialDateTime = "1990-01-01";
-        public const string Install = "Install.log";
+        public const string InstallLog = "Install.log";
         public const string InstallHistoryKey = "SOFTWARE\\Milania\\QBPlugIn\\InstallHistory";
         public const string IntervalMs = "intervalMs";
         public const string IntervalTime = "intervaltime";
@@ -282,7 +282,7 @@ namespace NorviDex.Resources
         public const string MenuExtensionSubscription = "MenuExtensionSubscription";
         public const string MenuItem = "MenuItem";
         public const string MenuText = "MenuText";
-        public const string Message = "No supported version of QuickBooks was found on this computer. The installation will stop.";
+        public const string NoSupportedQuickBooks = "No supported version of QuickBooks was found on this computer. The installation will stop.";
         public const string MessageFileNotAccessible = "Could not open the specified QuickBooks company data file.";
         public const string MessageForUnknown = "Please contact customer support.";
         public const string MessageModalDialogOpen = "A modal dialog box is showing in the QuickBooks user interface.";
@@ -315,7 +315,6 @@ namespace NorviDex.Resources
         public const string MsgsRsNode = "QBXML/QBXMLMsgsRs";
         public const string Name = "Name";
         public const string Netherlands = "Netherlands";
-        public const string NewMessageSetID1 = "newMessageSetID";
         public const string NewMessageSetId = "newMessageSetID";
         /// <summary>Status set when QuickBooks reports success but returns no record id.</summary>
         public const string NoAcctIdError = "-5051";
@@ -323,12 +322,11 @@ namespace NorviDex.Resources
         public const string NoQuickBooksMessage = "QuickBooks is not installed on this computer. Install QuickBooks, then run this setup again.";
         public const string NoSlashMilania = "Milania";
         public const string Note = "Note";
-        public const string Num00 = "0";
-        public const string Num3180 = "3180";
+        public const string QBStatusCode_3180 = "3180";
         /// <summary>Placeholder for the entity name in QBErrorContent.</summary>
         public const string ObjectType = "#ObjectType#";
         public const string OnLineHelp = "OnLineHelp";
-        public const string One = "1.0";
+        public const string XmlVersion = "1.0";
         public const string OnlySimpleStartVersionMessage1 = "Only QuickBooks Simple Start is installed on this computer.";
         public const string OnlySimpleStartVersionMessage2 = "Milania Sync needs QuickBooks Pro, Premier or Enterprise.";
         public const string Open = "Open";
@@ -342,7 +340,7 @@ namespace NorviDex.Resources
         public const string PaymentAmount = "PaymentAmount";
         public const string PlogFile = "\\Plog.db3";
         /// <summary>Plug-in id sent with imports and batch export downloads.</summary>
-        public const string PlugInIdVQBXMLV8 = "QBXMLV8";
+        public const string PlugInIdQBXMLV8 = "QBXMLV8";
         public const string PlugInUpgradeURL = "PlugInUpgradeURL";
         public const string PlugName = "Milania Sync";
         /// <summary>Temporary log folder, relative to the install folder the uninstaller runs in.</summary>
@@ -350,7 +348,7 @@ namespace NorviDex.Resources
         public const string Plus = "+";
         /// <summary>Marker in a login result's orgName; the pod address follows it.</summary>
         public const string PodEndPointURLParam = "podEndPointUrl=";
-        public const string PreSeesionOrgNum = "preseesionorgnum";
+        public const string PreSessionOrgNum = "preseesionorgnum";
         public const string PreSessionAllowed = "presessionallowed";
         public const string PreSessionAllowedVer = "presessionallowedver";
         public const string PreSessionBatchSize = "presessionbatchsize";
@@ -370,7 +368,7 @@ namespace NorviDex.Resources
         public const string QBFxGainLossAccountId = "qbFxGainLossAccountId";
         /// <summary>Reply used when QuickBooks gave none to a list delete.</summary>
         public const string QBListDelErrorContent = XmlHead + "<QBXML><QBXMLMsgsRs><ListDelRs requestID=\"\" statusCode=\"2\" statusSeverity=\"Error\" statusMessage=\"QuickBooks did not answer the delete request.\" /></QBXMLMsgsRs></QBXML>";
-        public const string QBPlugIn1 = "\\QBPlugIn";
+        public const string SlashQBPlugIn = "\\QBPlugIn";
         public const string QBStatusCode_3000 = "3000";
         public const string QBStatusCode_3140 = "3140";
         public const string QBStatusCode_3210 = "3210";
@@ -472,8 +470,7 @@ namespace NorviDex.Resources
         /// <summary>XPath of the delete type under a delete request (TxnDelRq, and ListDelRq so list deletes do not fail).</summary>
         public const string TxnDelTypeNode = "TxnDelType|ListDelType";
         public const string TxnID = "TxnID";
-        /// <summary>XPath step appended to a record name, e.g. "BillRet" + TxnId2.</summary>
-        public const string TxnId2 = "/TxnID";
+        /// <summary>XPath step appended to a record name, e.g. "BillRet" + TxnIdNode.</summary>
         public const string TxnIdNode = "/TxnID";
         public const string TxnLineID = "TxnLineID";
         public const string TxnType = "TxnType";
@@ -488,11 +485,11 @@ namespace NorviDex.Resources
         public const string USA = "USA";
         /// <summary>Registry edition subkey that does not count as a usable QuickBooks edition.</summary>
         public const string UnavailableEdition = "atomlimited";
-        public const string Uninstall1 = "/uninstall";
-        public const string Uninstall2 = "-uninstall";
+        public const string UninstallSlashSwitch = "/uninstall";
+        public const string UninstallDashSwitch = "-uninstall";
         public const string UninstallerProcess = "MilaniaUninstall";
         public const string UnitedStates = "United States";
-        public const string UnknowInGetWS = "An unknown error occurred while preparing the workspace folder.";
+        public const string UnknownWorkspaceError = "An unknown error occurred while preparing the workspace folder.";
         public const string Url = "url";
         /// <summary>QuickBooks' full name of the US dollar currency.</summary>
         public const string UsdCurrency = "US Dollar";
@@ -502,7 +499,7 @@ namespace NorviDex.Resources
         public const string Vendor = "Vendor";
         public const string VendorAdd = "VendorAdd";
         public const string VendorAddRq = "VendorAddRq";
-        public const string VendorAdddressCountry = "VendorAddress/Country";
+        public const string VendorAddressCountry = "VendorAddress/Country";
         /// <summary>XPath of the FullName filter in VendorQueryByFullName.</summary>
         public const string VendorFullNameNode = "QBXML/QBXMLMsgsRq/VendorQueryRq/FullName";
         public const string VendorMod = "VendorMod";
@@ -517,7 +514,7 @@ namespace NorviDex.Resources
         public const string XmlHead = "<?xml version=\"1.0\" encoding=\"utf-8\"?>";
         /// <summary>Word in the messages above that a fee type replaces.</summary>
         public const string Your = "Your";
-        public const string Zero = "00";
+        public const string TwoDigitFormat = "00";
         public const string cannotConvertItemReceiptToBill = "Your item receipt could not be converted to a bill. Convert the item receipt to a bill in QuickBooks.";
         public const string enableSyncTrialBalanceReport = "enableSyncTrialBalanceReport";
         public const string enabled3WayMatch = "enabled3WayMatch";

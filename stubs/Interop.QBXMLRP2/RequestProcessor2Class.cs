@@ -15,7 +15,7 @@ namespace Interop.QBXMLRP2
     /// </summary>
     public enum QBFileMode
     {
-        qbFileMultiUser = 1,
+        qbFileOpenMultiUser = 1,
         qbFileOpenDoNotCare = 2
     }
 
@@ -24,8 +24,7 @@ namespace Interop.QBXMLRP2
     /// </summary>
     public enum QBXMLRPPersonalDataPrefType
     {
-        pdpNotNeeded = 2,
-        pdApplicationDoesNotNeed = 3
+        pdpNotNeeded = 2
     }
 
     /// <summary>
@@ -33,8 +32,7 @@ namespace Interop.QBXMLRP2
     /// </summary>
     public enum QBXMLRPUnattendedModePrefType
     {
-        umpRequired = 1,
-        upAlwaysDisConnect = 2
+        umpRequired = 1
     }
 
     /// <summary>

@@ -29,7 +29,7 @@ namespace NorviDex.Business.Config
         /// </summary>
         private static void Log(string log)
         {
-            string logFilePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + ConstStrings.SlashMilania + ConstStrings.QBPlugIn1 + ConstStrings.Slash + ConstStrings.Logs + ConstStrings.Slash + ConstStrings.Install;
+            string logFilePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + ConstStrings.SlashMilania + ConstStrings.SlashQBPlugIn + ConstStrings.Slash + ConstStrings.Logs + ConstStrings.Slash + ConstStrings.InstallLog;
             FileStream fs = null;
             if (File.Exists(logFilePath))
             {
@@ -58,8 +58,8 @@ namespace NorviDex.Business.Config
                 }
                 // The argument is compared after lower-casing and trimming, so the constants it is
                 // checked against must be lower-case to ever match.
-                if (args[0].ToLower().Trim() != ConstStrings.Uninstall1
-                    && args[0].ToLower().Trim() != ConstStrings.Uninstall2)
+                if (args[0].ToLower().Trim() != ConstStrings.UninstallSlashSwitch
+                    && args[0].ToLower().Trim() != ConstStrings.UninstallDashSwitch)
                 {
                     Environment.Exit(0);
                 }

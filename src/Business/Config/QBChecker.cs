@@ -26,7 +26,7 @@ namespace NorviDex.Business.Config
         static string installerPath = string.Empty;
         private static void Log(string log)
         {
-            string logFilePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + ConstStrings.SlashMilania + ConstStrings.QBPlugIn1 + ConstStrings.Slash + ConstStrings.Logs + ConstStrings.Slash + ConstStrings.Install;
+            string logFilePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + ConstStrings.SlashMilania + ConstStrings.SlashQBPlugIn + ConstStrings.Slash + ConstStrings.Logs + ConstStrings.Slash + ConstStrings.InstallLog;
             FileStream fs = null;
             if (File.Exists(logFilePath))
             {
@@ -189,11 +189,11 @@ namespace NorviDex.Business.Config
 
         private static void ShowMessage()
         {
-            MessageBox.Show(Resources.ConstStrings.Message,
+            MessageBox.Show(Resources.ConstStrings.NoSupportedQuickBooks,
                                     Resources.ConstStrings.MessageTitle,
                                     MessageBoxButtons.OK,
                                     MessageBoxIcon.Asterisk);
-            Log("\t  --  " + Resources.ConstStrings.Message);
+            Log("\t  --  " + Resources.ConstStrings.NoSupportedQuickBooks);
         }
 
 

@@ -318,7 +318,7 @@ namespace NorviDex.Business.Import
                 return;
             }
 
-            dependencyNode = rsNode.SelectSingleNode(retNodeName + ConstStrings.TxnId2);
+            dependencyNode = rsNode.SelectSingleNode(retNodeName + ConstStrings.TxnIdNode);
 
             if (dependencyNode != null)
             {
@@ -466,22 +466,22 @@ namespace NorviDex.Business.Import
             {
                 case SyncTypeEnum.account:
                     document.LoadXml(ConstStrings.AccountModResponse);
-                    parentNode = ConstStrings.AccountRs;
+                    parentNode = ConstStrings.AccountModRs;
                     break;
 
                 case SyncTypeEnum.department:
                     document.LoadXml(ConstStrings.ClassModResponse);
-                    parentNode = ConstStrings.ClassRs;
+                    parentNode = ConstStrings.ClassModRs;
                     break;
 
                 case SyncTypeEnum.bill:
                     document.LoadXml(ConstStrings.BillModResponse);
-                    parentNode = ConstStrings.BillRs;
+                    parentNode = ConstStrings.BillModRs;
                     break;
 
                 case SyncTypeEnum.payment:
                     document.LoadXml(ConstStrings.BillPaymentCheckModResponse);
-                    parentNode = ConstStrings.BillPaymentCheckRs;
+                    parentNode = ConstStrings.BillPaymentCheckModRs;
                     break;
 
                 case SyncTypeEnum.journalentry:
@@ -491,11 +491,11 @@ namespace NorviDex.Business.Import
 
                 default:
                     document.LoadXml(ConstStrings.ClassModResponse);
-                    parentNode = ConstStrings.ClassRs;
+                    parentNode = ConstStrings.ClassModRs;
                     break;
             }
             XmlElement element = (XmlElement)document.SelectSingleNode(ConstStrings.MsgsRsNode);
-            element.SetAttribute(ConstStrings.NewMessageSetID1, exRecord.MessageSetId);
+            element.SetAttribute(ConstStrings.NewMessageSetId, exRecord.MessageSetId);
 
             ((XmlElement)element.SelectSingleNode(parentNode)).SetAttribute("requestID", exRecord.RequestId);
 
@@ -508,10 +508,10 @@ namespace NorviDex.Business.Import
             string parentNode = string.Empty;
 
             document.LoadXml(ConstStrings.BillModHasBeenBilledResponse);
-            parentNode = ConstStrings.BillRs;
+            parentNode = ConstStrings.BillModRs;
 
             XmlElement element = (XmlElement)document.SelectSingleNode(ConstStrings.MsgsRsNode);
-            element.SetAttribute(ConstStrings.NewMessageSetID1, exRecord.MessageSetId);
+            element.SetAttribute(ConstStrings.NewMessageSetId, exRecord.MessageSetId);
 
             ((XmlElement)element.SelectSingleNode(parentNode)).SetAttribute("requestID", exRecord.RequestId);
 
@@ -791,7 +791,7 @@ namespace NorviDex.Business.Import
                     // combined check.
                     foreach (XmlNode linkedItemReceiptId in linkedItemReceiptIds)
                     {
-                        string receiptId = XmlUtil.GetValueOfNodeFromAttribute(linkedItemReceiptId, ConstStrings.TxnID);
+                        string receiptId = XmlUtil.GetValueOfChildNode(linkedItemReceiptId, ConstStrings.TxnID);
 
                         //Query Line Item info
                         QbQueryGenerator itemReceiptDetailQueryGenerator = new QbQueryGenerator(ItemReceiptType.getTypeName(), DAOPersistent.GetSupportedXMLVersion());
@@ -809,7 +809,7 @@ namespace NorviDex.Business.Import
                         if (IsBillItemReceiptMatchFound(individualItemReceiptLineQtyMap, billItemLineQtyMap))
                         {
                             //We have found an item receipt matches the bill, delete it
-                            string linkedItemReceiptRefNumber = XmlUtil.GetValueOfNodeFromAttribute(linkedItemReceiptId, ConstStrings.RefNumber);
+                            string linkedItemReceiptRefNumber = XmlUtil.GetValueOfChildNode(linkedItemReceiptId, ConstStrings.RefNumber);
                             itemReceiptDeleted = DeleteItemReceipt(receiptId);
 
                             SyncUtil.addThreadActionLogEntry("Coverting item receipt to bill. Ref Number:" + linkedItemReceiptRefNumber);
@@ -836,7 +836,7 @@ namespace NorviDex.Business.Import
 
                         if (!itemReceiptDeleted)
                         {
-                            string billRefNumber = XmlUtil.GetValueOfNodeFromAttribute(msgs, "//" + ConstStrings.RefNumber);
+                            string billRefNumber = XmlUtil.GetValueOfChildNode(msgs, "//" + ConstStrings.RefNumber);
                             SyncUtil.addThreadActionLogEntry("Could not convert item receipt to a bill. Item receipt is either deleted or an item receipt match is not found for bill: " + billRefNumber);
                         }
                     }
@@ -940,8 +940,8 @@ namespace NorviDex.Business.Import
                     String customerListId = XmlUtil.GetListIdFromNode(nodeEntry.SelectSingleNode(ConstStrings.CustomerRef));
                     String amount = XmlUtil.GetValueOfNode(nodeEntry.SelectSingleNode(ConstStrings.Cost));
                     string classListId = XmlUtil.GetListIdFromNode(nodeEntry.SelectSingleNode(ConstStrings.ClassRef));
-                    string nodeQuantity = XmlUtil.GetValueOfNodeFromAttribute(nodeEntry, ConstStrings.Quantity);
-                    string itemId = XmlUtil.GetValueOfNodeFromAttribute(nodeEntry, ConstStrings.ItemRef);
+                    string nodeQuantity = XmlUtil.GetValueOfChildNode(nodeEntry, ConstStrings.Quantity);
+                    string itemId = XmlUtil.GetValueOfChildNode(nodeEntry, ConstStrings.ItemRef);
                     itemId = ExtractTempRef(nodeEntry, itemId);
 
                     // A line is keyed by item, customer, cost and class. Two lines with the same
@@ -953,7 +953,7 @@ namespace NorviDex.Business.Import
                     }
                     else
                     {
-                        string billRefNumber = XmlUtil.GetValueOfNodeFromAttribute(node, "//" + ConstStrings.RefNumber);
+                        string billRefNumber = XmlUtil.GetValueOfChildNode(node, "//" + ConstStrings.RefNumber);
                         if (xPathExpression.Contains(ConstStrings.ItemLineAdd))
                         {
                             QBExceptions ex = new QBExceptions(ConstStrings.Bill + " " + billRefNumber + " " + ConstStrings.ThreeWayMatchFailedMissingDimensionBill);

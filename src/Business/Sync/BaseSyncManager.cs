@@ -807,7 +807,7 @@ namespace NorviDex.Business.Sync {
                             SyncUtil.addThreadActionLogEntry("    * vendor upload will be skipped if FENLERIO vendor has non-usd bill currency.");
                         }
 
-                        XmlNode countryNode = node.SelectSingleNode(ConstStrings.VendorAdddressCountry);
+                        XmlNode countryNode = node.SelectSingleNode(ConstStrings.VendorAddressCountry);
                         if (countryNode != null)
                         {
                             string country = countryNode.FirstChild.Value;
@@ -971,7 +971,7 @@ namespace NorviDex.Business.Sync {
                                     // bills could not be linked to it reliably.
                                     if (itemLinkageMap == null)
                                     {
-                                        string poSuppressMessage = XmlUtil.GetValueOfNodeFromAttribute(node, ConstStrings.RefNumber);
+                                        string poSuppressMessage = XmlUtil.GetValueOfChildNode(node, ConstStrings.RefNumber);
                                         SyncUtil.addThreadActionLogEntry("  1 QB Purchase Order upload skipped. PO Number " + poSuppressMessage + " is skipped as there are similar item, price, class, and department combination.");
                                         continue;
                                     }
@@ -1026,7 +1026,7 @@ namespace NorviDex.Business.Sync {
             changedXml = changedXml.Replace("${body}", modified);
             SoapImportedMessage messg = new SoapImportedMessage();
             messg.changedObjsXml = changedXml;
-            WaiStringResult strRes = dispatcher.importData(session, messg, ConstStrings.PlugInIdVQBXMLV8);
+            WaiStringResult strRes = dispatcher.importData(session, messg, ConstStrings.PlugInIdQBXMLV8);
 
             // Any non-zero result except 110 is only logged, and the sync carries on. Result 110
             // aborts the whole sync.
@@ -1061,8 +1061,8 @@ namespace NorviDex.Business.Sync {
         {
             if (_enabled3WayMatch)
             {
-                String isManuallyClosed = XmlUtil.GetValueOfNodeFromAttribute(node, ConstStrings.IsManuallyClosed);
-                String isFullyReceived = XmlUtil.GetValueOfNodeFromAttribute(node, ConstStrings.IsFullyReceived);
+                String isManuallyClosed = XmlUtil.GetValueOfChildNode(node, ConstStrings.IsManuallyClosed);
+                String isFullyReceived = XmlUtil.GetValueOfChildNode(node, ConstStrings.IsFullyReceived);
                 if (!String.Equals(isManuallyClosed, "true", StringComparison.OrdinalIgnoreCase) && String.Equals(isFullyReceived, "true", StringComparison.OrdinalIgnoreCase))
                 {
                     XmlNodeList paidNodeList = node.SelectNodes("LinkedTxn/TxnType[text() = 'ItemReceipt']");
@@ -1076,10 +1076,10 @@ namespace NorviDex.Business.Sync {
 
         private bool IsPurchaseOrderAmountInvalid(XmlNode node)
         {
-            String totalAmount = XmlUtil.GetValueOfNodeFromAttribute(node, ConstStrings.TotalAmount);
+            String totalAmount = XmlUtil.GetValueOfChildNode(node, ConstStrings.TotalAmount);
             if (!String.IsNullOrEmpty(totalAmount))
             {
-                string refNumber = XmlUtil.GetValueOfNodeFromAttribute(node, ConstStrings.RefNumber);
+                string refNumber = XmlUtil.GetValueOfChildNode(node, ConstStrings.RefNumber);
                 decimal totalAmountDecimal = decimal.Parse(totalAmount);
                 decimal maxExpectedAmountDue = decimal.Parse(ConstStrings.AmountDueFenlerioBillMax);
                 if (totalAmountDecimal > maxExpectedAmountDue || totalAmountDecimal <= 0)
@@ -1225,10 +1225,10 @@ namespace NorviDex.Business.Sync {
 
         private bool IsPurchaseOrderVendorMissing(XmlNode node)
         {
-            String vendorId = XmlUtil.GetValueOfNodeFromAttribute(node, ConstStrings.VendorRef);
+            String vendorId = XmlUtil.GetValueOfChildNode(node, ConstStrings.VendorRef);
             if (string.IsNullOrWhiteSpace(vendorId))
             {
-                String refNumber = XmlUtil.GetValueOfNodeFromAttribute(node, ConstStrings.RefNumber);
+                String refNumber = XmlUtil.GetValueOfChildNode(node, ConstStrings.RefNumber);
                 SyncUtil.addThreadActionLogEntry("1 QB Purchase Order upload skipped - PO number:" + refNumber + ". PO does not have any associated vendor.");
                 return true;
             }
@@ -1294,7 +1294,7 @@ namespace NorviDex.Business.Sync {
         {
             if (IsEntityForeignCurrency(node))
             {
-                string refNumber = XmlUtil.GetValueOfNodeFromAttribute(node, ConstStrings.RefNumber);
+                string refNumber = XmlUtil.GetValueOfChildNode(node, ConstStrings.RefNumber);
                 if (!string.IsNullOrEmpty(refNumber))
                 {
                     SyncUtil.addThreadActionLogEntry("1 QB Purchase Order upload skipped - PO number:" + refNumber + ". Foreign Curreny purchase orders are not supported.");
@@ -1462,7 +1462,7 @@ namespace NorviDex.Business.Sync {
 
             foreach (XmlNode txn in txnList)
             {
-                String txnId = XmlUtil.GetValueOfNodeFromAttribute(txn, ConstStrings.TxnID);
+                String txnId = XmlUtil.GetValueOfChildNode(txn, ConstStrings.TxnID);
                 string txnIdQueryStr = "<TxnID>" + txnId + "</TxnID>";
                 if (!alreadyProcessedRecords.Contains(txnId))
                 {

@@ -536,7 +536,7 @@ namespace NorviDex.Business.Sync
                 for (int i = 0; i < 20; i++)
                 {
                     SyncUtil.addThreadActionLogEntry(i + ":Querying FENLERIO for updates to download ");
-                    var downloadFromFenlerio = fenlerioDispatcher.getExportActionsByBatch(soapSessionId, ConstStrings.PlugInIdVQBXMLV8);
+                    var downloadFromFenlerio = fenlerioDispatcher.getExportActionsByBatch(soapSessionId, ConstStrings.PlugInIdQBXMLV8);
                     if (downloadFromFenlerio.resultCode != 0)
                     {
                         SyncUtil.addThreadActionLogEntry(i + ":ERROR: " + downloadFromFenlerio.resultCode + ":" +

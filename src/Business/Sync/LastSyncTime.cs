@@ -116,7 +116,7 @@ namespace NorviDex.Business.Sync
             {
                 str2 = string.Empty;
             }
-            return (str2 + timezoneHours.ToString(ConstStrings.Zero) + ConstStrings.Colon + minutes.ToString(ConstStrings.Zero));
+            return (str2 + timezoneHours.ToString(ConstStrings.TwoDigitFormat) + ConstStrings.Colon + minutes.ToString(ConstStrings.TwoDigitFormat));
         }
         public static string GetStandardTimezone()
         {

@@ -399,7 +399,7 @@ namespace NorviDex.Business.Sync
                 for (int i = 0; i < 20; i++)
                 {
                     SyncUtil.addThreadActionLogEntry(i + ":Querying FENLERIO for updates to download ");
-                    WaiStringResult getExportResult = fenlerioDispatcher.getExportActionsByBatch(sessionId, ConstStrings.PlugInIdVQBXMLV8);
+                    WaiStringResult getExportResult = fenlerioDispatcher.getExportActionsByBatch(sessionId, ConstStrings.PlugInIdQBXMLV8);
                     if (getExportResult.resultCode != 0)
                     {
                         SyncUtil.addThreadActionLogEntry(i + ":ERROR: " + getExportResult.resultCode + ":" + getExportResult.errorDetail + ":" + getExportResult.message + ":" + getExportResult.content);

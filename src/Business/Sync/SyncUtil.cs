@@ -105,11 +105,11 @@ namespace NorviDex.Business.Sync
 
                 _qbProcessor = new RequestProcessor2Class();
                 IAuthPreferences authPrefs = _qbProcessor.AuthPreferences;
-                // Unattended mode is set to always disconnect, and personal data is declared
+                // Unattended mode is required, and personal data is declared
                 // unneeded, before the connection opens; these preferences are not applied to a
                 // connection that is already open.
-                authPrefs.PutUnattendedModePref(QBXMLRPUnattendedModePrefType.upAlwaysDisConnect);
-                authPrefs.PutPersonalDataPref(QBXMLRPPersonalDataPrefType.pdApplicationDoesNotNeed);
+                authPrefs.PutUnattendedModePref(QBXMLRPUnattendedModePrefType.umpRequired);
+                authPrefs.PutPersonalDataPref(QBXMLRPPersonalDataPrefType.pdpNotNeeded);
 
                 addThreadActionLogEntry("    Opening Connection to QB");
 
@@ -117,7 +117,7 @@ namespace NorviDex.Business.Sync
 
                 addThreadActionLogEntry("    Establishing Session to QB File: " + companyPath);
 
-                _qbSessionTicket = _qbProcessor.BeginSession(companyPath, QBFileMode.qbFileMultiUser);
+                _qbSessionTicket = _qbProcessor.BeginSession(companyPath, QBFileMode.qbFileOpenMultiUser);
 
                 addThreadActionLogEntry("QB Connection Startup Complete");
 

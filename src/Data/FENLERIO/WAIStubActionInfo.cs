@@ -36,7 +36,7 @@ namespace NorviDex.Data.FENLERIO
         /// A null infos array throws NullReferenceException, which GetCompanyInfos and
         /// QueryExportActionsCount catch. An empty array gives an empty result.
         /// </summary>
-        public static WAIStubActionInfo[] GetArrayList(SoapActionInfo[] infos)
+        public static WAIStubActionInfo[] FromSoapArray(SoapActionInfo[] infos)
         {
             WAIStubActionInfo[] result = new WAIStubActionInfo[0];
             if (infos.Length == 0)

@@ -41,7 +41,7 @@ namespace NorviDex.Data.FENLERIO
         /// A null infos array throws, and an empty one gives an empty result. Each element is
         /// copied field by field.
         /// </summary>
-        public static WAIStubCompanyInfo[] GetArrayList(SoapCompanyInfo[] infos)
+        public static WAIStubCompanyInfo[] FromSoapArray(SoapCompanyInfo[] infos)
         {
             WAIStubCompanyInfo[] result = new WAIStubCompanyInfo[0];
             if (infos.Length == 0)

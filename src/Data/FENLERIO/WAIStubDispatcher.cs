@@ -278,7 +278,7 @@ namespace NorviDex.Data.FENLERIO
 
         /// <summary>
         /// Returns an empty array on a nonzero result code or on any non-network exception. A null
-        /// companyInfos array would throw inside GetArrayList and also produce the empty array.
+        /// companyInfos array would throw inside FromSoapArray and also produce the empty array.
         /// </summary>
         public WAIStubCompanyInfo[] GetCompanyInfos(WAIStubSessionId waiStubSessionId)
         {
@@ -292,7 +292,7 @@ namespace NorviDex.Data.FENLERIO
                 WaiCompanyInfosResult result = dispatcher.getCompanyInfos(soapSessionId);
                 if (result.resultCode == 0)
                 {
-                    waiStubCompanyInfos = WAIStubCompanyInfo.GetArrayList(result.companyInfos);                    
+                    waiStubCompanyInfos = WAIStubCompanyInfo.FromSoapArray(result.companyInfos);                    
                 }
             }
             catch (System.Net.WebException webExp)
@@ -329,7 +329,7 @@ namespace NorviDex.Data.FENLERIO
                 WaiExportActionCountResult result = dispatcher.queryExportActionsCount(soapSessionId);
                 if (result.resultCode == 0)
                 {
-                    waiStubActionInfos = WAIStubActionInfo.GetArrayList(result.actions);                    
+                    waiStubActionInfos = WAIStubActionInfo.FromSoapArray(result.actions);                    
                 }
             }
             catch (System.Net.WebException webExp)

@@ -150,7 +150,7 @@ namespace NorviDex.Data.QB
                 if (customerNum > 0)
                 {
                     SyncUtil.addThreadActionLogEntry("\tFound " + customerNum + " Customer(s)");
-                    objectNum.Add(ConstStrings.Customers, customerNum);
+                    objectNum.Add(ConstStrings.Customer, customerNum);
                 }
             }
             catch (Exception)
@@ -234,7 +234,7 @@ namespace NorviDex.Data.QB
                             SyncUtil.getSyncCounts().incrementCount(SyncTypeEnum.vendor, SyncDirectionEnum.upload, SyncCountStatusEnum.total);
                         }
                     }
-                    else if (ConstStrings.Customers == type || "Invoice" == type || "Item" == type)
+                    else if (ConstStrings.Customer == type || "Invoice" == type || "Item" == type)
                     {
                         operation = GetObjectAction(ActionType.Del, createdNode.InnerText, deletedNode.InnerText, ObjectType.Customer.ToString(), id);
                         if (string.Empty != operation)
@@ -495,7 +495,7 @@ namespace NorviDex.Data.QB
             resMap.Add(ConstStrings.Account, 0);
             resMap.Add(ConstStrings.Class, 0);
             resMap.Add(ConstStrings.Vendor, 0);
-            resMap.Add(ConstStrings.Customers, 0);
+            resMap.Add(ConstStrings.Customer, 0);
 
             foreach (XmlNode rs in msg.SelectNodes("Rs[@statusCode='0']"))
             {
@@ -523,8 +523,7 @@ namespace NorviDex.Data.QB
                         case ConstStrings.Vendor:
                             SyncUtil.getSyncCounts().incrementCount(SyncTypeEnum.vendor, SyncDirectionEnum.upload, SyncCountStatusEnum.success);
                             break;
-                        // ConstStrings.Customers is counted as a key above, but only the literal
-                        // "Customer" is counted as a success here.
+                        // The literal "Customer" is ConstStrings.Customer, counted as a key above.
                         case "Customer":
                             SyncUtil.getSyncCounts().incrementCount(SyncTypeEnum.customer, SyncDirectionEnum.upload, SyncCountStatusEnum.success);
                             break;
@@ -579,7 +578,7 @@ namespace NorviDex.Data.QB
                         type = ConstStrings.Class;
                         break;
                     case "CustomerRet":
-                        type = ConstStrings.Customers;
+                        type = ConstStrings.Customer;
                         break;
                     case "ItemRet":
                         type = "Item";
@@ -619,7 +618,7 @@ namespace NorviDex.Data.QB
                 }
                 else if (retMainInfoNode.InnerText.Contains("/Job"))
                 {
-                    type = ConstStrings.Customers;
+                    type = ConstStrings.Customer;
                 }
             }
 

@@ -52,15 +52,15 @@ namespace NorviDex.Data.QB
                     string resultStatusMessage = rsAttributes.GetNamedItem
                         (ConstStrings.StatusMessage).Value;
 
-                    string ok = ConstStrings.Num00;
-                    string already = ConstStrings.Num3180;
-                    // Besides ConstStrings.Num00, ConstStrings.Num3180 is also treated as success,
+                    string ok = ConstStrings.Succeed;
+                    string already = ConstStrings.QBStatusCode_3180;
+                    // Besides ConstStrings.Succeed, ConstStrings.QBStatusCode_3180 is also treated as success,
                     // so the check passes for either of the two codes.
                     if (ok != resultStatusCode && already != resultStatusCode)
                     {
                         if (verbose)
                         {
-                            MessageBox.Show(ConstStrings.ErrorMessageOne +
+                            MessageBox.Show(ConstStrings.QuickBooksReturnedError +
                                  ENTER + TabKey + ConstStrings.ErrorCode +
                                  resultStatusCode + ENTER + TabKey
                                 + ConstStrings.Severity + resultStatusSeverity +
@@ -258,8 +258,8 @@ namespace NorviDex.Data.QB
             {
                 // The key is built here from the upper-case braced GUID; the result is true when
                 // the CLSID key exists and false when it is absent or the lookup throws.
-                if (Registry.ClassesRoot.OpenSubKey(ConstStrings.CLSIDOne +
-                                                    guid.ToString(ConstStrings.B).ToUpper())
+                if (Registry.ClassesRoot.OpenSubKey(ConstStrings.ClsidKeyPrefix +
+                                                    guid.ToString(ConstStrings.GuidBracesFormat).ToUpper())
                     == null)
                 {
                     resultFlag = true;
@@ -283,8 +283,8 @@ namespace NorviDex.Data.QB
             // LocalServer32 subkey or default value throws here rather than returning the empty
             // string.
             RegistryKey key = Registry.ClassesRoot.OpenSubKey(
-                                  ConstStrings.CLSIDOne +
-                                  guid.ToString(ConstStrings.B));
+                                  ConstStrings.ClsidKeyPrefix +
+                                  guid.ToString(ConstStrings.GuidBracesFormat));
             if (key != null)
             {
                 return key.OpenSubKey(ConstStrings.LocalServer32).GetValue
@@ -323,11 +323,11 @@ namespace NorviDex.Data.QB
                 "<QBXMLSubscriptionMsgsRq>" + ENTER +
 
                 "<DataEventSubscriptionQueryRq>" + ENTER +
-                "<SubscriberID>" + ConstStrings.GUIDThree + "</SubscriberID>" + ENTER +
+                "<SubscriberID>" + ConstStrings.MenuSubscriberId + "</SubscriberID>" + ENTER +
                 "</DataEventSubscriptionQueryRq >" + ENTER +
 
                 "<DataEventSubscriptionQueryRq>" + ENTER +
-                "<SubscriberID>" + ConstStrings.GUIDFour + "</SubscriberID>" + ENTER +
+                "<SubscriberID>" + ConstStrings.CompanyFileEventSubscriberId + "</SubscriberID>" + ENTER +
                 "</DataEventSubscriptionQueryRq >" + ENTER +
 
                 "</QBXMLSubscriptionMsgsRq>" + ENTER +
@@ -356,8 +356,8 @@ namespace NorviDex.Data.QB
             }
             try
             {
-                key = Registry.ClassesRoot.CreateSubKey(ConstStrings.CLSIDOne +
-                                                        guid.ToString(ConstStrings.B).ToUpper());
+                key = Registry.ClassesRoot.CreateSubKey(ConstStrings.ClsidKeyPrefix +
+                                                        guid.ToString(ConstStrings.GuidBracesFormat).ToUpper());
                 subKey = key.CreateSubKey(ConstStrings.LocalServer32);
                 // The listener path is taken from the startup folder of the current process, so
                 // registering from another folder points the CLSID at an executable there.
@@ -389,13 +389,13 @@ namespace NorviDex.Data.QB
             }
             try
             {
-                if (Registry.ClassesRoot.OpenSubKey(ConstStrings.CLSIDOne +
-                           guid.ToString(ConstStrings.B)) != null)
+                if (Registry.ClassesRoot.OpenSubKey(ConstStrings.ClsidKeyPrefix +
+                           guid.ToString(ConstStrings.GuidBracesFormat)) != null)
                 {
                     // The key and all its subkeys are removed; a missing key still counts as a
                     // successful unregister.
                     Registry.ClassesRoot.DeleteSubKeyTree(
-                        ConstStrings.CLSIDOne + guid.ToString(ConstStrings.B));
+                        ConstStrings.ClsidKeyPrefix + guid.ToString(ConstStrings.GuidBracesFormat));
                 }
             }
             catch (Exception e)
@@ -422,7 +422,7 @@ namespace NorviDex.Data.QB
                 // document is rejected by qbXML parsing.
                 qbxmldoc.AppendChild(
                     qbxmldoc.CreateXmlDeclaration(
-                        ConstStrings.One, null, null));
+                        ConstStrings.XmlVersion, null, null));
                 qbxmldoc.AppendChild(qbxmldoc.CreateProcessingInstruction(
                     ConstStrings.QBXML.ToLower(), ConstStrings.QBXMLVersion));
                 //<QBXML>
@@ -442,7 +442,7 @@ namespace NorviDex.Data.QB
                 uiExtAddRq.AppendChild(uiExtAdd);
                 XmlElement element17 =
                     qbxmldoc.CreateElement(ConstStrings.SubscriberID);
-                element17.InnerText = ConstStrings.GUIDThree;
+                element17.InnerText = ConstStrings.MenuSubscriberId;
                 uiExtAdd.AppendChild(element17);
                 //<COMCallback Info>
                 XmlElement comCallbackInfo =
@@ -454,8 +454,8 @@ namespace NorviDex.Data.QB
                 comCallbackInfo.AppendChild(element19);
 
                 XmlElement element20 = qbxmldoc.CreateElement
-                    (ConstStrings.CLSIDTwo);
-                element20.InnerText = ConstStrings.GUIDFive;
+                    (ConstStrings.CLSID);
+                element20.InnerText = ConstStrings.ListenerClsid;
                 comCallbackInfo.AppendChild(element20);
 
                 XmlElement menuExtSub =
@@ -521,7 +521,7 @@ namespace NorviDex.Data.QB
                 uiEventAddRq.AppendChild(uiEventAdd);
                 XmlElement element34 =
                     qbxmldoc.CreateElement(ConstStrings.SubscriberID);
-                element34.InnerText = ConstStrings.GUIDFour;
+                element34.InnerText = ConstStrings.CompanyFileEventSubscriberId;
                 uiEventAdd.AppendChild(element34);
                 //<COMCallback Info>
                 XmlElement comCallbackInfoTwo =
@@ -533,12 +533,12 @@ namespace NorviDex.Data.QB
                 comCallbackInfoTwo.AppendChild(elementTwo19);
 
                 XmlElement element20Two = qbxmldoc.CreateElement
-                    (ConstStrings.CLSIDTwo);
-                element20Two.InnerText = ConstStrings.GUIDFive;
+                    (ConstStrings.CLSID);
+                element20Two.InnerText = ConstStrings.ListenerClsid;
                 comCallbackInfoTwo.AppendChild(element20Two);
 
                 XmlElement element35 = qbxmldoc.CreateElement
-                    (ConstStrings.DeliveryPolice);
+                    (ConstStrings.DeliveryPolicy);
                 element35.InnerText = ConstStrings.DeliverAlways;
                 uiEventAdd.AppendChild(element35);
 
@@ -578,7 +578,7 @@ namespace NorviDex.Data.QB
             XmlDocument qbxmldocDel = new XmlDocument();
             try
             {
-                qbxmldocDel.AppendChild(qbxmldocDel.CreateXmlDeclaration(ConstStrings.One, null, null));
+                qbxmldocDel.AppendChild(qbxmldocDel.CreateXmlDeclaration(ConstStrings.XmlVersion, null, null));
                 qbxmldocDel.AppendChild(qbxmldocDel.CreateProcessingInstruction
                                         (ConstStrings.QBXML.ToLower(), ConstStrings.QBXMLVersion));
                 XmlElement qbxmlDel = qbxmldocDel.CreateElement(ConstStrings.QBXML);
@@ -595,7 +595,7 @@ namespace NorviDex.Data.QB
 
                 XmlElement element16 = qbxmldocDel.CreateElement(
                                            ConstStrings.SubscriberID);
-                element16.InnerText = ConstStrings.GUIDThree;
+                element16.InnerText = ConstStrings.MenuSubscriberId;
 
                 element.AppendChild(element16);
 
@@ -611,7 +611,7 @@ namespace NorviDex.Data.QB
 
                 XmlElement document19 = qbxmldocDel.CreateElement(
                                             ConstStrings.SubscriberID);
-                document19.InnerText = ConstStrings.GUIDFour;
+                document19.InnerText = ConstStrings.CompanyFileEventSubscriberId;
                 element18.AppendChild(document19);
 
                 XmlElement document20 = qbxmldocDel.CreateElement(
@@ -707,8 +707,8 @@ namespace NorviDex.Data.QB
                 qbSubDelRsAttributes2.GetNamedItem(ConstStrings.StatusMessage).Value.ToString();
 
                 //Check to see how the method process the request
-                string statusCode = ConstStrings.Num00;
-                // Unlike adding, only ConstStrings.Num00 counts as success here.
+                string statusCode = ConstStrings.Succeed;
+                // Unlike adding, only ConstStrings.Succeed counts as success here.
                 if (delor0 != statusCode || delor != statusCode)
                 {
                     if (verbose)

@@ -42,7 +42,7 @@ namespace NorviDex.Source.Common
         /// </summary>
         private const string LOG_FILE_NAME_PREFIX = "\\QBPlugIn_";
         private const string LOG_FILE_NAME_EXT = ".log";
-        private const string LOG_FILE_NAME_REGEX = "QBPlugIn_*.log";
+        private const string LOG_FILE_NAME_PATTERN = "QBPlugIn_*.log";
 
         public enum LOG_LEVEL
         {
@@ -123,9 +123,9 @@ namespace NorviDex.Source.Common
             return LOG_FILE_NAME_EXT;
         }
 
-        public string getFileNameRegex()
+        public string getFileNamePattern()
         {
-            return LOG_FILE_NAME_REGEX;
+            return LOG_FILE_NAME_PATTERN;
         }
 
         private void processLogQueueItems()

@@ -48,7 +48,7 @@ namespace NorviDex.Source.Common
                 }
                 else
                 {
-                    string[] filenames = Directory.GetFiles(Logger.Instance.getLogfileDirectory(), Logger.Instance.getFileNameRegex());
+                    string[] filenames = Directory.GetFiles(Logger.Instance.getLogfileDirectory(), Logger.Instance.getFileNamePattern());
                     if (filenames.Length != 0)
                     {
                         DateTime[] creationTimes = new DateTime[filenames.Length];

@@ -34,17 +34,16 @@ namespace NorviDex.Source.Common
         /// <summary>
         /// Extracts the value of the node from the given node
         /// </summary>
-        /// <param name="node">node from which the attribute is fetched</param>
-        /// <param name="attribute">attribute name to be fetched</param>
-        public static string GetValueOfNodeFromAttribute(XmlNode node, string attribute)
+        /// <param name="node">node from which the child node is fetched</param>
+        /// <param name="xpath">XPath of the child node to be fetched</param>
+        public static string GetValueOfChildNode(XmlNode node, string xpath)
         {
-            // A blank attribute name or a null node gives an empty string; the argument is used as
-            // an XPath to a child node, not as an XML attribute.
-            if (string.IsNullOrWhiteSpace(attribute) || node == null)
+            // A blank path or a null node gives an empty string.
+            if (string.IsNullOrWhiteSpace(xpath) || node == null)
             {
                 return "";
             }
-            return GetValueOfNode(node.SelectSingleNode(attribute));
+            return GetValueOfNode(node.SelectSingleNode(xpath));
         }
         /// <summary>
         /// Extracts the value of the node selected by the given XPath expression
