@@ -24,16 +24,15 @@ namespace NorviDex.Common
                     return encodedString;
                 }
 
-                DESCryptoServiceProvider def = new DESCryptoServiceProvider();
-                int def_KeySize = def.KeySize;
+                DESCryptoServiceProvider des = new DESCryptoServiceProvider();
 
                 MemoryStream memStream = new MemoryStream();
-                CryptoStream enStream = new CryptoStream(memStream, def.CreateEncryptor(key64, iv64), CryptoStreamMode.Write);
+                CryptoStream encryptStream = new CryptoStream(memStream, des.CreateEncryptor(key64, iv64), CryptoStreamMode.Write);
 
-                StreamWriter swWriter = new StreamWriter(enStream);
+                StreamWriter swWriter = new StreamWriter(encryptStream);
                 swWriter.Write(inputString);
                 swWriter.Flush();
-                enStream.FlushFinalBlock();
+                encryptStream.FlushFinalBlock();
                 swWriter.Flush();
                 encodedString = Convert.ToBase64String(memStream.GetBuffer(), 0, (int)memStream.Length);
             }
@@ -60,9 +59,9 @@ namespace NorviDex.Common
 
                 byte[] inputBytes = Convert.FromBase64String(inputString);
                 MemoryStream memStream = new MemoryStream(inputBytes);
-                DESCryptoServiceProvider def = new DESCryptoServiceProvider();
-                CryptoStream enStream = new CryptoStream(memStream, def.CreateDecryptor(key64, iv64), CryptoStreamMode.Read);
-                StreamReader srReader = new StreamReader(enStream);
+                DESCryptoServiceProvider des = new DESCryptoServiceProvider();
+                CryptoStream decryptStream = new CryptoStream(memStream, des.CreateDecryptor(key64, iv64), CryptoStreamMode.Read);
+                StreamReader srReader = new StreamReader(decryptStream);
 
                 deCodedString = srReader.ReadToEnd();
             }

@@ -182,7 +182,7 @@ namespace NorviDex.Common
             set { errorLog = value; }
         }
 
-        private string LogManagerFile = string.Empty;
+        private string logFileName = string.Empty;
 
         private string preSessionId = string.Empty;
 
@@ -259,8 +259,8 @@ namespace NorviDex.Common
 
         public string MilaniaLogFileName
         {
-            get { return LogManagerFile; }
-            set { LogManagerFile = value; }
+            get { return logFileName; }
+            set { logFileName = value; }
         }
 
         private string preSessionOrgName = string.Empty;
@@ -366,7 +366,7 @@ namespace NorviDex.Common
         /// Every empty field is checked, but errorLog keeps only the last failure, so
         /// milaniaCompany wins over email when both are empty.
         /// </summary>
-        private bool CheckFiled()
+        private bool CheckFields()
         {
             bool result = true;
             if (string.IsNullOrEmpty(email))
@@ -432,7 +432,7 @@ namespace NorviDex.Common
                     preSessionNum = Convert.ToString(dataRow[Resources.ConstStrings.PreSessionOrgNum]);
                     preSessionNumVer = Convert.ToString(dataRow[Resources.ConstStrings.PreSessionOrgNumVer]);
                     preSessionOrgName = Convert.ToString(dataRow[Resources.ConstStrings.PreSessionOrgName]);
-                    LogManagerFile = Convert.ToString(dataRow[Resources.ConstStrings.CurrentLogFile]);
+                    logFileName = Convert.ToString(dataRow[Resources.ConstStrings.CurrentLogFile]);
                     intervalTimeInt = Convert.ToInt32(dataRow[Resources.ConstStrings.MSeconds]);
                     preSessionBatchSize = Convert.ToString(dataRow[Resources.ConstStrings.PreSessionBatchSize]);
                     preSessionBatchSizeVer = Convert.ToString(dataRow[Resources.ConstStrings.PreSessionBatchSizeVer]);
@@ -448,12 +448,12 @@ namespace NorviDex.Common
             }
             if (config == null || !config.IsErrorOccurs)
             {
-                GetValuesFromCondigFileToReplace();
+                GetValuesFromConfigFileToReplace();
                 CheckRecoverConfigAndGetTimeout();
             }
             else
             {
-                errorCode = 100008;
+                errorCode = (int)ErrorCodes.ConfigFileBroken;
             }
         }
 
@@ -473,13 +473,13 @@ namespace NorviDex.Common
                         if (timeout <= 0 || timeout > 2147483)
                         {
                             MessageBox.Show(Resources.ConstStrings.ErrorInConfigFile + "\r\n" + Resources.ConstStrings.TimeOutRangeError, Resources.ConstStrings.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            errorCode = 100008;
+                            errorCode = (int)ErrorCodes.ConfigFileBroken;
                             KillCurrentProcessExceptListener();
                         }
                     }
                     else
                     {
-                        errorCode = 100008;
+                        errorCode = (int)ErrorCodes.ConfigFileBroken;
                         KillCurrentProcessExceptListener();
                     }
                 }
@@ -490,7 +490,7 @@ namespace NorviDex.Common
             }
         }
 
-        private void GetValuesFromCondigFileToReplace()
+        private void GetValuesFromConfigFileToReplace()
         {
             if (SystemProperties.IsConfigFileExisting() && !config.IsErrorOccurs)
             {
@@ -596,14 +596,14 @@ namespace NorviDex.Common
                         // The argument order must match the generated adapter's Insert signature.
                         // UpdateRecord takes companypath last, as its key.
                         adapter.Insert(milaniaCompany, email, errorCode, intervalTime,
-                            intervalTimeInt, psw, qbCompany, preSessionNum, preSessionId, preSessionNumVer, LogManagerFile,
+                            intervalTimeInt, psw, qbCompany, preSessionNum, preSessionId, preSessionNumVer, logFileName,
                             preSessionOrgName, preSessionAllowed, preSessionAllowedVer, preSessionBatchSize, preSessionBatchSizeVer,
                             companypath, companystatus, timecount, isshellorg);
                     }
                     else
                     {
                         adapter.UpdateRecord(milaniaCompany, email, errorCode, intervalTime,
-                            intervalTimeInt, psw, qbCompany, preSessionNum, preSessionId, preSessionNumVer, LogManagerFile,
+                            intervalTimeInt, psw, qbCompany, preSessionNum, preSessionId, preSessionNumVer, logFileName,
                             preSessionOrgName, preSessionAllowed, preSessionAllowedVer, preSessionBatchSize, preSessionBatchSizeVer,
                             companystatus, timecount, isshellorg, companypath);
                     }

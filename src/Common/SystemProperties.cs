@@ -324,10 +324,10 @@ namespace NorviDex.Common
                 Directory.CreateDirectory(workSpaceDirectory);
             }
 
-            var confiFile = new StreamWriter(configFile);
-            confiFile.WriteLine(ConstStrings.CreatingConfigFile);
-            confiFile.Flush();
-            confiFile.Close();
+            var configWriter = new StreamWriter(configFile);
+            configWriter.WriteLine(ConstStrings.CreatingConfigFile);
+            configWriter.Flush();
+            configWriter.Close();
 
             UpdateConfigFile();
             return true;

@@ -111,11 +111,9 @@ namespace NorviDex.Common
         /// <returns>message</returns>
         private static string GetMessage(string path, string errorMessage)
         {
-            string pr = ConstStrings.LongPathErrorMessage;
-            string info = errorMessage.Replace(pr, string.Empty);
-            string message = ConstStrings.FailCreate + path + ENTER
+            string info = errorMessage.Replace(ConstStrings.LongPathErrorMessage, string.Empty);
+            return ConstStrings.FailCreate + path + ENTER
                       + ConstStrings.LongPath + info + ENTER + ConstStrings.ShortFolderName;
-            return message;
         }
 
         /// <summary>

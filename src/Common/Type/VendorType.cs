@@ -26,14 +26,12 @@ namespace NorviDex.Common.Type
         /// </summary>
         public override bool isRetNodeType(XmlNode retNode)
         {
-            var type = new VendorCreditType();
-            return !type.isRetNodeType(retNode) && base.isRetNodeType(retNode);
+            return !new VendorCreditType().isRetNodeType(retNode) && base.isRetNodeType(retNode);
         }
 
         public override bool isRqNodeType(XmlNode rqNode)
         {
-            var type = new VendorCreditType();
-            return !type.isRqNodeType(rqNode) && base.isRqNodeType(rqNode);
+            return !new VendorCreditType().isRqNodeType(rqNode) && base.isRqNodeType(rqNode);
         }
     }
 }
