@@ -6,7 +6,6 @@ namespace NorviDex.Data.Database
     using System.Data.Common;
     using System.Data.SQLite;
     using System.IO;
-    using System.Text;
     using System.Windows.Forms;
 
     /// <summary>
@@ -40,18 +39,15 @@ namespace NorviDex.Data.Database
                 Directory.CreateDirectory(SystemProperties.WorkSpaceDirectory);
             }
 
-            StringBuilder stringBuilder = new StringBuilder();
             SQLiteConnection.CreateFile(SystemProperties.DBFilePath);
 
             SQLiteConnection con = new SQLiteConnection(SystemProperties.DataSource);
             con.Open();
 
-            DbCommand builder = (DbCommand)con.CreateCommand();
-            stringBuilder = new StringBuilder();
-            stringBuilder.Append(ConstStrings.CreatingSQLScript);
-            builder.CommandText = stringBuilder.ToString();
+            DbCommand command = con.CreateCommand();
+            command.CommandText = ConstStrings.CreatingSQLScript;
 
-            int ret = builder.ExecuteNonQuery();
+            int ret = command.ExecuteNonQuery();
 
             con.Close();
             return ret == 0;
@@ -74,7 +70,7 @@ namespace NorviDex.Data.Database
                 SQLiteConnection con = new SQLiteConnection(SystemProperties.DataSource);
                 con.Open();
 
-                DbCommand command = (DbCommand)con.CreateCommand();
+                DbCommand command = con.CreateCommand();
                 // Creates the old single-key layout. changesForCohort1 later replaces it with the
                 // (qbfile, milaniacompany) layout, so this only matters for files that never had
                 // the table.
@@ -85,7 +81,7 @@ namespace NorviDex.Data.Database
 
                 con.Close();
 
-                bool notExistCoulmnLastSyncTime = false;
+                bool notExistColumnLastSyncTime = false;
                 // A missing column makes the SELECT throw SQLiteException; that is used as the
                 // existence test. Other exception types still reach the outer handler.
                 try
@@ -94,7 +90,7 @@ namespace NorviDex.Data.Database
                     con = new SQLiteConnection(SystemProperties.DataSource);
                     con.Open();
 
-                    command = (DbCommand)con.CreateCommand();
+                    command = con.CreateCommand();
                     query = "SELECT lastsynctime FROM setting";
 
                     command.CommandText = query;
@@ -106,15 +102,15 @@ namespace NorviDex.Data.Database
                 catch (SQLiteException)
                 {
                     con.Close();
-                    notExistCoulmnLastSyncTime = true;
+                    notExistColumnLastSyncTime = true;
                 }
 
-                if (notExistCoulmnLastSyncTime)
+                if (notExistColumnLastSyncTime)
                 {
                     con = new SQLiteConnection(SystemProperties.DataSource);
                     con.Open();
 
-                    command = (DbCommand)con.CreateCommand();
+                    command = con.CreateCommand();
                     query = "ALTER TABLE setting ADD COLUMN lastsynctime text;";
 
                     command.CommandText = query;
@@ -127,14 +123,14 @@ namespace NorviDex.Data.Database
 
                 // Same probe-then-add pattern as lastsynctime; the order of the two does not
                 // matter.
-                bool notExistCoulmnIsShellOrg = false;
+                bool notExistColumnIsShellOrg = false;
                 try
                 {
 
                     con = new SQLiteConnection(SystemProperties.DataSource);
                     con.Open();
 
-                    command = (DbCommand)con.CreateCommand();
+                    command = con.CreateCommand();
                     query = "SELECT isshellorg FROM setting";
 
                     command.CommandText = query;
@@ -146,15 +142,15 @@ namespace NorviDex.Data.Database
                 catch (SQLiteException)
                 {
                     con.Close();
-                    notExistCoulmnIsShellOrg = true;
+                    notExistColumnIsShellOrg = true;
                 }
 
-                if (notExistCoulmnIsShellOrg)
+                if (notExistColumnIsShellOrg)
                 {
                     con = new SQLiteConnection(SystemProperties.DataSource);
                     con.Open();
 
-                    command = (DbCommand)con.CreateCommand();
+                    command = con.CreateCommand();
                     query = "ALTER TABLE setting ADD COLUMN isshellorg text;";
 
                     command.CommandText = query;
@@ -166,7 +162,7 @@ namespace NorviDex.Data.Database
                     con = new SQLiteConnection(SystemProperties.DataSource);
                     con.Open();
 
-                    command = (DbCommand)con.CreateCommand();
+                    command = con.CreateCommand();
                     // Existing rows get 'False' explicitly, because ADD COLUMN leaves them NULL.
                     // Only runs in the branch where the column was just added.
                     query = "UPDATE setting SET isshellorg='False';";
@@ -198,10 +194,9 @@ namespace NorviDex.Data.Database
             SQLiteConnection connection = new SQLiteConnection(SystemProperties.DataSource);
 
             connection.Open();
-            SQLiteCommand customerCommand = connection.CreateCommand();
             connection.Close();
 
-            bool isValidCompositeKey = false;
+            bool needsCompositeKeyMigration = false;
 
             //Check if the milaniacompany is a part of the primary key, else migrate
             try
@@ -232,7 +227,7 @@ namespace NorviDex.Data.Database
                 // stays 0; the copy below then fails on the missing column.
                 if (isPartOfPk == 0)
                 {
-                    isValidCompositeKey = true;
+                    needsCompositeKeyMigration = true;
                 }
 
 
@@ -241,12 +236,12 @@ namespace NorviDex.Data.Database
             {
             }
 
-            if (isValidCompositeKey)
+            if (needsCompositeKeyMigration)
             {
                 connection = new SQLiteConnection(SystemProperties.DataSource);
                 connection.Open();
 
-                DbCommand command = (DbCommand)connection.CreateCommand();
+                DbCommand command = connection.CreateCommand();
                 // The column list must match the INSERT below and the current setting columns. A
                 // row whose (companypath, milaniacompany) pair repeats makes the INSERT fail; a
                 // setting_copy left by such a failure is dropped first on the next run.
@@ -260,7 +255,7 @@ namespace NorviDex.Data.Database
                 connection = new SQLiteConnection(SystemProperties.DataSource);
                 connection.Open();
 
-                command = (DbCommand)connection.CreateCommand();
+                command = connection.CreateCommand();
                 query = "INSERT INTO setting_copy (companypath, companystatus,milaniacompany, email, errorcode, timecount, intervaltime, mseconds, password,qbcompany, preseesionorgnum, presessionid, presessionorgnumver, currentlogfile,presessionorgname, presessionbatchsize, presessionbatchsizever, presessionallowed,presessionallowedver, lastsynctime, isshellorg) SELECT companypath, companystatus, milaniacompany, email, errorcode, timecount, intervaltime,mseconds, password, qbcompany, preseesionorgnum, presessionid, presessionorgnumver, currentlogfile,presessionorgname, presessionbatchsize, presessionbatchsizever, presessionallowed,presessionallowedver, lastsynctime, isshellorg FROM setting; ";
 
                 command.CommandText = query;
@@ -272,7 +267,7 @@ namespace NorviDex.Data.Database
                 connection = new SQLiteConnection(SystemProperties.DataSource);
                 connection.Open();
 
-                command = (DbCommand)connection.CreateCommand();
+                command = connection.CreateCommand();
                 // Dropped only after the copy succeeded; if the copy throws, both setting and
                 // setting_copy remain and the next run builds setting_copy anew.
                 query = "DROP TABLE setting; ";
@@ -285,7 +280,7 @@ namespace NorviDex.Data.Database
                 connection = new SQLiteConnection(SystemProperties.DataSource);
                 connection.Open();
 
-                command = (DbCommand)connection.CreateCommand();
+                command = connection.CreateCommand();
                 query = "ALTER TABLE setting_copy RENAME TO setting; ";
 
                 command.CommandText = query;
@@ -298,14 +293,14 @@ namespace NorviDex.Data.Database
             }
 
 
-            bool notExistCoulmnMilaNiaCompany = false;
+            bool notExistColumnMilaniaCompany = false;
             try
             {
 
                 connection = new SQLiteConnection(SystemProperties.DataSource);
                 connection.Open();
 
-                DbCommand command = (DbCommand)connection.CreateCommand();
+                DbCommand command = connection.CreateCommand();
                 // Probes for the new errorrecovery layout the same way the setting columns are
                 // probed.
                 string query = "SELECT milaniacompany FROM errorrecovery";
@@ -319,15 +314,15 @@ namespace NorviDex.Data.Database
             catch (SQLiteException)
             {
                 connection.Close();
-                notExistCoulmnMilaNiaCompany = true;
+                notExistColumnMilaniaCompany = true;
             }
 
-            if (notExistCoulmnMilaNiaCompany)
+            if (notExistColumnMilaniaCompany)
             {
                 connection = new SQLiteConnection(SystemProperties.DataSource);
                 connection.Open();
 
-                DbCommand command = (DbCommand)connection.CreateCommand();
+                DbCommand command = connection.CreateCommand();
                 // Existing saved responses are not copied; the old table's rows are discarded by
                 // the DROP below. The new key lets one company file hold one response per
                 // milaniacompany.
@@ -341,7 +336,7 @@ namespace NorviDex.Data.Database
                 connection = new SQLiteConnection(SystemProperties.DataSource);
                 connection.Open();
 
-                command = (DbCommand)connection.CreateCommand();
+                command = connection.CreateCommand();
                 query = "DROP TABLE errorrecovery; ";
 
                 command.CommandText = query;
@@ -352,7 +347,7 @@ namespace NorviDex.Data.Database
                 connection = new SQLiteConnection(SystemProperties.DataSource);
                 connection.Open();
 
-                command = (DbCommand)connection.CreateCommand();
+                command = connection.CreateCommand();
                 query = "ALTER TABLE errorrecovery_copy RENAME TO errorrecovery; ";
 
                 command.CommandText = query;

@@ -19,15 +19,15 @@ namespace NorviDex.Data.Database
             SQLiteConnection connection = new SQLiteConnection(SystemProperties.DataSource);
 
             connection.Open();
-            SQLiteCommand customerCommand = connection.CreateCommand();
+            SQLiteCommand command = connection.CreateCommand();
 
-            customerCommand.CommandText = "INSERT INTO errorrecovery (qbfile, milaniacompany, response) values (@qbfile, @milaniacompany, @response)";
-            customerCommand.Parameters.AddWithValue("@qbfile", qbFile);
-            customerCommand.Parameters.AddWithValue("@milaniacompany", milaniacompany);
-            customerCommand.Parameters.AddWithValue("@response", response);
+            command.CommandText = "INSERT INTO errorrecovery (qbfile, milaniacompany, response) values (@qbfile, @milaniacompany, @response)";
+            command.Parameters.AddWithValue("@qbfile", qbFile);
+            command.Parameters.AddWithValue("@milaniacompany", milaniacompany);
+            command.Parameters.AddWithValue("@response", response);
             try
             {
-                customerCommand.ExecuteNonQuery();
+                command.ExecuteNonQuery();
             }
             finally
             {
@@ -46,12 +46,12 @@ namespace NorviDex.Data.Database
             SQLiteConnection connection = new SQLiteConnection(SystemProperties.DataSource);
 
             connection.Open();
-            SQLiteCommand customerCommand = connection.CreateCommand();
+            SQLiteCommand command = connection.CreateCommand();
 
-            customerCommand.CommandText = "SELECT * FROM errorrecovery WHERE qbfile = @qbfile and milaniacompany = @milaniacompany";
-            customerCommand.Parameters.AddWithValue("@qbfile", qbFile);
-            customerCommand.Parameters.AddWithValue("@milaniacompany", milaniacompany);
-            SQLiteDataReader reader = customerCommand.ExecuteReader();
+            command.CommandText = "SELECT * FROM errorrecovery WHERE qbfile = @qbfile and milaniacompany = @milaniacompany";
+            command.Parameters.AddWithValue("@qbfile", qbFile);
+            command.Parameters.AddWithValue("@milaniacompany", milaniacompany);
+            SQLiteDataReader reader = command.ExecuteReader();
             try
             {
                 // The composite key allows at most one match, so a single Read is enough.
@@ -76,12 +76,12 @@ namespace NorviDex.Data.Database
             SQLiteConnection connection = new SQLiteConnection(SystemProperties.DataSource);
 
             connection.Open();
-            SQLiteCommand customerCommand = connection.CreateCommand();
-            customerCommand.CommandText = "DELETE FROM errorrecovery WHERE qbfile = @qbfile and milaniacompany = @milaniacompany";
-            customerCommand.Parameters.AddWithValue("@qbfile", qbFile);
-            customerCommand.Parameters.AddWithValue("@milaniacompany", milaniacompany);
+            SQLiteCommand command = connection.CreateCommand();
+            command.CommandText = "DELETE FROM errorrecovery WHERE qbfile = @qbfile and milaniacompany = @milaniacompany";
+            command.Parameters.AddWithValue("@qbfile", qbFile);
+            command.Parameters.AddWithValue("@milaniacompany", milaniacompany);
 
-            customerCommand.ExecuteNonQuery();
+            command.ExecuteNonQuery();
 
             connection.Close();
         }
