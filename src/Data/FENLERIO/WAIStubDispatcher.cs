@@ -115,7 +115,7 @@ namespace NorviDex.Data.FENLERIO
             return result;
         }
 
-        private SoapImportedMessage GetSoapIMFromWaiStubIM(WAIStubImportedMessage waiStubImportedMessage)
+        private SoapImportedMessage GetSoapImportedMessageFromWaiStubImportedMessage(WAIStubImportedMessage waiStubImportedMessage)
         {
             if (waiStubImportedMessage == null)
             {
@@ -174,33 +174,33 @@ namespace NorviDex.Data.FENLERIO
                 // set default timeout
                 dispatcher.Timeout = defaultTimeout;
 
-                WaiLoginResult login = dispatcher.login(user, password, pluginId, version);
-                if (login == null)
+                WaiLoginResult loginResult = dispatcher.login(user, password, pluginId, version);
+                if (loginResult == null)
                 {
                     SetErrorCode(Common.ErrorCodes.TimeOut);
                     result = new WAIStubSessionId();
-                    result.ErrorCode = 200001;
+                    result.ErrorCode = (int)Common.ErrorCodes.TimeOut;
                 }
                 else
                 {
-                    result = new WAIStubSessionId(login);
-                    if (login.resultCode == 0)
+                    result = new WAIStubSessionId(loginResult);
+                    if (loginResult.resultCode == 0)
                     {
                         SetErrorCode(Common.ErrorCodes.Success);
                     }
-                    else if (login.resultCode > 9100 && login.resultCode < 9600)
+                    else if (loginResult.resultCode > (int)Common.ErrorCodes.WAIErrorStart && loginResult.resultCode < (int)Common.ErrorCodes.WAIErrorEnd)
                     {
                         SetErrorCode(Common.ErrorCodes.InternalErrorInWAI);
-                        result.ErrorCode = 202;
+                        result.ErrorCode = (int)Common.ErrorCodes.InternalErrorInWAI;
                         result.ErrorMessage = Resources.ConstStrings.LoginErrorInternalError;
                     }
                     else
                     {
                         // Casts the raw service code into the enum, so codes with no named member
                         // are still saved as their number.
-                        SetErrorCode((Common.ErrorCodes)login.resultCode);
-                        result.ErrorCode = login.resultCode;
-                        result.ErrorMessage = login.message;
+                        SetErrorCode((Common.ErrorCodes)loginResult.resultCode);
+                        result.ErrorCode = loginResult.resultCode;
+                        result.ErrorMessage = loginResult.message;
                     }                    
                 }
             }
@@ -216,7 +216,7 @@ namespace NorviDex.Data.FENLERIO
                 else
                 {
                     result = new WAIStubSessionId();
-                    result.ErrorCode = 200001;
+                    result.ErrorCode = (int)Common.ErrorCodes.TimeOut;
                     SetErrorCode(Common.ErrorCodes.TimeOut);
                 }
             }
@@ -232,7 +232,7 @@ namespace NorviDex.Data.FENLERIO
                 else
                 {
                     result = new WAIStubSessionId();
-                    result.ErrorCode = 200001;
+                    result.ErrorCode = (int)Common.ErrorCodes.TimeOut;
                     SetErrorCode(Common.ErrorCodes.TimeOut);
                 }
             }
@@ -356,7 +356,7 @@ namespace NorviDex.Data.FENLERIO
         /// On failure this returns null, because a new WaiStringArrayResult leaves types unset. On
         /// success only Account, Vendor and Class types are kept.
         /// </summary>
-        public string[] QueryImportActions(WAIStubSessionId waiStubSessionId, string p)
+        public string[] QueryImportActions(WAIStubSessionId waiStubSessionId, string pluginId)
         {
             WaiStringArrayResult result = new WaiStringArrayResult();
             SoapSessionId soapSessionId = this.GetSoapSessionFromWaiStubSession(waiStubSessionId);
@@ -365,7 +365,7 @@ namespace NorviDex.Data.FENLERIO
                 //this call can take long time.
                 dispatcher.Timeout = new Common.Setter(qBFilePath).TimeOut * 1000;
 
-                result = dispatcher.queryImportActions(soapSessionId, p);
+                result = dispatcher.queryImportActions(soapSessionId, pluginId);
                 if (result.resultCode == 0)
                 {
                     result.types = FilterImportTypes(result.types);
@@ -376,7 +376,7 @@ namespace NorviDex.Data.FENLERIO
                 counter++;
                 if (counter < tryTimes)
                 {
-                    result.types = this.QueryImportActions(waiStubSessionId, p);
+                    result.types = this.QueryImportActions(waiStubSessionId, pluginId);
                 }
                 else
                 {
@@ -463,26 +463,26 @@ namespace NorviDex.Data.FENLERIO
         /// Uses the long per-company timeout. A null message becomes a null SOAP message rather
         /// than causing an error here.
         /// </summary>
-        public string ImportData(WAIStubSessionId waiStubSessionId, WAIStubImportedMessage waiStubImportedMessage, string p)
+        public string ImportData(WAIStubSessionId waiStubSessionId, WAIStubImportedMessage waiStubImportedMessage, string pluginId)
         {
             WaiStringResult result = new WaiStringResult();
             SoapSessionId soapSessionId = this.GetSoapSessionFromWaiStubSession(waiStubSessionId);
 
-            SoapImportedMessage soapImportedMessage = this.GetSoapIMFromWaiStubIM(waiStubImportedMessage);
+            SoapImportedMessage soapImportedMessage = this.GetSoapImportedMessageFromWaiStubImportedMessage(waiStubImportedMessage);
 
             try
             {
                 // this call can take long time.
                 dispatcher.Timeout = new Common.Setter(qBFilePath).TimeOut * 1000;
 
-                result = dispatcher.importData(soapSessionId, soapImportedMessage, p);
+                result = dispatcher.importData(soapSessionId, soapImportedMessage, pluginId);
             }
             catch (System.Net.WebException webExp)
             {
                 counter++;
                 if (counter < tryTimes)
                 {
-                    result.content = this.ImportData(waiStubSessionId, waiStubImportedMessage, p);
+                    result.content = this.ImportData(waiStubSessionId, waiStubImportedMessage, pluginId);
                 }
                 else
                 {
@@ -500,7 +500,7 @@ namespace NorviDex.Data.FENLERIO
         /// <summary>
         /// Uses the long per-company timeout, given in seconds, like ImportData.
         /// </summary>
-        public string GetExportActions(WAIStubSessionId waiStubSessionId, string p)
+        public string GetExportActions(WAIStubSessionId waiStubSessionId, string pluginId)
         {
             WaiStringResult result = new WaiStringResult();
             SoapSessionId soapSessionId = this.GetSoapSessionFromWaiStubSession(waiStubSessionId);
@@ -508,14 +508,14 @@ namespace NorviDex.Data.FENLERIO
             {
                 dispatcher.Timeout = new Common.Setter(qBFilePath).TimeOut * 1000;
 
-                result = dispatcher.getExportActions(soapSessionId, p);
+                result = dispatcher.getExportActions(soapSessionId, pluginId);
             }
             catch (System.Net.WebException webExp)
             {
                 counter++;
                 if (counter < tryTimes)
                 {
-                    result.content = this.GetExportActions(waiStubSessionId, p); 
+                    result.content = this.GetExportActions(waiStubSessionId, pluginId); 
                 }
                 else
                 {
@@ -534,7 +534,7 @@ namespace NorviDex.Data.FENLERIO
         /// Sends the export outcome back to the service with the long per-company timeout. Returns
         /// null content on failure.
         /// </summary>
-        public string UpdateExportResult(WAIStubSessionId waiStubSessionId, string exportResult, string p)
+        public string UpdateExportResult(WAIStubSessionId waiStubSessionId, string exportResult, string pluginId)
         {
             WaiStringResult result = new WaiStringResult();
             SoapSessionId soapSessionId = this.GetSoapSessionFromWaiStubSession(waiStubSessionId);
@@ -542,14 +542,14 @@ namespace NorviDex.Data.FENLERIO
             {
                 dispatcher.Timeout = new Common.Setter(qBFilePath).TimeOut * 1000;
 
-                result = dispatcher.updateExportResult(soapSessionId, exportResult, p);
+                result = dispatcher.updateExportResult(soapSessionId, exportResult, pluginId);
             }
             catch (System.Net.WebException webExp)
             {
                 counter++;
                 if (counter < tryTimes)
                 {
-                    result.content = this.UpdateExportResult(waiStubSessionId, exportResult, p);
+                    result.content = this.UpdateExportResult(waiStubSessionId, exportResult, pluginId);
                 }
                 else
                 {

@@ -10,10 +10,10 @@ namespace NorviDex.Data.FENLERIO
         private int numOrgs; private bool numOrgsSpecified; private string orgName;
         private int batchSize; private bool batchSizeSpecified;
         private bool syncAllowed; private bool syncAllowedSpecified;
-        private int errorcode; private string errormessage        ;
+        private int errorCode; private string errorMessage;
 
-        public int ErrorCode { get { return errorcode; } set { errorcode = value; } }        
-        public string ErrorMessage { get { return errormessage; } set { errormessage = value; } }
+        public int ErrorCode { get { return errorCode; } set { errorCode = value; } }        
+        public string ErrorMessage { get { return errorMessage; } set { errorMessage = value; } }
         public int BatchSize { get { return batchSize; } set { batchSize = value; } }
         public bool BatchSizeSpecified { get { return batchSizeSpecified; } set { batchSizeSpecified = value; } }
         public bool SyncAllowed { get { return syncAllowed; } set { syncAllowed = value; } }
@@ -36,36 +36,36 @@ namespace NorviDex.Data.FENLERIO
         /// Session fields are copied only when resultCode is 0. A failed login leaves them at their
         /// defaults, while the code and message are kept either way.
         /// </summary>
-        public WAIStubSessionId(WaiLoginResult soapSessionId)
+        public WAIStubSessionId(WaiLoginResult loginResult)
         {
-            if (soapSessionId.resultCode == 0)
+            if (loginResult.resultCode == 0)
             {
-                this.Id = soapSessionId.id.id;
-                this.NumOrgs = soapSessionId.id.numOrgs;
-                this.NumOrgsSpecified = soapSessionId.id.numOrgsSpecified;
-                this.OrgName = soapSessionId.id.orgName;
-                this.BatchSize = soapSessionId.id.batchSize;
-                this.SyncAllowed = soapSessionId.id.syncAllowed;
-                this.BatchSizeSpecified = soapSessionId.id.batchSizeSpecified;
-                this.SyncAllowedSpecified = soapSessionId.id.syncAllowedSpecified;
+                this.Id = loginResult.id.id;
+                this.NumOrgs = loginResult.id.numOrgs;
+                this.NumOrgsSpecified = loginResult.id.numOrgsSpecified;
+                this.OrgName = loginResult.id.orgName;
+                this.BatchSize = loginResult.id.batchSize;
+                this.SyncAllowed = loginResult.id.syncAllowed;
+                this.BatchSizeSpecified = loginResult.id.batchSizeSpecified;
+                this.SyncAllowedSpecified = loginResult.id.syncAllowedSpecified;
             }
-            this.errorcode = soapSessionId.resultCode;
-            this.errormessage = soapSessionId.message;
+            this.errorCode = loginResult.resultCode;
+            this.errorMessage = loginResult.message;
         }
 
         /// <summary>
         /// Builds a session from stored values. ErrorCode stays 0 and ErrorMessage stays null.
         /// </summary>
-        public WAIStubSessionId(string id, int num, bool numSpe, string orgN, int bSize, bool bsizeSpe, bool sync, bool syncSpe)
+        public WAIStubSessionId(string id, int numOrgs, bool numOrgsSpecified, string orgName, int batchSize, bool batchSizeSpecified, bool syncAllowed, bool syncAllowedSpecified)
         {
             this.Id = id;
-            this.NumOrgs = num;
-            this.NumOrgsSpecified = numSpe;
-            this.OrgName = orgN;
-            this.BatchSize = bSize;
-            this.BatchSizeSpecified = bsizeSpe;
-            this.SyncAllowed = sync;
-            this.SyncAllowedSpecified = syncSpe;
+            this.NumOrgs = numOrgs;
+            this.NumOrgsSpecified = numOrgsSpecified;
+            this.OrgName = orgName;
+            this.BatchSize = batchSize;
+            this.BatchSizeSpecified = batchSizeSpecified;
+            this.SyncAllowed = syncAllowed;
+            this.SyncAllowedSpecified = syncAllowedSpecified;
         }
     }
 }

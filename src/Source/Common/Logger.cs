@@ -23,13 +23,13 @@ namespace NorviDex.Source.Common
         /// This path is fixed when the singleton is created, so any later change to
         /// UserFolder.WorkSpaceDirectory is not picked up.
         /// </summary>
-        private string workSpaceDirectory = UserFolder.WorkSpaceDirectory + ConstStrings.Logs;
+        private string logDirectory = UserFolder.WorkSpaceDirectory + ConstStrings.Logs;
 
         private Logger()
         {
-            if (!Directory.Exists(workSpaceDirectory))
+            if (!Directory.Exists(logDirectory))
             {
-                Directory.CreateDirectory(workSpaceDirectory);
+                Directory.CreateDirectory(logDirectory);
             }
             logFileNames = new List<string>();
             init();
@@ -37,7 +37,7 @@ namespace NorviDex.Source.Common
 
         private const string LOG_DATE_FORMAT = "MM/dd/yyyy HH:mm:ss:fff";
         /// <summary>
-        /// The leading backslash joins the directory and the file name, so workSpaceDirectory must
+        /// The leading backslash joins the directory and the file name, so logDirectory must
         /// not end in a separator.
         /// </summary>
         private const string LOG_FILE_NAME_PREFIX = "\\QBPlugIn_";
@@ -89,7 +89,7 @@ namespace NorviDex.Source.Common
         public string getLogfileName(String sessionId)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append(workSpaceDirectory);
+            sb.Append(logDirectory);
             sb.Append(getFileNamePrefix());
             sb.Append(sessionId);
             sb.Append(getFileNameExt());
@@ -103,14 +103,14 @@ namespace NorviDex.Source.Common
         /// </summary>
         public string getSessionId(string fileName)
         {
-            int offset = 20;
+            int sessionIdLength = 20;
             return fileName.Substring(fileName.Length
-                - (ConstStrings.LogExName.Length + offset), offset);
+                - (ConstStrings.LogExName.Length + sessionIdLength), sessionIdLength);
         }
 
         public string getLogfileDirectory()
         {
-            return workSpaceDirectory;
+            return logDirectory;
         }
 
         public string getFileNamePrefix()
@@ -171,9 +171,9 @@ namespace NorviDex.Source.Common
                 // The file is opened with FileShare.ReadWrite so it can be read or uploaded while
                 // logging goes on; it is closed after every line.
                 FileStream fs = File.Open(logFileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-                StreamWriter newLogFile = new StreamWriter(fs);
-                newLogFile.WriteLine("[" + level + "] " + date.ToString(LOG_DATE_FORMAT) + ": " + msg);
-                newLogFile.Flush();
+                StreamWriter writer = new StreamWriter(fs);
+                writer.WriteLine("[" + level + "] " + date.ToString(LOG_DATE_FORMAT) + ": " + msg);
+                writer.Flush();
                 fs.Close();
             }
             else

@@ -53,7 +53,7 @@ namespace NorviDex.Source.Business.Sync
         /// Posts an object to the service for the given action and returns the raw reply body
         /// without checking the HTTP status.
         /// </summary>
-        public static async Task<string> PostAsync(string sessionId, object data, string param)
+        public static async Task<string> PostAsync(string sessionId, object data, string action)
 
         {
 
@@ -66,7 +66,7 @@ namespace NorviDex.Source.Business.Sync
 
             Url postUrl = new Url(getQBDServiceUrl());
             postUrl.add(PARAM_SESSION_ID, sessionId);
-            postUrl.add(PARAM_ACTION, param);
+            postUrl.add(PARAM_ACTION, action);
 
             var content = new FormUrlEncodedContent(values);
             var response = await client.PostAsync(postUrl.ToString(), content);
@@ -74,7 +74,7 @@ namespace NorviDex.Source.Business.Sync
 
         }
 
-        public static bool Post(string sessionId, object data, string param)
+        public static bool Post(string sessionId, object data, string action)
         {
 
             // Runs the async post on a pool thread and blocks on Result, so a caller with a
@@ -82,7 +82,7 @@ namespace NorviDex.Source.Business.Sync
             // context.
             string result = Task.Run(async () =>
             {
-                return await PostAsync(sessionId, data, param);
+                return await PostAsync(sessionId, data, action);
             }).Result;
 
             // The post counts as successful only when the reply parses and reports success; a null
@@ -186,7 +186,7 @@ namespace NorviDex.Source.Business.Sync
                 // MaxReturned goes in as the first child of the query request, ahead of any filter
                 // elements the service already placed there.
                 node.InsertBefore(maxReturnedNode, node.FirstChild);
-                query = doc.OuterXml.ToString();
+                query = doc.OuterXml;
             }
             return query;
         }
@@ -204,8 +204,8 @@ namespace NorviDex.Source.Business.Sync
             postUrl.add(PARAM_ENTITY, entity.getEntityName());
             postUrl.add(PARAM_TIME_STAMP, time);
             HttpWebResponse response = (HttpWebResponse)WebRequest.Create(postUrl.ToString()).GetResponse();
-            var apiResponse = APIResponseManager.GetAPIResponse(response).Status;
-            if (apiResponse != 0)
+            var status = APIResponseManager.GetAPIResponse(response).Status;
+            if (status != 0)
             {
                 return false;
             }
@@ -266,8 +266,8 @@ namespace NorviDex.Source.Business.Sync
             postUrl.add(PARAM_SESSION_ID, sessionId);
             postUrl.add(PARAM_QBID, qbId);
             HttpWebResponse response = (HttpWebResponse)WebRequest.Create(postUrl.ToString()).GetResponse();
-            var apiResponse = APIResponseManager.GetAPIResponse(response).Status;
-            if (apiResponse != 0)
+            var status = APIResponseManager.GetAPIResponse(response).Status;
+            if (status != 0)
             {
                 return false;
             }
@@ -285,8 +285,8 @@ namespace NorviDex.Source.Business.Sync
             postUrl.add(PARAM_SESSION_ID, sessionId);
             postUrl.add(PARAM_QB_CLOSING_DATE, closingDate);
             HttpWebResponse response = (HttpWebResponse)WebRequest.Create(postUrl.ToString()).GetResponse();
-            var apiResponse = APIResponseManager.GetAPIResponse(response).Status;
-            if (apiResponse != 0)
+            var status = APIResponseManager.GetAPIResponse(response).Status;
+            if (status != 0)
             {
                 return false;
             }
@@ -302,8 +302,8 @@ namespace NorviDex.Source.Business.Sync
             postUrl.add(PARAM_QB_MULTI_CURRENCY_ENABLE, multiCurrencyEnable.ToString());
             postUrl.add(PARAM_QB_HOME_CURRENCY, homeCurrency);
             HttpWebResponse response = (HttpWebResponse)WebRequest.Create(postUrl.ToString()).GetResponse();
-            var apiResponse = APIResponseManager.GetAPIResponse(response).Status;
-            if (apiResponse != 0)
+            var status = APIResponseManager.GetAPIResponse(response).Status;
+            if (status != 0)
             {
                 return false;
             }
@@ -327,8 +327,8 @@ namespace NorviDex.Source.Business.Sync
             postUrl.add(PARAM_QB_MINOR_VERSION, minorVersion);
             postUrl.add(PARAM_QB_PRODUCT_NAME, productName);
             HttpWebResponse response = (HttpWebResponse)WebRequest.Create(postUrl.ToString()).GetResponse();
-            var apiResponse = APIResponseManager.GetAPIResponse(response).Status;
-            if (apiResponse != 0)
+            var status = APIResponseManager.GetAPIResponse(response).Status;
+            if (status != 0)
             {
                 return false;
             }
@@ -352,10 +352,10 @@ namespace NorviDex.Source.Business.Sync
             postUrl.add(PARAM_ACTION, "getIsShellOrg");
             postUrl.add(PARAM_SESSION_ID, sessionId);
             HttpWebResponse response = (HttpWebResponse)WebRequest.Create(postUrl.ToString()).GetResponse();
-            var apiResponse = APIResponseManager.GetAPIResponse(response).Data;
+            var responseData = APIResponseManager.GetAPIResponse(response).Data;
             // The reply data is parsed as a JSON object and read by key; a missing key becomes a
             // null string.
-            dynamic qbData = JObject.Parse(apiResponse.ToString());
+            dynamic qbData = JObject.Parse(responseData.ToString());
             return (string)qbData["isShellOrg"];
         }
 
@@ -366,8 +366,8 @@ namespace NorviDex.Source.Business.Sync
             postUrl.add(PARAM_SESSION_ID, sessionId);
             postUrl.add(PARAM_SYNC_ACTION, action);
             HttpWebResponse response = (HttpWebResponse)WebRequest.Create(postUrl.ToString()).GetResponse();
-            var apiResponse = APIResponseManager.GetAPIResponse(response).Data;
-            dynamic qbData = JObject.Parse(apiResponse.ToString());
+            var responseData = APIResponseManager.GetAPIResponse(response).Data;
+            dynamic qbData = JObject.Parse(responseData.ToString());
             // Returns the service's results field as text, which may be null when the service
             // leaves it out.
             return (string)qbData["results"];
@@ -379,8 +379,8 @@ namespace NorviDex.Source.Business.Sync
             postUrl.add(PARAM_ACTION, "getDivvySyncStatus");
             postUrl.add(PARAM_SESSION_ID, sessionId);
             HttpWebResponse response = (HttpWebResponse)WebRequest.Create(postUrl.ToString()).GetResponse();
-            var apiResponse = APIResponseManager.GetAPIResponse(response).Data;
-            dynamic qbData = JObject.Parse(apiResponse.ToString());
+            var responseData = APIResponseManager.GetAPIResponse(response).Data;
+            dynamic qbData = JObject.Parse(responseData.ToString());
             // All four status keys are always present in the dictionary, and any of them may map
             // to null when the reply omits that field.
             Dictionary<string, string> dict = new Dictionary<string, string>();
@@ -399,7 +399,7 @@ namespace NorviDex.Source.Business.Sync
             HttpWebResponse response = (HttpWebResponse)WebRequest.Create(postUrl.ToString()).GetResponse();
             // The reply is read but its status is ignored, so a failed reset is not reported to
             // the caller.
-            var apiResponse = APIResponseManager.GetAPIResponse(response);
+            APIResponseManager.GetAPIResponse(response);
         }
 
         /// <summary>

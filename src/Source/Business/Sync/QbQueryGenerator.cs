@@ -95,17 +95,17 @@ namespace NorviDex.Source.Business.Sync
         /// <summary>
         /// Replaces the placeholder, so only the first call has any effect.
         /// </summary>
-        public void WithTxnId(string filterId)
+        public void WithTxnId(string txnId)
         {
-            transactionFilter = transactionFilter.Replace("${transactionId}", filterId);
+            transactionFilter = transactionFilter.Replace("${transactionId}", txnId);
         }
 
         /// <summary>
         /// Expects ready-made TxnID elements, which are inserted as they are.
         /// </summary>
-        public void WithTxnIds(string filterId)
+        public void WithTxnIds(string txnIdElements)
         {
-            transactionFilter = filterId;
+            transactionFilter = txnIdElements;
         }
 
         /// <summary>
