@@ -56,20 +56,20 @@ namespace NorviDex.Data.QB
         /// </summary>
         public static string GetLastSyncTime(string companyPath)
         {
-            using SQLiteConnection sQLiteConnection = new SQLiteConnection(SystemProperties.DataSource);
-            sQLiteConnection.Open();
-            SQLiteCommand sQLiteCommand = sQLiteConnection.CreateCommand();
+            using SQLiteConnection connection = new SQLiteConnection(SystemProperties.DataSource);
+            connection.Open();
+            SQLiteCommand command = connection.CreateCommand();
             // Both sides are lowercased, so a path differing only in case still finds its row.
-            sQLiteCommand.CommandText = "SELECT * FROM setting WHERE lower(companypath) = @company";
-            sQLiteCommand.Parameters.AddWithValue("@company", companyPath.ToLower());
-            using SQLiteDataReader sQLiteDataReader = sQLiteCommand.ExecuteReader();
+            command.CommandText = "SELECT * FROM setting WHERE lower(companypath) = @company";
+            command.Parameters.AddWithValue("@company", companyPath.ToLower());
+            using SQLiteDataReader reader = command.ExecuteReader();
             string result = null;
-            if (sQLiteDataReader.Read() && sQLiteDataReader["lastsynctime"] != DBNull.Value)
+            if (reader.Read() && reader["lastsynctime"] != DBNull.Value)
             {
-                result = (string)sQLiteDataReader["lastsynctime"];
+                result = (string)reader["lastsynctime"];
             }
-            sQLiteDataReader.Close();
-            sQLiteConnection.Close();
+            reader.Close();
+            connection.Close();
             return result;
         }
 
@@ -144,14 +144,14 @@ namespace NorviDex.Data.QB
         /// </summary>
         public static string GetSupportedXMLVersion()
         {
-            string text = ConstStrings.DefaultVersion;
+            string version = ConstStrings.DefaultVersion;
             XmlDocument xmlDocument = new XmlDocument();
-            string text2 = SyncUtil.qbProcessXml(ConstStrings.HostQuery);
-            if (!string.IsNullOrEmpty(text2))
+            string hostResponse = SyncUtil.qbProcessXml(ConstStrings.HostQuery);
+            if (!string.IsNullOrEmpty(hostResponse))
             {
                 try
                 {
-                    xmlDocument.LoadXml(text2);
+                    xmlDocument.LoadXml(hostResponse);
                     XmlNodeList elementsByTagName = xmlDocument.GetElementsByTagName(ConstStrings.SupportedQBXMLVersion);
                     if (elementsByTagName != null && elementsByTagName.Count != 0)
                     {
@@ -159,7 +159,7 @@ namespace NorviDex.Data.QB
                         {
                             if (Convert.ToDouble(item.InnerText) >= Convert.ToDouble(ConstStrings.MaxVersion))
                             {
-                                text = ConstStrings.MaxVersion;
+                                version = ConstStrings.MaxVersion;
                                 break;
                             }
                         }
@@ -170,7 +170,7 @@ namespace NorviDex.Data.QB
                     SyncUtil.addThreadActionLogEntry(ex);
                 }
             }
-            return text;
+            return version;
         }
 
         /// <summary>
@@ -181,20 +181,20 @@ namespace NorviDex.Data.QB
         {
             StringBuilder stringBuilder = new StringBuilder();
             XmlDocument xmlDocument = new XmlDocument();
-            string text = SyncUtil.qbProcessXml(ConstStrings.HostQuery);
-            if (!string.IsNullOrEmpty(text))
+            string hostResponse = SyncUtil.qbProcessXml(ConstStrings.HostQuery);
+            if (!string.IsNullOrEmpty(hostResponse))
             {
                 try
                 {
-                    xmlDocument.LoadXml(text);
+                    xmlDocument.LoadXml(hostResponse);
                     XmlNodeList elementsByTagName = xmlDocument.GetElementsByTagName("HostRet");
                     if (elementsByTagName != null && elementsByTagName.Count != 0)
                     {
-                        foreach (XmlNode item in elementsByTagName)
+                        foreach (XmlNode hostRet in elementsByTagName)
                         {
                             stringBuilder.Append("QBD Info: ");
                             stringBuilder.Append(Environment.NewLine);
-                            foreach (XmlNode childNode in item.ChildNodes)
+                            foreach (XmlNode childNode in hostRet.ChildNodes)
                             {
                                 stringBuilder.Append(childNode.Name);
                                 stringBuilder.Append(": ");
@@ -218,22 +218,22 @@ namespace NorviDex.Data.QB
         /// </summary>
         public static string GetQBCompanyName(string path)
         {
-            string text = string.Empty;
+            string companyName = string.Empty;
             ProcessQBRequest processQBRequest = new ProcessQBRequest(path);
-            string text2 = processQBRequest.GetCompanyName(ConstStrings.RequestHead + ConstStrings.CompanyNameQuery, QBFileMode.qbFileOpenDoNotCare);
-            if (!string.IsNullOrEmpty(text2))
+            string response = processQBRequest.GetCompanyName(ConstStrings.RequestHead + ConstStrings.CompanyNameQuery, QBFileMode.qbFileOpenDoNotCare);
+            if (!string.IsNullOrEmpty(response))
             {
                 try
                 {
                     XmlDocument xmlDocument = new XmlDocument();
-                    xmlDocument.LoadXml(text2);
-                    text = xmlDocument.GetElementsByTagName(ConstStrings.CompanyName).Item(0).InnerText;
+                    xmlDocument.LoadXml(response);
+                    companyName = xmlDocument.GetElementsByTagName(ConstStrings.CompanyName).Item(0).InnerText;
                 }
                 catch (Exception)
                 {
                 }
             }
-            return text;
+            return companyName;
         }
 
         /// <summary>
@@ -246,40 +246,40 @@ namespace NorviDex.Data.QB
             stringBuilder.Append("Plog.db3 Contents: ").Append(Environment.NewLine);
             SyncTimeTableAdapter syncTimeTableAdapter = new SyncTimeTableAdapter();
             syncTimeTableAdapter.Connection = new SQLiteConnection(SystemProperties.DataSource);
-            PlogDataSet.SyncTimeDataTable table = new PlogDataSet.SyncTimeDataTable();
-            syncTimeTableAdapter.Fill(table);
-            stringBuilder.Append("Table Name: ").Append(table.TableName).Append(Environment.NewLine);
-            foreach (DataRow row in table.Rows)
+            PlogDataSet.SyncTimeDataTable syncTimeTable = new PlogDataSet.SyncTimeDataTable();
+            syncTimeTableAdapter.Fill(syncTimeTable);
+            stringBuilder.Append("Table Name: ").Append(syncTimeTable.TableName).Append(Environment.NewLine);
+            foreach (DataRow row in syncTimeTable.Rows)
             {
-                int num = 0;
-                object[] itemArray = row.ItemArray;
-                foreach (object obj in itemArray)
+                int columnIndex = 0;
+                object[] values = row.ItemArray;
+                foreach (object value in values)
                 {
                     // The column index advances in step with ItemArray, so each value is paired
                     // with its own column name.
-                    string arg = table.Columns[num++].ToString();
-                    stringBuilder.Append(arg).Append(": ").Append(obj)
+                    string columnName = syncTimeTable.Columns[columnIndex++].ToString();
+                    stringBuilder.Append(columnName).Append(": ").Append(value)
                         .Append(" ");
                 }
                 stringBuilder.Append(Environment.NewLine);
             }
             SyncSettingTableAdapter syncSettingTableAdapter = new SyncSettingTableAdapter();
             syncSettingTableAdapter.Connection = new SQLiteConnection(SystemProperties.DataSource);
-            PlogDataSet.SyncSettingDataTable table2 = new PlogDataSet.SyncSettingDataTable();
-            syncSettingTableAdapter.Fill(table2);
-            stringBuilder.Append("Table Name: ").Append(table2.TableName).Append(Environment.NewLine);
-            foreach (DataRow row2 in table2.Rows)
+            PlogDataSet.SyncSettingDataTable syncSettingTable = new PlogDataSet.SyncSettingDataTable();
+            syncSettingTableAdapter.Fill(syncSettingTable);
+            stringBuilder.Append("Table Name: ").Append(syncSettingTable.TableName).Append(Environment.NewLine);
+            foreach (DataRow row in syncSettingTable.Rows)
             {
-                int num2 = 0;
-                object[] itemArray2 = row2.ItemArray;
-                foreach (object obj2 in itemArray2)
+                int columnIndex = 0;
+                object[] values = row.ItemArray;
+                foreach (object value in values)
                 {
-                    string text = table2.Columns[num2++].ToString();
+                    string columnName = syncSettingTable.Columns[columnIndex++].ToString();
                     // Only these four columns are written out; all other setting columns are
                     // skipped.
-                    if (text.Equals("milaniacompany") || text.Equals("email") || text.Equals("qbcompany") || text.Equals("companypath"))
+                    if (columnName.Equals("milaniacompany") || columnName.Equals("email") || columnName.Equals("qbcompany") || columnName.Equals("companypath"))
                     {
-                        stringBuilder.Append(text).Append(": ").Append(obj2)
+                        stringBuilder.Append(columnName).Append(": ").Append(value)
                             .Append(" ");
                     }
                 }

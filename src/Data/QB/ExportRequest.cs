@@ -33,7 +33,7 @@ namespace NorviDex.Data.QB
         /// </summary>
         public XmlNode GetQBRequestNodeByID(string modRequestXml)
         {
-            ArrayList arrayList = null;
+            ArrayList requestNodes = null;
             if (string.IsNullOrEmpty(modRequestXml))
             {
                 return null;
@@ -42,27 +42,27 @@ namespace NorviDex.Data.QB
             try
             {
                 xmlDocument.LoadXml(ConstStrings.RequestXml);
-                Hashtable hashtable = MapBetweenIDsAndObjectType(modRequestXml);
-                XmlNode xmlNode = xmlDocument.SelectSingleNode(ConstStrings.QBXMLMsgsPath);
-                arrayList = new ArrayList();
-                foreach (DictionaryEntry item in hashtable)
+                Hashtable idToObjectType = MapBetweenIDsAndObjectType(modRequestXml);
+                XmlNode msgsNode = xmlDocument.SelectSingleNode(ConstStrings.QBXMLMsgsPath);
+                requestNodes = new ArrayList();
+                foreach (DictionaryEntry item in idToObjectType)
                 {
-                    string value = item.Value.ToString();
-                    xmlNode.AppendChild(xmlDocument.ImportNode(GetQueryByIDNode(xmlDocument, value, item.Key.ToString()), deep: true));
-                    arrayList.Add(xmlNode.ParentNode);
+                    string objectType = item.Value.ToString();
+                    msgsNode.AppendChild(xmlDocument.ImportNode(GetQueryByIDNode(xmlDocument, objectType, item.Key.ToString()), deep: true));
+                    requestNodes.Add(msgsNode.ParentNode);
                 }
                 // Every entry holds the same parent node, so item 0 carries all the appended
                 // queries.
-                return arrayList[0] as XmlNode;
+                return requestNodes[0] as XmlNode;
             }
             catch (Exception)
             {
                 // With no query appended there is nothing to return, so the original error goes on.
-                if (arrayList == null || arrayList.Count == 0)
+                if (requestNodes == null || requestNodes.Count == 0)
                 {
                     throw;
                 }
-                return arrayList[0] as XmlNode;
+                return requestNodes[0] as XmlNode;
             }
         }
 
@@ -77,21 +77,21 @@ namespace NorviDex.Data.QB
             Hashtable hashtable = new Hashtable();
             foreach (XmlNode childNode in xmlDocument.SelectSingleNode(ConstStrings.QBXMLMsgsNode).ChildNodes)
             {
-                string key = childNode.Name.Replace(ConstStrings.ModRq, string.Empty);
-                XmlNode xmlNode = childNode.SelectSingleNode(key + ConstStrings.ModRequestName + ConstStrings.ListIdNode);
-                if (xmlNode == null)
+                string objectType = childNode.Name.Replace(ConstStrings.ModRq, string.Empty);
+                XmlNode idNode = childNode.SelectSingleNode(objectType + ConstStrings.ModRequestName + ConstStrings.ListIdNode);
+                if (idNode == null)
                 {
-                    xmlNode = childNode.SelectSingleNode(key + ConstStrings.ModRequestName + ConstStrings.TxnIdNode);
-                    if (xmlNode == null)
+                    idNode = childNode.SelectSingleNode(objectType + ConstStrings.ModRequestName + ConstStrings.TxnIdNode);
+                    if (idNode == null)
                     {
-                        hashtable.Add(Guid.NewGuid().ToString(), key);
+                        hashtable.Add(Guid.NewGuid().ToString(), objectType);
                         continue;
                     }
-                    hashtable.Add(xmlNode.InnerText, key);
+                    hashtable.Add(idNode.InnerText, objectType);
                 }
                 else
                 {
-                    hashtable.Add(xmlNode.InnerText, key);
+                    hashtable.Add(idNode.InnerText, objectType);
                 }
             }
             return hashtable;
@@ -101,10 +101,10 @@ namespace NorviDex.Data.QB
         /// Fills the ID of the query template for the given type inside xmlDoc. Transaction types
         /// use TxnID, all others use ListID.
         /// </summary>
-        private XmlNode GetQueryByIDNode(XmlDocument xmlDoc, string type, string listId)
+        private XmlNode GetQueryByIDNode(XmlDocument xmlDoc, string type, string id)
         {
             XmlNode result = xmlDoc.SelectSingleNode(ConstStrings.ListByIdPath + type + ConstStrings.QueryRq);
-            string text = string.Empty;
+            string idNodePath = string.Empty;
             switch (type)
             {
                 case "Bill":
@@ -117,13 +117,13 @@ namespace NorviDex.Data.QB
                 case "ReceivePayment":
                 case "CreditCardCharge":
                 case "CreditCardCredit":
-                    text = ConstStrings.TxnIdNode;
+                    idNodePath = ConstStrings.TxnIdNode;
                     break;
                 default:
-                    text = ConstStrings.ListIdNode;
+                    idNodePath = ConstStrings.ListIdNode;
                     break;
             }
-            xmlDoc.SelectSingleNode(ConstStrings.ListByIdPath + type + ConstStrings.QueryRq + text).InnerText = listId;
+            xmlDoc.SelectSingleNode(ConstStrings.ListByIdPath + type + ConstStrings.QueryRq + idNodePath).InnerText = id;
             return result;
         }
 
@@ -134,11 +134,11 @@ namespace NorviDex.Data.QB
         private string AddQBHead(XmlNode requestBody, string requestId)
         {
             XmlDocument xmlDocument = new XmlDocument();
-            string text = ConstStrings.RequestHead.Replace(ConstStrings.DefaultVersion, xmlVersion);
-            xmlDocument.LoadXml(text + ConstStrings.RequestHeadXml);
-            XmlNode xmlNode = xmlDocument.SelectSingleNode(ConstStrings.QBXMLMsgsNode);
-            ((XmlElement)xmlNode).SetAttribute(ConstStrings.NewMessageSetId, requestId);
-            xmlNode.InnerXml = requestBody.OuterXml;
+            string requestHead = ConstStrings.RequestHead.Replace(ConstStrings.DefaultVersion, xmlVersion);
+            xmlDocument.LoadXml(requestHead + ConstStrings.RequestHeadXml);
+            XmlNode msgsNode = xmlDocument.SelectSingleNode(ConstStrings.QBXMLMsgsNode);
+            ((XmlElement)msgsNode).SetAttribute(ConstStrings.NewMessageSetId, requestId);
+            msgsNode.InnerXml = requestBody.OuterXml;
             return xmlDocument.InnerXml;
         }
 
@@ -153,9 +153,7 @@ namespace NorviDex.Data.QB
             }
             List<DownloadRequest> result = new List<DownloadRequest>();
             XmlDocument xmlDocument = new XmlDocument();
-            XmlDocument xmlDocument2 = new XmlDocument();
             xmlDocument.LoadXml(request);
-            xmlDocument2.LoadXml(ConstStrings.RequestXml);
             foreach (XmlNode childNode in xmlDocument.SelectSingleNode("QBXML/QBXMLMsgsRq").ChildNodes)
             {
                 DownloadRequest downloadRequest = new DownloadRequest();
@@ -176,20 +174,20 @@ namespace NorviDex.Data.QB
                 ((XmlElement)childNode).RemoveAttribute("milaniaID");
                 // The list order sets priority: the first type whose isRqNodeType matches wins and
                 // is counted once as a download total.
-                List<SyncType> list = new List<SyncType>();
-                list.Add(new VendorType().withShellOrg(isShellOrg).Build());
-                list.Add(new AccountType().withShellOrg(isShellOrg).Build());
-                list.Add(new ClassType().withShellOrg(isShellOrg).Build());
-                list.Add(new JobType().withShellOrg(isShellOrg).Build());
-                list.Add(new BillType());
-                list.Add(new BillPaymentType());
-                list.Add(new VendorCreditType());
-                list.Add(new InvoiceType());
-                list.Add(new InvoicePaymentType());
-                list.Add(new JournalEntryType());
-                list.Add(new CreditCardType().withShellOrg(isShellOrg).Build());
+                List<SyncType> syncTypes = new List<SyncType>();
+                syncTypes.Add(new VendorType().withShellOrg(isShellOrg).Build());
+                syncTypes.Add(new AccountType().withShellOrg(isShellOrg).Build());
+                syncTypes.Add(new ClassType().withShellOrg(isShellOrg).Build());
+                syncTypes.Add(new JobType().withShellOrg(isShellOrg).Build());
+                syncTypes.Add(new BillType());
+                syncTypes.Add(new BillPaymentType());
+                syncTypes.Add(new VendorCreditType());
+                syncTypes.Add(new InvoiceType());
+                syncTypes.Add(new InvoicePaymentType());
+                syncTypes.Add(new JournalEntryType());
+                syncTypes.Add(new CreditCardType().withShellOrg(isShellOrg).Build());
                 SyncType syncType = null;
-                foreach (SyncType item in list)
+                foreach (SyncType item in syncTypes)
                 {
                     if (item.isRqNodeType(childNode))
                     {
@@ -234,42 +232,42 @@ namespace NorviDex.Data.QB
                     continue;
                 }
                 string xpath = childNode.Name.Replace(ConstStrings.QueryRs, ConstStrings.Ret);
-                XmlNode xmlNode = childNode.SelectSingleNode(xpath + ConstStrings.ListIdNode);
-                XmlNode xmlNode2 = childNode.SelectSingleNode(xpath + ConstStrings.EditSequence);
-                string text = "";
-                XmlNodeList xmlNodeList = childNode.SelectNodes(xpath + "/" + ConstStrings.LinkedTxn);
-                if (xmlNodeList != null)
+                XmlNode idNode = childNode.SelectSingleNode(xpath + ConstStrings.ListIdNode);
+                XmlNode editSequenceNode = childNode.SelectSingleNode(xpath + ConstStrings.EditSequence);
+                string purchaseOrderMarker = "";
+                XmlNodeList linkedTxnNodes = childNode.SelectNodes(xpath + "/" + ConstStrings.LinkedTxn);
+                if (linkedTxnNodes != null)
                 {
-                    foreach (object item in xmlNodeList)
+                    foreach (XmlNode item in linkedTxnNodes)
                     {
-                        XmlNode xmlNode3 = ((XmlNode)item).SelectSingleNode(ConstStrings.TxnType);
-                        if (xmlNode3 != null && ConstStrings.PurchaseOrder.Equals(xmlNode3.InnerText))
+                        XmlNode txnTypeNode = item.SelectSingleNode(ConstStrings.TxnType);
+                        if (txnTypeNode != null && ConstStrings.PurchaseOrder.Equals(txnTypeNode.InnerText))
                         {
-                            text = ConstStrings.LinkedTxn + ConstStrings.PurchaseOrder;
+                            purchaseOrderMarker = ConstStrings.LinkedTxn + ConstStrings.PurchaseOrder;
                             break;
                         }
                     }
                 }
                 // List objects return here; the purchase-order marker is added only to transaction
                 // IDs.
-                if (xmlNode != null)
+                if (idNode != null)
                 {
-                    if (xmlNode2 != null)
+                    if (editSequenceNode != null)
                     {
-                        hashtable.Add(xmlNode.InnerText, xmlNode2.InnerText);
+                        hashtable.Add(idNode.InnerText, editSequenceNode.InnerText);
                     }
                     continue;
                 }
-                xmlNode = childNode.SelectSingleNode(xpath + ConstStrings.TxnIdNode);
-                if (xmlNode != null && xmlNode2 != null)
+                idNode = childNode.SelectSingleNode(xpath + ConstStrings.TxnIdNode);
+                if (idNode != null && editSequenceNode != null)
                 {
-                    if (!string.IsNullOrEmpty(text))
+                    if (!string.IsNullOrEmpty(purchaseOrderMarker))
                     {
-                        hashtable.Add(xmlNode.InnerText, xmlNode2.InnerText + "+" + text);
+                        hashtable.Add(idNode.InnerText, editSequenceNode.InnerText + "+" + purchaseOrderMarker);
                     }
                     else
                     {
-                        hashtable.Add(xmlNode.InnerText, xmlNode2.InnerText);
+                        hashtable.Add(idNode.InnerText, editSequenceNode.InnerText);
                     }
                 }
             }
@@ -297,10 +295,10 @@ namespace NorviDex.Data.QB
                 XmlNode xmlNode = xmlDocument2.SelectSingleNode(ConstStrings.QBXMLMsgsNode);
                 foreach (XmlNode childNode in xmlNode.ChildNodes)
                 {
-                    string text = childNode.Name.Replace("Rq", string.Empty);
-                    string xpath = childNode.Name.Replace(ConstStrings.ModRq, string.Empty);
+                    string modNodeName = childNode.Name.Replace("Rq", string.Empty);
+                    string objectType = childNode.Name.Replace(ConstStrings.ModRq, string.Empty);
                     string idNode;
-                    switch (xpath)
+                    switch (objectType)
                     {
                         case "Bill":
                         case "BillPaymentCheck":
@@ -318,7 +316,7 @@ namespace NorviDex.Data.QB
                             idNode = ConstStrings.ListIdNode;
                             break;
                     }
-                    XmlNode idElement = childNode.SelectSingleNode(text + idNode);
+                    XmlNode idElement = childNode.SelectSingleNode(modNodeName + idNode);
                     XmlElement editSequence = xmlDocument.CreateElement(ConstStrings.EditSequenceNodeName);
                     bool linkedToPurchaseOrder = false;
                     if (hashtable.Count > 0)
@@ -326,7 +324,7 @@ namespace NorviDex.Data.QB
                         // Throws if the response holds no entry for this ID; the catch then ends
                         // the loop.
                         editSequence.InnerText = hashtable[idElement.InnerText].ToString();
-                        if (xpath.Equals("Bill"))
+                        if (objectType.Equals("Bill"))
                         {
                             int index = editSequence.InnerText.IndexOf("+" + ConstStrings.LinkedTxn + ConstStrings.PurchaseOrder);
                             // index > 0 means the marker follows a real edit sequence; it is cut
@@ -347,13 +345,13 @@ namespace NorviDex.Data.QB
                     }
                     // The element is imported because it was created in the response document, and
                     // it must sit directly after the ID element.
-                    childNode.SelectSingleNode(text).InsertAfter(xmlDocument2.ImportNode(editSequence, deep: true), idElement);
+                    childNode.SelectSingleNode(modNodeName).InsertAfter(xmlDocument2.ImportNode(editSequence, deep: true), idElement);
                     bool linesRemoved = false;
                     // Item lines of a bill linked to a purchase order are dropped from the change
                     // request, and the user is warned to edit that bill by hand.
-                    if (xpath.Equals("Bill") & linkedToPurchaseOrder)
+                    if (objectType.Equals("Bill") & linkedToPurchaseOrder)
                     {
-                        XmlNode modNode = childNode.SelectSingleNode(text);
+                        XmlNode modNode = childNode.SelectSingleNode(modNodeName);
                         XmlNodeList itemLines = modNode.SelectNodes(ConstStrings.ItemLineMod);
                         if (itemLines != null)
                         {
@@ -375,7 +373,7 @@ namespace NorviDex.Data.QB
                     if (linesRemoved)
                     {
                         string refNumber = string.Empty;
-                        XmlNode refNumberNode = childNode.SelectSingleNode(text + "/" + ConstStrings.RefNumber);
+                        XmlNode refNumberNode = childNode.SelectSingleNode(modNodeName + "/" + ConstStrings.RefNumber);
                         if (refNumberNode != null)
                         {
                             refNumber = refNumberNode.InnerText;

@@ -75,10 +75,10 @@ namespace NorviDex.Data.QB
                 {
                     XmlDocument xDoc = new XmlDocument();
                     xDoc.LoadXml(ConstStrings.XmlHead + ConstStrings.ResponseHeadXml);
-                    XmlNode qbxnMmsgsRs = xDoc.SelectSingleNode(ConstStrings.QBXMLMsgsRsNode);
-                    ((XmlElement)qbxnMmsgsRs).SetAttribute(ConstStrings.NewMessageSetId, Guid.NewGuid().ToString());
+                    XmlNode qbxmlMsgsRs = xDoc.SelectSingleNode(ConstStrings.QBXMLMsgsRsNode);
+                    ((XmlElement)qbxmlMsgsRs).SetAttribute(ConstStrings.NewMessageSetId, Guid.NewGuid().ToString());
 
-                    qbxnMmsgsRs.InnerXml = msgInSetXml;
+                    qbxmlMsgsRs.InnerXml = msgInSetXml;
 
                     xmlArrayList.Add(xDoc.InnerXml);
 
@@ -96,7 +96,7 @@ namespace NorviDex.Data.QB
             }
 
             // Emits the partial last batch. Skipping this would drop up to 200 trailing records.
-            if (string.Empty != msgInSetXml.ToString())
+            if (string.Empty != msgInSetXml)
             {
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.LoadXml(ConstStrings.XmlHead + ConstStrings.ResponseHeadXml);
@@ -201,8 +201,8 @@ namespace NorviDex.Data.QB
                         if (string.Empty != operation)
                         {
                             nodeElement.SetAttribute(ConstStrings.OperationType, ActionType.Del.ToString());
-                            createdNode.InnerText = GetTimeSpanTicks(createdNode.InnerText);
-                            deletedNode.InnerText = GetTimeSpanTicks(deletedNode.InnerText);
+                            createdNode.InnerText = GetMillisecondsSinceServerTime(createdNode.InnerText);
+                            deletedNode.InnerText = GetMillisecondsSinceServerTime(deletedNode.InnerText);
                             retNodeList.Add(node);
                             accountNum++;
                             SyncUtil.getSyncCounts().incrementCount(SyncTypeEnum.account, SyncDirectionEnum.upload, SyncCountStatusEnum.total);
@@ -214,8 +214,8 @@ namespace NorviDex.Data.QB
                         if (string.Empty != operation)
                         {
                             nodeElement.SetAttribute(ConstStrings.OperationType, ActionType.Del.ToString());
-                            createdNode.InnerText = GetTimeSpanTicks(createdNode.InnerText);
-                            deletedNode.InnerText = GetTimeSpanTicks(deletedNode.InnerText);
+                            createdNode.InnerText = GetMillisecondsSinceServerTime(createdNode.InnerText);
+                            deletedNode.InnerText = GetMillisecondsSinceServerTime(deletedNode.InnerText);
                             retNodeList.Add(node);
                             classNum++;
                             SyncUtil.getSyncCounts().incrementCount(SyncTypeEnum.department, SyncDirectionEnum.upload, SyncCountStatusEnum.total);
@@ -227,8 +227,8 @@ namespace NorviDex.Data.QB
                         if (string.Empty != operation)
                         {
                             nodeElement.SetAttribute(ConstStrings.OperationType, ActionType.Del.ToString());
-                            createdNode.InnerText = GetTimeSpanTicks(createdNode.InnerText);
-                            deletedNode.InnerText = GetTimeSpanTicks(deletedNode.InnerText);
+                            createdNode.InnerText = GetMillisecondsSinceServerTime(createdNode.InnerText);
+                            deletedNode.InnerText = GetMillisecondsSinceServerTime(deletedNode.InnerText);
                             retNodeList.Add(node);
                             vendorNum++;
                             SyncUtil.getSyncCounts().incrementCount(SyncTypeEnum.vendor, SyncDirectionEnum.upload, SyncCountStatusEnum.total);
@@ -240,8 +240,8 @@ namespace NorviDex.Data.QB
                         if (string.Empty != operation)
                         {
                             nodeElement.SetAttribute(ConstStrings.OperationType, ActionType.Del.ToString());
-                            createdNode.InnerText = GetTimeSpanTicks(createdNode.InnerText);
-                            deletedNode.InnerText = GetTimeSpanTicks(deletedNode.InnerText);
+                            createdNode.InnerText = GetMillisecondsSinceServerTime(createdNode.InnerText);
+                            deletedNode.InnerText = GetMillisecondsSinceServerTime(deletedNode.InnerText);
                             retNodeList.Add(node);
                             customerNum++;
                             SyncUtil.getSyncCounts().incrementCount(SyncTypeEnum.customer, SyncDirectionEnum.upload, SyncCountStatusEnum.total);
@@ -257,8 +257,8 @@ namespace NorviDex.Data.QB
                     if (string.Empty != operation)
                     {
                         nodeElement.SetAttribute(ConstStrings.OperationType, operation);
-                        createdNode.InnerText = GetTimeSpanTicks(createdNode.InnerText);
-                        modifiedNode.InnerText = GetTimeSpanTicks(modifiedNode.InnerText);
+                        createdNode.InnerText = GetMillisecondsSinceServerTime(createdNode.InnerText);
+                        modifiedNode.InnerText = GetMillisecondsSinceServerTime(modifiedNode.InnerText);
                         retNodeList.Add(node);
                         accountNum++;
                         SyncUtil.getSyncCounts().incrementCount(SyncTypeEnum.account, SyncDirectionEnum.upload, SyncCountStatusEnum.total);
@@ -272,8 +272,8 @@ namespace NorviDex.Data.QB
                     if (string.Empty != operation)
                     {
                         nodeElement.SetAttribute(ConstStrings.OperationType, operation);
-                        createdNode.InnerText = GetTimeSpanTicks(createdNode.InnerText);
-                        modifiedNode.InnerText = GetTimeSpanTicks(modifiedNode.InnerText);
+                        createdNode.InnerText = GetMillisecondsSinceServerTime(createdNode.InnerText);
+                        modifiedNode.InnerText = GetMillisecondsSinceServerTime(modifiedNode.InnerText);
                         retNodeList.Add(node);
                         classNum++;
                         SyncUtil.getSyncCounts().incrementCount(SyncTypeEnum.department, SyncDirectionEnum.upload, SyncCountStatusEnum.total);
@@ -287,8 +287,8 @@ namespace NorviDex.Data.QB
                     if (string.Empty != operation)
                     {
                         nodeElement.SetAttribute(ConstStrings.OperationType, operation);
-                        createdNode.InnerText = GetTimeSpanTicks(createdNode.InnerText);
-                        modifiedNode.InnerText = GetTimeSpanTicks(modifiedNode.InnerText);
+                        createdNode.InnerText = GetMillisecondsSinceServerTime(createdNode.InnerText);
+                        modifiedNode.InnerText = GetMillisecondsSinceServerTime(modifiedNode.InnerText);
                         retNodeList.Add(node);
                         vendorNum++;
                         SyncUtil.getSyncCounts().incrementCount(SyncTypeEnum.vendor, SyncDirectionEnum.upload, SyncCountStatusEnum.total);
@@ -307,8 +307,8 @@ namespace NorviDex.Data.QB
                         nodeElement.SetAttribute(ConstStrings.OperationType, operation);
                         // The times are converted only after GetObjectAction has compared them,
                         // because it needs the original date strings.
-                        createdNode.InnerText = GetTimeSpanTicks(createdNode.InnerText);
-                        modifiedNode.InnerText = GetTimeSpanTicks(modifiedNode.InnerText);
+                        createdNode.InnerText = GetMillisecondsSinceServerTime(createdNode.InnerText);
+                        modifiedNode.InnerText = GetMillisecondsSinceServerTime(modifiedNode.InnerText);
                         retNodeList.Add(node);
                         customerNum++;
                         SyncUtil.getSyncCounts().incrementCount(SyncTypeEnum.customer, SyncDirectionEnum.upload, SyncCountStatusEnum.total);
@@ -322,22 +322,22 @@ namespace NorviDex.Data.QB
         /// second after the base time gives "1000", and times before the base are negative.
         /// Unparseable input gives "0". Only a FormatException is handled here.
         /// </summary>
-        private string GetTimeSpanTicks(string dateTime)
+        private string GetMillisecondsSinceServerTime(string dateTime)
         {
-            string ticks = string.Empty;
+            string milliseconds = string.Empty;
             DateTime serverTime = Convert.ToDateTime(ConstStrings.ServerTime);
             try
             {
-                DateTime createDate = Convert.ToDateTime(dateTime);
-                TimeSpan ticksSpan = new TimeSpan(createDate.Ticks - serverTime.Ticks);
-                ticks = ticksSpan.TotalMilliseconds.ToString();
+                DateTime time = Convert.ToDateTime(dateTime);
+                TimeSpan offset = new TimeSpan(time.Ticks - serverTime.Ticks);
+                milliseconds = offset.TotalMilliseconds.ToString();
             }
             catch (FormatException)
             {
-                TimeSpan ticksSpan = new TimeSpan(serverTime.Ticks - serverTime.Ticks);
-                ticks = ticksSpan.TotalMilliseconds.ToString();
+                TimeSpan offset = new TimeSpan(serverTime.Ticks - serverTime.Ticks);
+                milliseconds = offset.TotalMilliseconds.ToString();
             }
-            return ticks;
+            return milliseconds;
         }
 
         /// <summary>
@@ -347,23 +347,23 @@ namespace NorviDex.Data.QB
         private string GetObjectAction(ActionType actionType, string createdTime, string modifiedTime, string objectType, string id)
         {
             string lastSyncTime = DAOPersistent.GetLastSyncTime(companyPath, objectType);
-            Hashtable resultMap = new Hashtable();
+            Hashtable timeMap = new Hashtable();
             string operation = string.Empty;
             switch (objectType)
             {
                 case ConstStrings.Account:
-                    resultMap = accountMap;
+                    timeMap = accountMap;
                     break;
                 case ConstStrings.Class:
-                    resultMap = classMap;
+                    timeMap = classMap;
                     break;
                 case ConstStrings.Vendor:
-                    resultMap = vendorMap;
+                    timeMap = vendorMap;
                     break;
                 // The literal "Customer" matches ObjectType.Customer.ToString(). Any other
-                // objectType leaves resultMap as a new, empty table.
+                // objectType leaves timeMap as a new, empty table.
                 case "Customer":
-                    resultMap = customerMap;
+                    timeMap = customerMap;
                     break;
             }
 
@@ -375,9 +375,9 @@ namespace NorviDex.Data.QB
                     // equal or newer time for it.
                     if (DateTime.Compare(Convert.ToDateTime(createdTime), Convert.ToDateTime(lastSyncTime)) > 0)
                     {
-                        if (resultMap[id] != null)
+                        if (timeMap[id] != null)
                         {
-                            if (DateTime.Compare(Convert.ToDateTime(resultMap[id]), Convert.ToDateTime(modifiedTime)) < 0)
+                            if (DateTime.Compare(Convert.ToDateTime(timeMap[id]), Convert.ToDateTime(modifiedTime)) < 0)
                             {
                                 // Equal created and modified times mean the record was never
                                 // edited after creation, so it is sent as an Add.
@@ -395,9 +395,9 @@ namespace NorviDex.Data.QB
                     }
                     else if (DateTime.Compare(Convert.ToDateTime(modifiedTime), Convert.ToDateTime(lastSyncTime)) > 0)
                     {
-                        if (resultMap[id] != null)
+                        if (timeMap[id] != null)
                         {
-                            operation = DateTime.Compare(Convert.ToDateTime(resultMap[id]), Convert.ToDateTime(modifiedTime)) < 0 ? ActionType.Mod.ToString() : string.Empty;
+                            operation = DateTime.Compare(Convert.ToDateTime(timeMap[id]), Convert.ToDateTime(modifiedTime)) < 0 ? ActionType.Mod.ToString() : string.Empty;
                         }
                         else
                         {
@@ -414,10 +414,10 @@ namespace NorviDex.Data.QB
                 }
                 else if (actionType == ActionType.Del)
                 {
-                    if (resultMap[id] != null)
+                    if (timeMap[id] != null)
                     {
                         // For deletes, modifiedTime carries the deletion time.
-                        operation = DateTime.Compare(Convert.ToDateTime(resultMap[id]), Convert.ToDateTime(modifiedTime)) < 0 ? ActionType.Del.ToString() : string.Empty;
+                        operation = DateTime.Compare(Convert.ToDateTime(timeMap[id]), Convert.ToDateTime(modifiedTime)) < 0 ? ActionType.Del.ToString() : string.Empty;
                     }
                     else
                     {
@@ -446,7 +446,7 @@ namespace NorviDex.Data.QB
         /// Keeps the latest modify time per id. An older or equal time leaves the entry unchanged,
         /// and parse errors are ignored.
         /// </summary>
-        private void InserToTimeMap(ref Hashtable timeMap, string id, string modifyTime)
+        private void InsertToTimeMap(ref Hashtable timeMap, string id, string modifyTime)
         {
             try
             {
@@ -476,8 +476,8 @@ namespace NorviDex.Data.QB
 
             try
             {
-                string solvedXml = SyncUtil.qbProcessXml(requestXml);
-                processResult = dependencyHandler.SolveObjectDependency(solvedXml);
+                string responseXml = SyncUtil.qbProcessXml(requestXml);
+                processResult = dependencyHandler.SolveObjectDependency(responseXml);
             }
             catch (Exception) { }
 
@@ -510,8 +510,7 @@ namespace NorviDex.Data.QB
                 {
                     // A type that is not one of the four keys gets a new key here and then reaches
                     // the default branch below.
-                    int tmp = Convert.ToInt32(resMap[objType]) + 1;
-                    resMap[objType] = tmp;
+                    resMap[objType] = Convert.ToInt32(resMap[objType]) + 1;
                     switch (objType)
                     {
                         case ConstStrings.Account:
@@ -601,22 +600,22 @@ namespace NorviDex.Data.QB
             // if object is new added, it does not have RetmainInfo. it has only url
             string type = string.Empty;
             // The type is taken from the path segment of the returned url.
-            XmlNode retMainInfoNode = node.SelectSingleNode(ConstStrings.Url);
-            if (null != retMainInfoNode)
+            XmlNode urlNode = node.SelectSingleNode(ConstStrings.Url);
+            if (null != urlNode)
             {
-                if (retMainInfoNode.InnerText.Contains("/ChartOfAccount"))
+                if (urlNode.InnerText.Contains("/ChartOfAccount"))
                 {
                     type = ConstStrings.Account;
                 }
-                else if (retMainInfoNode.InnerText.Contains("/Department"))
+                else if (urlNode.InnerText.Contains("/Department"))
                 {
                     type = ConstStrings.Class;
                 }
-                else if (retMainInfoNode.InnerText.Contains("/Vendor"))
+                else if (urlNode.InnerText.Contains("/Vendor"))
                 {
                     type = ConstStrings.Vendor;
                 }
-                else if (retMainInfoNode.InnerText.Contains("/Job"))
+                else if (urlNode.InnerText.Contains("/Job"))
                 {
                     type = ConstStrings.Customer;
                 }
@@ -633,27 +632,26 @@ namespace NorviDex.Data.QB
             int count = 0;
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.LoadXml(ConstStrings.RequestXml);
-            XmlNode deletedPath = xmlDoc.SelectSingleNode(ConstStrings.DeletedPath);
-            XmlNode deletedRequestPath = xmlDoc.SelectSingleNode(ConstStrings.ListDeletedRq);
-            XmlNode fromTimeNode = xmlDoc.SelectSingleNode(ConstStrings.FromDeletedDate);
+            XmlNode deletedRequests = xmlDoc.SelectSingleNode(ConstStrings.DeletedPath);
+            XmlNode listDeletedRequest = xmlDoc.SelectSingleNode(ConstStrings.ListDeletedRq);
             foreach (string type in types)
             {
                 if (count != 0)
                 {
                     // ImportNode deep-copies the node, so every type gets its own request. Without
                     // the copy, AppendChild would move the single node instead.
-                    deletedPath.AppendChild(xmlDoc.ImportNode(deletedRequestPath, true));
+                    deletedRequests.AppendChild(xmlDoc.ImportNode(listDeletedRequest, true));
                 }
 
-                deletedPath.ChildNodes[count].SelectSingleNode(ConstStrings.ListDelTypeNode).InnerText = type;
-                deletedPath.ChildNodes[count].SelectSingleNode(ConstStrings.FromDeletedDate).InnerText = DAOPersistent.GetLastSyncTime(companyPath, type);
+                deletedRequests.ChildNodes[count].SelectSingleNode(ConstStrings.ListDelTypeNode).InnerText = type;
+                deletedRequests.ChildNodes[count].SelectSingleNode(ConstStrings.FromDeletedDate).InnerText = DAOPersistent.GetLastSyncTime(companyPath, type);
                 // Every request covers from that type's own last-sync time up to one shared end
                 // time.
-                deletedPath.ChildNodes[count].SelectSingleNode(ConstStrings.ToDeletedDate).InnerText = LastSyncTime.GetDateTime();
+                deletedRequests.ChildNodes[count].SelectSingleNode(ConstStrings.ToDeletedDate).InnerText = LastSyncTime.GetDateTime();
                 count++;
             }
 
-            return deletedPath.ChildNodes;
+            return deletedRequests.ChildNodes;
         }
 
         private XmlNodeList GetModifiedDateNodes()
@@ -693,7 +691,7 @@ namespace NorviDex.Data.QB
                     // syncs ask for every status, from the customer last-sync time onward.
                     if (new LastSyncTime(companyPath).IsSyncedBefore == true)
                     {
-                        startDateQuery = "<FromModifiedDate>" + DAOPersistent.GetLastSyncTime(companyPath, type as string) + "</FromModifiedDate>";
+                        startDateQuery = "<FromModifiedDate>" + DAOPersistent.GetLastSyncTime(companyPath, type) + "</FromModifiedDate>";
                         activeStatus = "All";
                     }
                     // The customer, item and invoice queries share the customer last-sync time and
@@ -709,7 +707,7 @@ namespace NorviDex.Data.QB
                 }
                 else
                 {
-                    qbxmlMsgs.AppendChild(xmlDoc.ImportNode(GetModifiedDateNode(xmlDoc, type as string), true));
+                    qbxmlMsgs.AppendChild(xmlDoc.ImportNode(GetModifiedDateNode(xmlDoc, type), true));
                 }
             }
             return qbxmlMsgs.ChildNodes;
@@ -717,30 +715,30 @@ namespace NorviDex.Data.QB
 
         private XmlNode GetModifiedDateNode(XmlDocument xmlDoc, string type)
         {
-            XmlNode xmlNode = xmlDoc.SelectSingleNode(ConstStrings.ImportPath + type + ConstStrings.QueryRq);
-            XmlNode node = xmlDoc.SelectSingleNode(ConstStrings.ImportPath + type + ConstStrings.QueryRq + ConstStrings.FromModifyDateNode);
+            XmlNode queryNode = xmlDoc.SelectSingleNode(ConstStrings.ImportPath + type + ConstStrings.QueryRq);
+            XmlNode fromNode = xmlDoc.SelectSingleNode(ConstStrings.ImportPath + type + ConstStrings.QueryRq + ConstStrings.FromModifyDateNode);
             XmlNode toNode = xmlDoc.SelectSingleNode(ConstStrings.ImportPath + type + ConstStrings.QueryRq + ConstStrings.ToModifyDateNode);
 
             // Some query types keep the date fields inside a date-range element, so they are
             // looked up there when not found directly.
-            if (node == null)
+            if (fromNode == null)
             {
-                node = xmlDoc.SelectSingleNode(ConstStrings.ImportPath + type + ConstStrings.QueryRq + ConstStrings.ModifyDateRange + ConstStrings.FromModifyDateNode);
+                fromNode = xmlDoc.SelectSingleNode(ConstStrings.ImportPath + type + ConstStrings.QueryRq + ConstStrings.ModifyDateRange + ConstStrings.FromModifyDateNode);
                 toNode = xmlDoc.SelectSingleNode(ConstStrings.ImportPath + type + ConstStrings.QueryRq + ConstStrings.ModifyDateRange + ConstStrings.ToModifyDateNode);
             }
 
             if (new LastSyncTime(companyPath).IsSyncedBefore == true)
             {
-                node.InnerText = DAOPersistent.GetLastSyncTime(companyPath, type);
+                fromNode.InnerText = DAOPersistent.GetLastSyncTime(companyPath, type);
             }
             else
             {
                 // With no start date, the first sync queries everything up to the end time.
-                node.ParentNode.RemoveChild(node);
+                fromNode.ParentNode.RemoveChild(fromNode);
             }
 
             toNode.InnerText = LastSyncTime.GetDateTime();
-            return xmlNode;
+            return queryNode;
         }
 
         private string ConstructDeletedAndModifyQueryRequest(XmlNodeList deleted, XmlNodeList modified)

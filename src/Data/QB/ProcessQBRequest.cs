@@ -366,12 +366,12 @@ namespace NorviDex.Data.QB
 
                 qbResponse = qbProcessor.ProcessRequest(ticket, qbXmlRequest);
             }
-            catch (COMException tempCOMException)
+            catch (COMException comException)
             {
                 // COMException derives from ExternalException, so it must be caught first. Here
                 // the code is chosen from the message text, while other ExternalExceptions get the
                 // generic interop code.
-                QBExceptions excep = new QBExceptions(tempCOMException.Message);
+                QBExceptions excep = new QBExceptions(comException.Message);
                 excep.setDefaultErrorCode();
                 throw excep;
             }

@@ -50,11 +50,11 @@ namespace NorviDex.Data.QB
                     matched.Add(item);
                 }
             }
-            QBProcessor[] resultA = matched.ToArray();
-            RequestProcessor2Class[] result = new RequestProcessor2Class[resultA.Length];
+            QBProcessor[] matchedEntries = matched.ToArray();
+            RequestProcessor2Class[] result = new RequestProcessor2Class[matchedEntries.Length];
             for (int i = 0; i < result.Length; i++)
             {
-                result[i] = resultA[i].Instance;
+                result[i] = matchedEntries[i].Instance;
             }
             return result;
         }

@@ -1,6 +1,5 @@
 using Microsoft.Win32;
 using System;
-using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using NorviDex.Resources;
@@ -93,7 +92,7 @@ namespace NorviDex.Data.QB
         {
             try
             {
-                bool haveRet = false;
+                bool okEvent = false;
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(strResponse);
 
@@ -113,8 +112,8 @@ namespace NorviDex.Data.QB
                 bool okFile = CheckStatusResponseInfo(uiFileRsnList, verbose);
                 // Both the menu-extension and the UI-event subscription responses must pass for
                 // the add to count as successful. The result is shown and returned.
-                haveRet = CheckStatusResponseInfo(uiEventRsnList, verbose);
-                if (okFile && haveRet)
+                okEvent = CheckStatusResponseInfo(uiEventRsnList, verbose);
+                if (okFile && okEvent)
                 {
                     if (verbose)
                     {
@@ -131,7 +130,7 @@ namespace NorviDex.Data.QB
                             + ENTER + strResponse);
                     }
                 }
-                return okFile && haveRet;
+                return okFile && okEvent;
             }
             catch (Exception e)
             {
@@ -174,9 +173,9 @@ namespace NorviDex.Data.QB
                 }
                 else
                 {
-                    // The install is rejected only if neither key passes CheckIn32Or64OS. A null
-                    // key counts as not passing.
-                    if (!CheckIn32Or64OS(qbKey) && !CheckIn32Or64OS(qbKey32))
+                    // The install is rejected only if neither key passes HasNonSimpleStartVersion.
+                    // A null key counts as not passing.
+                    if (!HasNonSimpleStartVersion(qbKey) && !HasNonSimpleStartVersion(qbKey32))
                     {
                         MessageBox.Show(
                             ConstStrings.OnlySimpleStartVersionMessage1 +
@@ -196,53 +195,53 @@ namespace NorviDex.Data.QB
         }
 
         /// <summary>
-        /// Checks the i n32 or 64 OS.
+        /// Checks whether the key has a QuickBooks version that is not Simple Start.
         /// </summary>
-        /// <returns><c>true</c>, if i n32 or 64 OS was 
-        /// checked,<c>false</c> otherwise.</returns>
+        /// <returns><c>true</c>, if a version other than Simple Start was
+        /// found,<c>false</c> otherwise.</returns>
         /// <param name="qbKey">QB key.</param>
-        private static bool CheckIn32Or64OS(RegistryKey qbKey)
+        private static bool HasNonSimpleStartVersion(RegistryKey qbKey)
         {
-            bool isEmpty = false;
+            bool hasFullVersion = false;
             if (qbKey != null)
             {
-                string[] sCurrentUserkeyName = qbKey.GetSubKeyNames();
-                bool[] isOk = new bool[sCurrentUserkeyName.Length];
-                for (int i = 0; i < sCurrentUserkeyName.Length; i++)
+                string[] versionKeyNames = qbKey.GetSubKeyNames();
+                bool[] isSimpleStart = new bool[versionKeyNames.Length];
+                for (int i = 0; i < versionKeyNames.Length; i++)
                 {
                     // Builds a path relative to HKLM by stripping the hive prefix from the key's
                     // full name and appending a separator before the subkey name.
-                    string buff = qbKey.ToString().Replace
+                    string qbKeyPath = qbKey.ToString().Replace
                         (ConstStrings.LocalMachine, string.Empty) +
                         ConstStrings.Slash;
                     // OpenSubKey returns null if the subkey cannot be opened; GetSubKeyNames then
                     // throws, and CheckTheQuickBooks treats the exception as a failed check.
-                    using RegistryKey versionKey = Registry.LocalMachine.OpenSubKey(buff + sCurrentUserkeyName[i]);
-                    string[] subSubKeyNames = versionKey.GetSubKeyNames();
-                    foreach (string item in subSubKeyNames)
+                    using RegistryKey versionKey = Registry.LocalMachine.OpenSubKey(qbKeyPath + versionKeyNames[i]);
+                    string[] editionKeyNames = versionKey.GetSubKeyNames();
+                    foreach (string item in editionKeyNames)
                     {
                         if (item.ToLower() == ConstStrings.Atomlimited)
                         {
-                            isOk[i] = true;
+                            isSimpleStart[i] = true;
                             break;
                         }
                     }
                 }
 
                 bool matchQB = false;
-                for (int i = 0; i < isOk.Length; i++)
+                for (int i = 0; i < isSimpleStart.Length; i++)
                 {
                     // The result is true if at least one version subkey lacks a child equal to
                     // ConstStrings.Atomlimited. With no version subkeys at all it is false.
-                    matchQB = matchQB || (!isOk[i]);
+                    matchQB = matchQB || (!isSimpleStart[i]);
                 }
 
                 if (matchQB)
                 {
-                    isEmpty = true;
+                    hasFullVersion = true;
                 }
             }
-            return isEmpty;
+            return hasFullVersion;
         }
 
         /// <summary>
@@ -253,7 +252,7 @@ namespace NorviDex.Data.QB
         /// <c>false</c> otherwise.</returns>
         public static bool CheckPlugInIsInstalled()
         {
-            bool resultFlag = false;
+            bool keyMissing = false;
             try
             {
                 // The key is built here from the upper-case braced GUID; the result is true when
@@ -262,14 +261,14 @@ namespace NorviDex.Data.QB
                                                     guid.ToString(ConstStrings.GuidBracesFormat).ToUpper())
                     == null)
                 {
-                    resultFlag = true;
+                    keyMissing = true;
                 }
             }
             catch (Exception)
             {
 
             }
-            return !resultFlag;
+            return !keyMissing;
         }
 
 
@@ -296,12 +295,12 @@ namespace NorviDex.Data.QB
         /// <summary>
         /// The key.
         /// </summary>
-        static RegistryKey key = null;
+        static RegistryKey clsidKey = null;
 
         /// <summary>
         /// The sub key.
         /// </summary>
-        static RegistryKey subKey = null;
+        static RegistryKey localServerKey = null;
 
 
         /// <summary>
@@ -335,9 +334,9 @@ namespace NorviDex.Data.QB
             // An empty path is enough here, since subscription requests need no session. The extra
             // close after the call repeats the close already done in
             // HandleSubProcessQBRequestNoSession.
-            ProcessQBRequest dealQB = new ProcessQBRequest(string.Empty);
-            string responseXml = dealQB.HandleSubProcessQBRequestNoSession(qbXmlRequest);
-            dealQB.CloseQBConnection();
+            ProcessQBRequest qbRequest = new ProcessQBRequest(string.Empty);
+            string responseXml = qbRequest.HandleSubProcessQBRequestNoSession(qbXmlRequest);
+            qbRequest.CloseQBConnection();
             return responseXml;
 
 
@@ -356,14 +355,14 @@ namespace NorviDex.Data.QB
             }
             try
             {
-                key = Registry.ClassesRoot.CreateSubKey(ConstStrings.ClsidKeyPrefix +
+                clsidKey = Registry.ClassesRoot.CreateSubKey(ConstStrings.ClsidKeyPrefix +
                                                         guid.ToString(ConstStrings.GuidBracesFormat).ToUpper());
-                subKey = key.CreateSubKey(ConstStrings.LocalServer32);
+                localServerKey = clsidKey.CreateSubKey(ConstStrings.LocalServer32);
                 // The listener path is taken from the startup folder of the current process, so
                 // registering from another folder points the CLSID at an executable there.
-                subKey.SetValue(null, Application.StartupPath + "\\FenlerioQbListener.exe");
-                subKey.Close();
-                key.Close();
+                localServerKey.SetValue(null, Application.StartupPath + "\\FenlerioQbListener.exe");
+                localServerKey.Close();
+                clsidKey.Close();
             }
             catch (Exception e)
             {
@@ -440,75 +439,75 @@ namespace NorviDex.Data.QB
                 XmlElement uiExtAdd = qbxmldoc.CreateElement(
                     ConstStrings.UIExtensionSubscriptionAdd);
                 uiExtAddRq.AppendChild(uiExtAdd);
-                XmlElement element17 =
+                XmlElement extSubscriberId =
                     qbxmldoc.CreateElement(ConstStrings.SubscriberID);
-                element17.InnerText = ConstStrings.MenuSubscriberId;
-                uiExtAdd.AppendChild(element17);
+                extSubscriberId.InnerText = ConstStrings.MenuSubscriberId;
+                uiExtAdd.AppendChild(extSubscriberId);
                 //<COMCallback Info>
                 XmlElement comCallbackInfo =
                     qbxmldoc.CreateElement(ConstStrings.COMCallbackInfo);
                 uiExtAdd.AppendChild(comCallbackInfo);
 
-                XmlElement element19 = qbxmldoc.CreateElement("AppName");
-                element19.InnerText = ConstStrings.PlugName;
-                comCallbackInfo.AppendChild(element19);
+                XmlElement extAppName = qbxmldoc.CreateElement("AppName");
+                extAppName.InnerText = ConstStrings.PlugName;
+                comCallbackInfo.AppendChild(extAppName);
 
-                XmlElement element20 = qbxmldoc.CreateElement
+                XmlElement extClsid = qbxmldoc.CreateElement
                     (ConstStrings.CLSID);
-                element20.InnerText = ConstStrings.ListenerClsid;
-                comCallbackInfo.AppendChild(element20);
+                extClsid.InnerText = ConstStrings.ListenerClsid;
+                comCallbackInfo.AppendChild(extClsid);
 
                 XmlElement menuExtSub =
                     qbxmldoc.CreateElement(ConstStrings.MenuExtensionSubscription);
                 uiExtAdd.AppendChild(menuExtSub);
 
-                XmlElement element22 = qbxmldoc.CreateElement
+                XmlElement addToMenu = qbxmldoc.CreateElement
                     (ConstStrings.AddToMenu);
-                element22.InnerText = ConstStrings.File;
-                menuExtSub.AppendChild(element22);
+                addToMenu.InnerText = ConstStrings.File;
+                menuExtSub.AppendChild(addToMenu);
 
-                XmlElement element23 = qbxmldoc.CreateElement
+                XmlElement submenu = qbxmldoc.CreateElement
                     (ConstStrings.Submenu);
-                menuExtSub.AppendChild(element23);
-                XmlElement element24 = qbxmldoc.CreateElement
+                menuExtSub.AppendChild(submenu);
+                XmlElement syncMenuItem = qbxmldoc.CreateElement
                     (ConstStrings.MenuItem);
-                element23.AppendChild(element24);
-                XmlElement element25 = qbxmldoc.CreateElement
+                submenu.AppendChild(syncMenuItem);
+                XmlElement syncMenuText = qbxmldoc.CreateElement
                     (ConstStrings.MenuText);
-                element25.InnerText = ConstStrings.SyncMenu;
-                element24.AppendChild(element25);
+                syncMenuText.InnerText = ConstStrings.SyncMenu;
+                syncMenuItem.AppendChild(syncMenuText);
 
-                XmlElement element26 = qbxmldoc.CreateElement
+                XmlElement syncEventTag = qbxmldoc.CreateElement
                     (ConstStrings.EventTag);
-                element26.InnerText = ConstStrings.ClickSync;
-                element24.AppendChild(element26);
+                syncEventTag.InnerText = ConstStrings.ClickSync;
+                syncMenuItem.AppendChild(syncEventTag);
 
-                XmlElement element27 = qbxmldoc.CreateElement
+                XmlElement detailsMenuItem = qbxmldoc.CreateElement
                     (ConstStrings.MenuItem);
-                element23.AppendChild(element27);
-                XmlElement element28 = qbxmldoc.CreateElement
+                submenu.AppendChild(detailsMenuItem);
+                XmlElement detailsMenuText = qbxmldoc.CreateElement
                     (ConstStrings.MenuText);
-                element28.InnerText = ConstStrings.ViewTransactionDetailsMenu;
-                element27.AppendChild(element28);
+                detailsMenuText.InnerText = ConstStrings.ViewTransactionDetailsMenu;
+                detailsMenuItem.AppendChild(detailsMenuText);
 
-                XmlElement element29 = qbxmldoc.CreateElement
+                XmlElement detailsEventTag = qbxmldoc.CreateElement
                     (ConstStrings.EventTag);
-                element29.InnerText = ConstStrings.ClickViewTransactionDetails;
-                element27.AppendChild(element29);
+                detailsEventTag.InnerText = ConstStrings.ClickViewTransactionDetails;
+                detailsMenuItem.AppendChild(detailsEventTag);
 
 
-                XmlElement element30 = qbxmldoc.CreateElement
+                XmlElement helpMenuItem = qbxmldoc.CreateElement
                     (ConstStrings.MenuItem);
-                element23.AppendChild(element30);
-                XmlElement element31 = qbxmldoc.CreateElement
+                submenu.AppendChild(helpMenuItem);
+                XmlElement helpMenuText = qbxmldoc.CreateElement
                     (ConstStrings.MenuText);
-                element31.InnerText = ConstStrings.HelpMenu;
-                element30.AppendChild(element31);
+                helpMenuText.InnerText = ConstStrings.HelpMenu;
+                helpMenuItem.AppendChild(helpMenuText);
 
-                XmlElement element32 = qbxmldoc.CreateElement
+                XmlElement helpEventTag = qbxmldoc.CreateElement
                     (ConstStrings.EventTag);
-                element32.InnerText = ConstStrings.ClickHelp;
-                element30.AppendChild(element32);
+                helpEventTag.InnerText = ConstStrings.ClickHelp;
+                helpMenuItem.AppendChild(helpEventTag);
 
 
                 //<UIEventSubscriptionAddRq>
@@ -519,43 +518,43 @@ namespace NorviDex.Data.QB
                 XmlElement uiEventAdd = qbxmldoc.CreateElement
                                             (ConstStrings.UIEventSubscriptionAdd);
                 uiEventAddRq.AppendChild(uiEventAdd);
-                XmlElement element34 =
+                XmlElement eventSubscriberId =
                     qbxmldoc.CreateElement(ConstStrings.SubscriberID);
-                element34.InnerText = ConstStrings.CompanyFileEventSubscriberId;
-                uiEventAdd.AppendChild(element34);
+                eventSubscriberId.InnerText = ConstStrings.CompanyFileEventSubscriberId;
+                uiEventAdd.AppendChild(eventSubscriberId);
                 //<COMCallback Info>
                 XmlElement comCallbackInfoTwo =
                     qbxmldoc.CreateElement(ConstStrings.COMCallbackInfo);
                 uiEventAdd.AppendChild(comCallbackInfoTwo);
 
-                XmlElement elementTwo19 = qbxmldoc.CreateElement("AppName");
-                elementTwo19.InnerText = ConstStrings.PlugName;
-                comCallbackInfoTwo.AppendChild(elementTwo19);
+                XmlElement eventAppName = qbxmldoc.CreateElement("AppName");
+                eventAppName.InnerText = ConstStrings.PlugName;
+                comCallbackInfoTwo.AppendChild(eventAppName);
 
-                XmlElement element20Two = qbxmldoc.CreateElement
+                XmlElement eventClsid = qbxmldoc.CreateElement
                     (ConstStrings.CLSID);
-                element20Two.InnerText = ConstStrings.ListenerClsid;
-                comCallbackInfoTwo.AppendChild(element20Two);
+                eventClsid.InnerText = ConstStrings.ListenerClsid;
+                comCallbackInfoTwo.AppendChild(eventClsid);
 
-                XmlElement element35 = qbxmldoc.CreateElement
+                XmlElement deliveryPolicy = qbxmldoc.CreateElement
                     (ConstStrings.DeliveryPolicy);
-                element35.InnerText = ConstStrings.DeliverAlways;
-                uiEventAdd.AppendChild(element35);
+                deliveryPolicy.InnerText = ConstStrings.DeliverAlways;
+                uiEventAdd.AppendChild(deliveryPolicy);
 
                 XmlElement companyFileEventSub =
                     qbxmldoc.CreateElement(ConstStrings.CompanyFileEventSubscription);
                 uiEventAdd.AppendChild(companyFileEventSub);
 
-                XmlElement element37 = qbxmldoc.CreateElement
+                XmlElement closeOperation = qbxmldoc.CreateElement
                     (ConstStrings.CompanyFileEventOperation);
-                element37.InnerText = ConstStrings.Close;
+                closeOperation.InnerText = ConstStrings.Close;
                 // Subscribes to both the close and the open event of the company file.
-                companyFileEventSub.AppendChild(element37);
+                companyFileEventSub.AppendChild(closeOperation);
 
-                XmlElement element38 = qbxmldoc.CreateElement
+                XmlElement openOperation = qbxmldoc.CreateElement
                     (ConstStrings.CompanyFileEventOperation);
-                element38.InnerText = ConstStrings.Open;
-                companyFileEventSub.AppendChild(element38);
+                openOperation.InnerText = ConstStrings.Open;
+                companyFileEventSub.AppendChild(openOperation);
             }
             catch (Exception)
             {
@@ -589,35 +588,35 @@ namespace NorviDex.Data.QB
                 qbxmlDel.AppendChild(qbxmlSubscriptionMsgsRq);
 
                 // <SubscriptionDelRq>
-                XmlElement element = qbxmldocDel.CreateElement(
+                XmlElement extDelRq = qbxmldocDel.CreateElement(
                                          ConstStrings.SubscriptionDelRq);
-                qbxmlSubscriptionMsgsRq.AppendChild(element);
+                qbxmlSubscriptionMsgsRq.AppendChild(extDelRq);
 
-                XmlElement element16 = qbxmldocDel.CreateElement(
+                XmlElement extSubscriberId = qbxmldocDel.CreateElement(
                                            ConstStrings.SubscriberID);
-                element16.InnerText = ConstStrings.MenuSubscriberId;
+                extSubscriberId.InnerText = ConstStrings.MenuSubscriberId;
 
-                element.AppendChild(element16);
+                extDelRq.AppendChild(extSubscriberId);
 
-                XmlElement element17 = qbxmldocDel.CreateElement(
+                XmlElement extSubscriptionType = qbxmldocDel.CreateElement(
                                            ConstStrings.SubscriptionType);
-                element17.InnerText = ConstStrings.UIExtension;
-                element.AppendChild(element17);
+                extSubscriptionType.InnerText = ConstStrings.UIExtension;
+                extDelRq.AppendChild(extSubscriptionType);
 
                 // <SubscriptionDelRq>
-                XmlElement element18 = qbxmldocDel.CreateElement(
+                XmlElement eventDelRq = qbxmldocDel.CreateElement(
                                            ConstStrings.SubscriptionDelRq);
-                qbxmlSubscriptionMsgsRq.AppendChild(element18);
+                qbxmlSubscriptionMsgsRq.AppendChild(eventDelRq);
 
-                XmlElement document19 = qbxmldocDel.CreateElement(
+                XmlElement eventSubscriberId = qbxmldocDel.CreateElement(
                                             ConstStrings.SubscriberID);
-                document19.InnerText = ConstStrings.CompanyFileEventSubscriberId;
-                element18.AppendChild(document19);
+                eventSubscriberId.InnerText = ConstStrings.CompanyFileEventSubscriberId;
+                eventDelRq.AppendChild(eventSubscriberId);
 
-                XmlElement document20 = qbxmldocDel.CreateElement(
+                XmlElement eventSubscriptionType = qbxmldocDel.CreateElement(
                                             ConstStrings.SubscriptionType);
-                document20.InnerText = ConstStrings.UI;
-                element18.AppendChild(document20);
+                eventSubscriptionType.InnerText = ConstStrings.UI;
+                eventDelRq.AppendChild(eventSubscriptionType);
             }
             catch (Exception)
             {
@@ -640,16 +639,15 @@ namespace NorviDex.Data.QB
             }
             try
             {
-                ProcessQBRequest dealQB = new ProcessQBRequest(string.Empty);
-                StringBuilder qbXmlRequestAdd = new StringBuilder(
-                                                    GetSubscriptionAddXML());
+                ProcessQBRequest qbRequest = new ProcessQBRequest(string.Empty);
+                string qbXmlRequestAdd = GetSubscriptionAddXML();
                 // HandleSubProcessQBRequestNoSession opens and closes its own connection, so this
                 // open and the close after it add extra connection cycles, and each open adds
                 // another depot entry.
-                dealQB.OpenQBConnection();
-                string responseXmlAdd = dealQB.HandleSubProcessQBRequestNoSession
-                                            (qbXmlRequestAdd.ToString());
-                dealQB.CloseQBConnection();
+                qbRequest.OpenQBConnection();
+                string responseXmlAdd = qbRequest.HandleSubProcessQBRequestNoSession
+                                            (qbXmlRequestAdd);
+                qbRequest.CloseQBConnection();
                 // A rejected subscription returns false, as an exception does.
                 if (!CheckStatusForAdding(responseXmlAdd, verbose))
                 {
@@ -678,38 +676,37 @@ namespace NorviDex.Data.QB
             {
                 MessageBox.Show("Deleting QB Menu Item...");
             }
-            ProcessQBRequest dealQB = new ProcessQBRequest(string.Empty);
+            ProcessQBRequest qbRequest = new ProcessQBRequest(string.Empty);
             try
             {
-                StringBuilder qbXmlRequestDel = new StringBuilder(
-                                                    GetSubscriptionDelXML());
-                dealQB.OpenQBConnection();
-                string responseXmlDel = dealQB.HandleSubProcessQBRequestNoSession
-                                            (qbXmlRequestDel.ToString());
-                dealQB.CloseQBConnection();
+                string qbXmlRequestDel = GetSubscriptionDelXML();
+                qbRequest.OpenQBConnection();
+                string responseXmlDel = qbRequest.HandleSubProcessQBRequestNoSession
+                                            (qbXmlRequestDel);
+                qbRequest.CloseQBConnection();
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(responseXmlDel);
-                XmlNodeList rsNodeList2 = doc.GetElementsByTagName(ConstStrings.SubscriptionDelRs);
+                XmlNodeList delRsList = doc.GetElementsByTagName(ConstStrings.SubscriptionDelRs);
                 // If there is no SubscriptionDelRs node, Item(0) is null and the exception path
                 // returns false.
-                XmlAttributeCollection qbSubDelRsAttributes = rsNodeList2
+                XmlAttributeCollection extDelRsAttributes = delRsList
                         .Item(0).Attributes;
 
 
-                string delor0 = qbSubDelRsAttributes.GetNamedItem(ConstStrings.StatusCode).Value;
-                qbSubDelRsAttributes.GetNamedItem(ConstStrings.StatusSeverity).Value.ToString();
-                qbSubDelRsAttributes.GetNamedItem(ConstStrings.StatusMessage).Value.ToString();
-                XmlAttributeCollection qbSubDelRsAttributes2 = rsNodeList2.Item(1).Attributes;
+                string extDelStatusCode = extDelRsAttributes.GetNamedItem(ConstStrings.StatusCode).Value;
+                extDelRsAttributes.GetNamedItem(ConstStrings.StatusSeverity).Value.ToString();
+                extDelRsAttributes.GetNamedItem(ConstStrings.StatusMessage).Value.ToString();
+                XmlAttributeCollection eventDelRsAttributes = delRsList.Item(1).Attributes;
                 // The second delete response, of the UI event subscription; a missing one throws
                 // and the exception path returns false.
-                string delor = qbSubDelRsAttributes2.GetNamedItem(ConstStrings.StatusCode).Value;
-                qbSubDelRsAttributes2.GetNamedItem(ConstStrings.StatusSeverity).Value.ToString();
-                qbSubDelRsAttributes2.GetNamedItem(ConstStrings.StatusMessage).Value.ToString();
+                string eventDelStatusCode = eventDelRsAttributes.GetNamedItem(ConstStrings.StatusCode).Value;
+                eventDelRsAttributes.GetNamedItem(ConstStrings.StatusSeverity).Value.ToString();
+                eventDelRsAttributes.GetNamedItem(ConstStrings.StatusMessage).Value.ToString();
 
                 //Check to see how the method process the request
                 string statusCode = ConstStrings.Succeed;
                 // Unlike adding, only ConstStrings.Succeed counts as success here.
-                if (delor0 != statusCode || delor != statusCode)
+                if (extDelStatusCode != statusCode || eventDelStatusCode != statusCode)
                 {
                     if (verbose)
                     {
