@@ -400,18 +400,18 @@ namespace NorviDex.Business.Sync {
                 return null;
             }
 
-            if (isSyncing && loginResult.resultCode == 101)
+            if (isSyncing && loginResult.resultCode == (int)ErrorCodes.MilaniaLoginFailure)
             {
                 //{msg: "Login Id or Password is incorrect.", error: 101},
                 MessageBox.Show("Your login information has changed. Update your Sync profile:\n1. Launch the Paydesk Sync Dashboard application. You can find this either on your Desktop, or in your Windows Start Menu under \"Paydesk Sync for QuickBooks\"\n2. Highlight the Sync Profile that you want to update, and click Edit\n3. Follow through the prompts to enter your correct password");
                 return null;
             }
-            else if (loginResult.resultCode == 104)
+            else if (loginResult.resultCode == (int)ErrorCodes.MilaniaAnotherSessionInprogress)
             {
                 MessageBox.Show("Another active Session is in progress.\nWait 20 minutes for the previous session to complete and then try again. Please contact " + ConstStrings.BillBrand + " customer support if this error continues to occur.");
                 return null;
             }
-            else if (loginResult.resultCode == 107)
+            else if (loginResult.resultCode == (int)ErrorCodes.MilaniaOldVersion)
             {
                 //Version validation failed. Please upgrade to the newer version.
                 DialogResult result = MessageBox.Show("A new version of Paydesk Sync for QuickBooks is available, and an upgrade is required to proceed. \nWould you like to download the installer now?",
@@ -440,7 +440,7 @@ namespace NorviDex.Business.Sync {
                 return null;
             SoapSessionId sessionId = loginResult.id;
 
-            if (loginResult.resultCode == 203)
+            if (loginResult.resultCode == (int)ErrorCodes.MilaniaNoOrgInCurrentPod)
             {
                 int index = loginResult.id.orgName.IndexOf(ConstStrings.PodEndPointURLParam);
                 if (index < 0)
@@ -465,9 +465,9 @@ namespace NorviDex.Business.Sync {
                 sessionId = loginResult.id;
             }
 
-            if (loginResult.resultCode == 0 || (loginResult.resultCode == 102 && !username.Contains("/"))){
+            if (loginResult.resultCode == 0 || (loginResult.resultCode == (int)ErrorCodes.MilaniaNoPermissions && !username.Contains("/"))){
                 return sessionId;
-            }else if (loginResult.resultCode > 9100 && loginResult.resultCode < 9600) {
+            }else if (loginResult.resultCode > (int)ErrorCodes.WAIErrorStart && loginResult.resultCode < (int)ErrorCodes.WAIErrorEnd) {
                 SyncUtil.addThreadActionLogEntry("login integration error");
             }
             else {
@@ -583,7 +583,7 @@ namespace NorviDex.Business.Sync {
         /// Uses the V8 request header, which these preferences need. Missing nodes set
         /// multi-currency off and the home currency to an empty string.
         /// </summary>
-        protected void getMultiCurrencyPreferences(ref bool isMultiCurrencuyOn, ref string homeCurrency) {
+        protected void getMultiCurrencyPreferences(ref bool isMultiCurrencyOn, ref string homeCurrency) {
             string response = SyncUtil.qbProcessXml(ConstStrings.RequestHeadV8 + ConstStrings.PreferenceQuery);
 
             XmlDocument xmlResponse = new XmlDocument();
@@ -591,12 +591,12 @@ namespace NorviDex.Business.Sync {
 
             XmlNode xmlNode = xmlResponse.SelectSingleNode("/QBXML/QBXMLMsgsRs/PreferencesQueryRs/PreferencesRet/MultiCurrencyPreferences/IsMultiCurrencyOn");
             if (xmlNode != null) {
-                isMultiCurrencuyOn = Boolean.Parse(xmlNode.FirstChild.Value);
-                SyncUtil.addThreadActionLogEntry("isMultiCurrencuyOn found in QB: " + isMultiCurrencuyOn);
+                isMultiCurrencyOn = Boolean.Parse(xmlNode.FirstChild.Value);
+                SyncUtil.addThreadActionLogEntry("isMultiCurrencuyOn found in QB: " + isMultiCurrencyOn);
             }
             else {
                 SyncUtil.addThreadActionLogEntry("isMultiCurrencyOn not found in QB, set to false");
-                isMultiCurrencuyOn = false;
+                isMultiCurrencyOn = false;
             }
 
             xmlNode = xmlResponse.SelectSingleNode("/QBXML/QBXMLMsgsRs/PreferencesQueryRs/PreferencesRet/MultiCurrencyPreferences/HomeCurrencyRef/FullName");
@@ -668,7 +668,7 @@ namespace NorviDex.Business.Sync {
             iteratorAttriRequest.Value = "Start";
             queryRequest.Attributes.Append(iteratorAttriRequest);
 
-            return xmlRequest.OuterXml.ToString();
+            return xmlRequest.OuterXml;
         }
 
         /// <summary>
@@ -697,11 +697,11 @@ namespace NorviDex.Business.Sync {
         /// the previous response. The ID must come from the latest page.
         /// </summary>
         protected string getContinueIteratorQBRequest(SyncType entity, string QBRequestXML, string QBResponseXML) {
-            XmlDocument xmlRespones = new XmlDocument();
-            xmlRespones.LoadXml(QBResponseXML);
+            XmlDocument xmlResponse = new XmlDocument();
+            xmlResponse.LoadXml(QBResponseXML);
           
      
-            string iteratorId = xmlRespones.SelectSingleNode("/QBXML/QBXMLMsgsRs/" + entity.getEntityName() + "QueryRs").Attributes["iteratorID"].Value;
+            string iteratorId = xmlResponse.SelectSingleNode("/QBXML/QBXMLMsgsRs/" + entity.getEntityName() + "QueryRs").Attributes["iteratorID"].Value;
 
             XmlDocument xmlRequest = new XmlDocument();
             xmlRequest.LoadXml(QBRequestXML);
@@ -715,7 +715,7 @@ namespace NorviDex.Business.Sync {
             iteratorIDAttriRequest.Value = iteratorId;
             queryRequest.Attributes.Append(iteratorIDAttriRequest);
 
-            return xmlRequest.OuterXml.ToString();
+            return xmlRequest.OuterXml;
         }
 
         /// <summary>
@@ -781,15 +781,15 @@ namespace NorviDex.Business.Sync {
         /// GUID requestID so the server reply can be matched back and counted as a success.
         /// linkedTxnMap persists between calls so that bills can find POs from earlier pages.
         /// </summary>
-        protected void postProcessQuery(string query, QuickBookDispatcher dispatcher, SoapSessionId session, SyncType entity, String endTime,
+        protected void postProcessQuery(string queryResponse, QuickBookDispatcher dispatcher, SoapSessionId session, SyncType entity, String endTime,
             Dictionary<string, Dictionary<string, Dictionary<string, string>>> linkedTxnMap)
         {
             XmlDocument doc = new XmlDocument();
-            doc.LoadXml(query);
+            doc.LoadXml(queryResponse);
             String modified = "";
             Dictionary<String, SyncType> map = new Dictionary<String, SyncType>();
             foreach (XmlNode node in doc.SelectNodes("/QBXML/QBXMLMsgsRs/*/*")) {
-                // on a full customer query (the request of this upload; query is its response), skip jobs that are closed or not awarded
+                // on a full customer query (the request of this upload; queryResponse is its response), skip jobs that are closed or not awarded
                 if (_uploadQuery.Contains("<CustomerQueryRq") && !_uploadQuery.Contains ("<FromModifiedDate")
                     && (node.InnerXml.Contains("<JobStatus>Closed</JobStatus>")
                     || node.InnerXml.Contains("<JobStatus>NotAwarded</JobStatus>")))
@@ -799,9 +799,9 @@ namespace NorviDex.Business.Sync {
                 try
                 {
                     if (node.Name == ConstStrings.VendorRet) {
-                        XmlNode curNode = node.SelectSingleNode(ConstStrings.CurrencyRefFullName);
-                        if (curNode != null) {
-                            curNode.FirstChild.Value = SyncUtil.getCurrencyCode(curNode.FirstChild.Value);
+                        XmlNode currencyNode = node.SelectSingleNode(ConstStrings.CurrencyRefFullName);
+                        if (currencyNode != null) {
+                            currencyNode.FirstChild.Value = SyncUtil.getCurrencyCode(currencyNode.FirstChild.Value);
                         }
                         else if (!_multiCurrencyEnable) {
                             SyncUtil.addThreadActionLogEntry("    * vendor upload will be skipped if FENLERIO vendor has non-usd bill currency.");
@@ -949,7 +949,7 @@ namespace NorviDex.Business.Sync {
 
                     if (node.Name == ConstStrings.PurchaseOrderRet && _syncPurchaseOrder)
                     {
-                        if (IsPurchaseOrderInForeignCurrenccy(node) || IsPurchaseOrderVendorMissing(node) || IsPurchaseOrderAmountInvalid(node))
+                        if (IsPurchaseOrderInForeignCurrency(node) || IsPurchaseOrderVendorMissing(node) || IsPurchaseOrderAmountInvalid(node))
                         {
                             continue;
                         }
@@ -971,8 +971,8 @@ namespace NorviDex.Business.Sync {
                                     // bills could not be linked to it reliably.
                                     if (itemLinkageMap == null)
                                     {
-                                        string poSuppressMessage = XmlUtil.GetValueOfChildNode(node, ConstStrings.RefNumber);
-                                        SyncUtil.addThreadActionLogEntry("  1 QB Purchase Order upload skipped. PO Number " + poSuppressMessage + " is skipped as there are similar item, price, class, and department combination.");
+                                        string poRefNumber = XmlUtil.GetValueOfChildNode(node, ConstStrings.RefNumber);
+                                        SyncUtil.addThreadActionLogEntry("  1 QB Purchase Order upload skipped. PO Number " + poRefNumber + " is skipped as there are similar item, price, class, and department combination.");
                                         continue;
                                     }
                                     else if (!entity.isActionFromLinkedTxn())
@@ -1024,21 +1024,21 @@ namespace NorviDex.Business.Sync {
 "<?xml version=\"1.0\"?>\r\n            <QBXML>\r\n                <QBXMLMsgsRs newMessageSetId=\"${newMessageSetId}\">\r\n                    ${body}\r\n                </QBXMLMsgsRs>\r\n            </QBXML>";
             string changedXml = template.Replace("${newMessageSetId}", Guid.NewGuid().ToString());
             changedXml = changedXml.Replace("${body}", modified);
-            SoapImportedMessage messg = new SoapImportedMessage();
-            messg.changedObjsXml = changedXml;
-            WaiStringResult strRes = dispatcher.importData(session, messg, ConstStrings.PlugInIdQBXMLV8);
+            SoapImportedMessage importMessage = new SoapImportedMessage();
+            importMessage.changedObjsXml = changedXml;
+            WaiStringResult importResult = dispatcher.importData(session, importMessage, ConstStrings.PlugInIdQBXMLV8);
 
             // Any non-zero result except 110 is only logged, and the sync carries on. Result 110
             // aborts the whole sync.
-            if (strRes.resultCode != 0) {
-                SyncUtil.addThreadActionLogEntry("ERROR: " + strRes.resultCode + ":" + strRes.errorDetail + ":" + strRes.message);
-                if (strRes.resultCode == 110) {
-                    throw new Exception(strRes.message);
+            if (importResult.resultCode != 0) {
+                SyncUtil.addThreadActionLogEntry("ERROR: " + importResult.resultCode + ":" + importResult.errorDetail + ":" + importResult.message);
+                if (importResult.resultCode == (int)ErrorCodes.MilaniaResourceBusy) {
+                    throw new Exception(importResult.message);
                 }
                 return;
             }
             XmlDocument res = new XmlDocument();
-            res.LoadXml("<?xml version=\"1.0\"?>" + strRes.content);
+            res.LoadXml("<?xml version=\"1.0\"?>" + importResult.content);
             if (!entity.isActionFromLinkedTxn())
             {
                 // Only replies with statusCode 0 count as successes. A requestID not in map throws
@@ -1065,8 +1065,8 @@ namespace NorviDex.Business.Sync {
                 String isFullyReceived = XmlUtil.GetValueOfChildNode(node, ConstStrings.IsFullyReceived);
                 if (!String.Equals(isManuallyClosed, "true", StringComparison.OrdinalIgnoreCase) && String.Equals(isFullyReceived, "true", StringComparison.OrdinalIgnoreCase))
                 {
-                    XmlNodeList paidNodeList = node.SelectNodes("LinkedTxn/TxnType[text() = 'ItemReceipt']");
-                    if (paidNodeList != null && paidNodeList.Count > 0)
+                    XmlNodeList itemReceiptNodeList = node.SelectNodes("LinkedTxn/TxnType[text() = 'ItemReceipt']");
+                    if (itemReceiptNodeList != null && itemReceiptNodeList.Count > 0)
                     {
                         node.SelectSingleNode(ConstStrings.IsFullyReceived).FirstChild.Value = "Partial";
                     }
@@ -1097,9 +1097,9 @@ namespace NorviDex.Business.Sync {
         /// </summary>
         private bool IsBillWithPoPaid(XmlNode node, String refNumber)
         {
-            XmlNodeList cardPaidNodeList = node.SelectNodes("LinkedTxn/TxnType[text() = 'BillPaymentCheck']");
-            XmlNodeList checkPaidNodeList = node.SelectNodes("LinkedTxn/TxnType[text() = 'BillPaymentCreditCard']");
-            if ((checkPaidNodeList != null && cardPaidNodeList.Count > 0) || (checkPaidNodeList != null && checkPaidNodeList.Count > 0))
+            XmlNodeList checkPaidNodeList = node.SelectNodes("LinkedTxn/TxnType[text() = 'BillPaymentCheck']");
+            XmlNodeList cardPaidNodeList = node.SelectNodes("LinkedTxn/TxnType[text() = 'BillPaymentCreditCard']");
+            if ((cardPaidNodeList != null && checkPaidNodeList.Count > 0) || (cardPaidNodeList != null && cardPaidNodeList.Count > 0))
             {
                 SyncUtil.addThreadActionLogEntry("  1 QB bill upload skipped: " + refNumber + " is found with linked payment, only bill without payment would be synced.");
                 return true;
@@ -1135,7 +1135,7 @@ namespace NorviDex.Business.Sync {
                         XmlDocument xmlDoc = new XmlDocument();
                         xmlDoc.LoadXml(response);
 
-                        insertPoToLinkedTranactionMap(linkedTxnMap, xmlDoc);
+                        insertPoToLinkedTransactionMap(linkedTxnMap, xmlDoc);
                         // itemLinkageMap stays null if the fetched PO was rejected by
                         // GetLinkageMap. linkAction then only logs and adds no links.
                         linkedTxnMap.TryGetValue(txnID, out itemLinkageMap);
@@ -1202,7 +1202,7 @@ namespace NorviDex.Business.Sync {
         /// Adds every PO in the response to the shared map, except POs with duplicate line keys. An
         /// entry that already exists is never overwritten.
         /// </summary>
-        private void insertPoToLinkedTranactionMap(Dictionary<string, Dictionary<string, Dictionary<string, string>>> linkedTxnMap, XmlDocument xd)
+        private void insertPoToLinkedTransactionMap(Dictionary<string, Dictionary<string, Dictionary<string, string>>> linkedTxnMap, XmlDocument xd)
         {
             foreach (XmlNode node in xd.SelectNodes("/QBXML/QBXMLMsgsRs/*/*"))
             {
@@ -1290,7 +1290,7 @@ namespace NorviDex.Business.Sync {
         /// Only a currency that is present and not USD counts as foreign. A PO without a currency
         /// reference is treated as USD.
         /// </summary>
-        private bool IsPurchaseOrderInForeignCurrenccy(XmlNode node)
+        private bool IsPurchaseOrderInForeignCurrency(XmlNode node)
         {
             if (IsEntityForeignCurrency(node))
             {
@@ -1331,8 +1331,8 @@ namespace NorviDex.Business.Sync {
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(xml);
             XmlElement node = (XmlElement)doc.SelectSingleNode("/QBXML/QBXMLMsgsRq/*");
-            XmlAttribute attiribute = node.Attributes["clearOldTransaction"];
-            if (attiribute!=null && attiribute.Value.ToLower() == "true") {
+            XmlAttribute attribute = node.Attributes["clearOldTransaction"];
+            if (attribute!=null && attribute.Value.ToLower() == "true") {
                 MessageBox.Show(doc.SelectSingleNode("/QBXML/QBXMLMsgsRq").Attributes["newMessageSetID"].Value);
                 node.RemoveAttribute("clearOldTransaction");
                 MessageBox.Show(doc.OuterXml);
@@ -1452,10 +1452,10 @@ namespace NorviDex.Business.Sync {
         /// </summary>
         private void processTransactionResponse(QuickBookDispatcher dispatcher, SoapSessionId session, String endTime, String response, HashSet<String> alreadyProcessedRecords)
         {
-            XmlDocument xd2 = new XmlDocument();
+            XmlDocument responseDoc = new XmlDocument();
             HashSet<String> txnIds = new HashSet<string>();
-            xd2.LoadXml(response);
-            XmlNodeList txnList = xd2.SelectNodes("/QBXML/QBXMLMsgsRs/*/*/LinkedTxn[contains(TxnType, 'PurchaseOrder')]");
+            responseDoc.LoadXml(response);
+            XmlNodeList txnList = responseDoc.SelectNodes("/QBXML/QBXMLMsgsRs/*/*/LinkedTxn[contains(TxnType, 'PurchaseOrder')]");
             QbQueryGenerator poQueryGenerator = new QbQueryGenerator(PurchaseOrderType.getTypeName(), DAOPersistent.GetSupportedXMLVersion());
             poQueryGenerator.IncludeLineItems("1");
             poQueryGenerator.IncludeLinkedTxns("0");

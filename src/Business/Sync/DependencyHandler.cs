@@ -87,11 +87,11 @@ namespace NorviDex.Business.Sync
         /// </summary>
         private XmlNodeList[] GetRetNodesLists(XmlDocument document)
         {
-            XmlNodeList rqNodesList = document.GetElementsByTagName(ConstStrings.QBXMLMsgsRs).Item(0).ChildNodes;
-            XmlNodeList[] retNodesLists = new XmlNodeList[rqNodesList.Count];
+            XmlNodeList rsNodesList = document.GetElementsByTagName(ConstStrings.QBXMLMsgsRs).Item(0).ChildNodes;
+            XmlNodeList[] retNodesLists = new XmlNodeList[rsNodesList.Count];
             for (int i = 0; i < retNodesLists.Length; i++)
             {
-                retNodesLists[i] = rqNodesList.Item(i).ChildNodes;
+                retNodesLists[i] = rsNodesList.Item(i).ChildNodes;
             }
             return retNodesLists;
         }
@@ -296,8 +296,7 @@ namespace NorviDex.Business.Sync
             XmlNode listNode = document.CreateNode(XmlNodeType.Element,ConstStrings.ListID ,string.Empty);
             listNode.InnerText = listID;
             msgsRq.FirstChild.AppendChild(listNode);
-            string result = null;
-            result = SyncUtil.qbProcessXml(document.OuterXml);
+            string result = SyncUtil.qbProcessXml(document.OuterXml);
             if (!string.IsNullOrEmpty(result))
             {
                 XmlDocument resultDocument = new XmlDocument();
@@ -328,8 +327,7 @@ namespace NorviDex.Business.Sync
             XmlNode listNode = document.CreateNode(XmlNodeType.Element, ConstStrings.ListID, string.Empty);
             listNode.InnerText = listID;
             msgsRq.FirstChild.AppendChild(listNode);
-            string result = null;
-            result = SyncUtil.qbProcessXml(document.OuterXml);
+            string result = SyncUtil.qbProcessXml(document.OuterXml);
             XmlDocument resultDocument = new XmlDocument();
             resultDocument.LoadXml(result);
             XmlNode resultNode;
@@ -457,11 +455,11 @@ namespace NorviDex.Business.Sync
             try
             {
                 document.LoadXml(resultXml);
-                XmlNodeList requstNodes = document.GetElementsByTagName(ConstStrings.QBXMLMsgsRq).Item(0).ChildNodes;
+                XmlNodeList requestNodes = document.GetElementsByTagName(ConstStrings.QBXMLMsgsRq).Item(0).ChildNodes;
                 XmlNode node;
-                for (int i = 0; i < requstNodes.Count; i++)
+                for (int i = 0; i < requestNodes.Count; i++)
                 {
-                    node = requstNodes.Item(i);
+                    node = requestNodes.Item(i);
 
                     if (node.Name.Contains(ConstStrings.BillPaymentCheck))
                     {
