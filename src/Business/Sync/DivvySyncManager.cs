@@ -180,79 +180,79 @@ namespace NorviDex.Business.Sync
                 }
 
                 // Add throws on a duplicate preference name, which would abort the sync.
-                Dictionary<string, string> logDictionary = new Dictionary<string, string>();
+                Dictionary<string, string> syncPrefs = new Dictionary<string, string>();
                 var stringBuilder = new StringBuilder();
                 stringBuilder.Append("Sync Preferences: ").Append(Environment.NewLine);
-                bool protection = false;
+                bool useProtectedData = false;
                 // Each preference is matched by name. A numeric value that will not parse falls
                 // back to its default (6 ack polls, 3 stale hours, 60 sync polls, 10000 ms), but a
                 // boolean that will not parse throws and aborts the sync.
-                foreach (SoapNameValueS notthis in waiSyncPreferencesResult.syncPreferences)
+                foreach (SoapNameValueS syncPref in waiSyncPreferencesResult.syncPreferences)
                 {
-                    if (ConstStrings.SyncQbTxnStartDate.Equals(notthis.name))
+                    if (ConstStrings.SyncQbTxnStartDate.Equals(syncPref.name))
                     {
-                         _txnStartDate = notthis.value;
+                         _txnStartDate = syncPref.value;
                     }
 
-                    if (ConstStrings.QBFxGainLossAccountId.Equals(notthis.name))
+                    if (ConstStrings.QBFxGainLossAccountId.Equals(syncPref.name))
                     {
-                        _qbFxGainLossAccountId = notthis.value;
+                        _qbFxGainLossAccountId = syncPref.value;
 
                     }
-                    if (ConstStrings.QBFundPaymentAccountId.Equals(notthis.name))
+                    if (ConstStrings.QBFundPaymentAccountId.Equals(syncPref.name))
                     {
-                        _qbFundPaymentAccountId = notthis.value;
+                        _qbFundPaymentAccountId = syncPref.value;
 
                     }
-                    if (ConstStrings.SyncBills2Way.Equals(notthis.name))
+                    if (ConstStrings.SyncBills2Way.Equals(syncPref.name))
                     {
-                        _syncBills2Way = bool.Parse(notthis.value);
+                        _syncBills2Way = bool.Parse(syncPref.value);
                     }
-                    if (ConstStrings.ShowFixYourSync.Equals(notthis.name))
+                    if (ConstStrings.ShowFixYourSync.Equals(syncPref.name))
                     {
-                        _showFixYourSync = bool.Parse(notthis.value);
+                        _showFixYourSync = bool.Parse(syncPref.value);
                     }
-                    if (ConstStrings.UseProtectedData.Equals(notthis.name))
+                    if (ConstStrings.UseProtectedData.Equals(syncPref.name))
                     {
-                        protection = bool.Parse(notthis.value);
+                        useProtectedData = bool.Parse(syncPref.value);
                     }
-                    if (ConstStrings.SyncCardTransaction.Equals(notthis.name))
+                    if (ConstStrings.SyncCardTransaction.Equals(syncPref.name))
                     {
                      
-                        _syncCardTransaction = bool.Parse(notthis.value);
+                        _syncCardTransaction = bool.Parse(syncPref.value);
                         
                     }
-                    if (ConstStrings.AckPollCount.Equals(notthis.name))
+                    if (ConstStrings.AckPollCount.Equals(syncPref.name))
                     {
-                        if (!int.TryParse(notthis.value, out _ackPollCount))
+                        if (!int.TryParse(syncPref.value, out _ackPollCount))
                         {
                             _ackPollCount = 6;
                         }
                     }
-                    if (ConstStrings.SyncStaleTimeInHour.Equals(notthis.name))
+                    if (ConstStrings.SyncStaleTimeInHour.Equals(syncPref.name))
                     {
-                        if (!int.TryParse(notthis.value, out _syncStaleTimeInHour))
+                        if (!int.TryParse(syncPref.value, out _syncStaleTimeInHour))
                         {
                             _syncStaleTimeInHour = 3;
                         }
                     }
-                    if (ConstStrings.SyncPollCount.Equals(notthis.name))
+                    if (ConstStrings.SyncPollCount.Equals(syncPref.name))
                     {
-                        if (!int.TryParse(notthis.value, out _syncPollCount))
+                        if (!int.TryParse(syncPref.value, out _syncPollCount))
                         {
                             _syncPollCount = 60;
                         }
                     }
-                    if (ConstStrings.IntervalMs.Equals(notthis.name))
+                    if (ConstStrings.IntervalMs.Equals(syncPref.name))
                     {
-                        if (!int.TryParse(notthis.value, out _intervalMs))
+                        if (!int.TryParse(syncPref.value, out _intervalMs))
                         {
                             _intervalMs = 10000;
                         }
                     }
 
-                    logDictionary.Add(notthis.name, notthis.value);
-                    stringBuilder.Append(notthis.name).Append(": ").Append(notthis.value).Append(Environment.NewLine);
+                    syncPrefs.Add(syncPref.name, syncPref.value);
+                    stringBuilder.Append(syncPref.name).Append(": ").Append(syncPref.value).Append(Environment.NewLine);
                 }                
 
                 // Card-transaction sync is required; if the preference is missing or false the
@@ -272,7 +272,7 @@ namespace NorviDex.Business.Sync
                 //we need to do this check for our convenience, we would turn off protection
                 //if people enable this option we would not ever have a chance to look at data
                 //because they can not give us the admin password
-                if (protection)
+                if (useProtectedData)
                 {
                     profile.protectProfilePassword();
                 }
@@ -315,36 +315,36 @@ namespace NorviDex.Business.Sync
                 //migrate end
 
                 // strip names
-                SyncUtil.addThreadActionLogEntry("Instructed to import: " + logDictionary["importEntities"]);
-                List<SyncType> syncTypes1 = new List<SyncType>();
+                SyncUtil.addThreadActionLogEntry("Instructed to import: " + syncPrefs["importEntities"]);
+                List<SyncType> filteredSyncTypes = new List<SyncType>();
 
                 foreach (SyncType syncType in syncTypes)
                 {
-                    if (logDictionary["importEntities"].Contains(syncType.getFenlerioName() + ";"))
+                    if (syncPrefs["importEntities"].Contains(syncType.getFenlerioName() + ";"))
                     {
-                        syncTypes1.Add(syncType);
+                        filteredSyncTypes.Add(syncType);
                         SyncUtil.addThreadActionLogEntry("Including to be imported: " + syncType.getFenlerioName());
                     }
                 }
 
                 SyncUtil.getCurrencies();
                 SyncUtil.addThreadActionLogEntry("Querying QB for updates");
-                var dateTime = LastSyncTime.GetDateTime();
+                var curSyncTime = LastSyncTime.GetDateTime();
 
                 SyncUtil.addThreadActionLogEntry("Getting QB closing date accounting preference");
-                bool localDateIsValid = true;
-                string localDate = getPreferenceClosingDate();
+                bool closingDateIsValid = true;
+                string prefClosingDate = getPreferenceClosingDate();
                 // An empty closing date is still sent to the service. A date later than today
                 // blocks only the closing-date update; the upload itself still goes ahead.
-                if (!localDate.Equals(string.Empty) && DateTime.Parse(localDate) > DateTime.Today)
+                if (!prefClosingDate.Equals(string.Empty) && DateTime.Parse(prefClosingDate) > DateTime.Today)
                 {
-                    SyncUtil.addThreadActionLogEntry("QB closing date " + localDate + " is later than today, upload to FENLERIO is not allowed.");
-                    localDateIsValid = false;
+                    SyncUtil.addThreadActionLogEntry("QB closing date " + prefClosingDate + " is later than today, upload to FENLERIO is not allowed.");
+                    closingDateIsValid = false;
                 }
 
-                if (localDateIsValid)
+                if (closingDateIsValid)
                 {
-                    QBDServiceManager.SetQbClosingDate(soapSessionId.id, localDate);
+                    QBDServiceManager.SetQbClosingDate(soapSessionId.id, prefClosingDate);
                     SyncUtil.addThreadActionLogEntry("FENLERIO closing date accounting preference updated.");
                 }
 
@@ -360,14 +360,14 @@ namespace NorviDex.Business.Sync
                     SyncUtil.addThreadActionLogEntry("*WARNING*: The home currency in QuickBooks is set to " + _homeCurrency + ". This may cause issues with payment and syncing. Please ensure your home currency in QuickBooks is set to USD.");
                 }
 
-                foreach (SyncType syncType in syncTypes1)
+                foreach (SyncType syncType in filteredSyncTypes)
                 {
                     // Each entity is uploaded twice, first with the flag false and then true, and
                     // only after both passes is its upload marked complete for this batch time.
-                    uploadEntity(fenlerioDispatcher, soapSessionId, syncType, dateTime, false, new Dictionary<string, Dictionary<string, Dictionary<string, string>>>());
-                    uploadEntity(fenlerioDispatcher, soapSessionId, syncType, dateTime, true, new Dictionary<string, Dictionary<string, Dictionary<string, string>>>());
+                    uploadEntity(fenlerioDispatcher, soapSessionId, syncType, curSyncTime, false, new Dictionary<string, Dictionary<string, Dictionary<string, string>>>());
+                    uploadEntity(fenlerioDispatcher, soapSessionId, syncType, curSyncTime, true, new Dictionary<string, Dictionary<string, Dictionary<string, string>>>());
 
-                    markUploadComplete(syncType, dateTime, soapSessionId.id);
+                    markUploadComplete(syncType, curSyncTime, soapSessionId.id);
                 }
 
 
@@ -536,24 +536,24 @@ namespace NorviDex.Business.Sync
                 for (int i = 0; i < 20; i++)
                 {
                     SyncUtil.addThreadActionLogEntry(i + ":Querying FENLERIO for updates to download ");
-                    var downloadFromFenlerio = fenlerioDispatcher.getExportActionsByBatch(soapSessionId, ConstStrings.PlugInIdQBXMLV8);
-                    if (downloadFromFenlerio.resultCode != 0)
+                    var getExportResult = fenlerioDispatcher.getExportActionsByBatch(soapSessionId, ConstStrings.PlugInIdQBXMLV8);
+                    if (getExportResult.resultCode != 0)
                     {
-                        SyncUtil.addThreadActionLogEntry(i + ":ERROR: " + downloadFromFenlerio.resultCode + ":" +
-                                                         downloadFromFenlerio.errorDetail + ":" + downloadFromFenlerio.message +
-                                                         ":" + downloadFromFenlerio.content);
+                        SyncUtil.addThreadActionLogEntry(i + ":ERROR: " + getExportResult.resultCode + ":" +
+                                                         getExportResult.errorDetail + ":" + getExportResult.message +
+                                                         ":" + getExportResult.content);
 
                         // Result code 110 also shows the service's message to the user in a
                         // dialog.
-                        if (downloadFromFenlerio.resultCode == 110)
+                        if (getExportResult.resultCode == (int)ErrorCodes.MilaniaResourceBusy)
                         {
-                            System.Windows.Forms.MessageBox.Show(downloadFromFenlerio.message, "System Message",
+                            System.Windows.Forms.MessageBox.Show(getExportResult.message, "System Message",
                                 System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
                         }
                         break;
                     }
 
-                    var requestForDownload = downloadFromFenlerio.content;
+                    var requestForDownload = getExportResult.content;
 
                     if (requestForDownload == null)
                     {
@@ -572,7 +572,7 @@ namespace NorviDex.Business.Sync
 
                     try
                     {
-                        remarkLastSyncTime(syncTypes1, soapSessionId.id);
+                        remarkLastSyncTime(filteredSyncTypes, soapSessionId.id);
                     }
                     catch (Exception)
                     {

@@ -98,9 +98,9 @@ namespace NorviDex.Business.Sync
         /// </summary>
         private static string GetStandardTimezoneImpl(DateTime t)
         {
-            string[] strArray = t.ToString(ConstStrings.TimezoneUsed).Split(ConstStrings.Space.ToCharArray())[1].Split(ConstStrings.Colon.ToCharArray());
-            int timezoneHours = Convert.ToInt32(strArray[0]);
-            int minutes = Convert.ToInt32(strArray[1]);
+            string[] offsetParts = t.ToString(ConstStrings.TimezoneUsed).Split(ConstStrings.Space.ToCharArray())[1].Split(ConstStrings.Colon.ToCharArray());
+            int timezoneHours = Convert.ToInt32(offsetParts[0]);
+            int minutes = Convert.ToInt32(offsetParts[1]);
             TimeZone current = TimeZone.CurrentTimeZone;
             // During DST the formatted offset includes the daylight delta. Subtracting it yields
             // standard time. For example, an offset of -4 with a 1-hour delta becomes -5.
@@ -109,14 +109,14 @@ namespace NorviDex.Business.Sync
                 TimeSpan delta = current.GetDaylightChanges(t.Year).Delta;
                 timezoneHours -= delta.Hours;
             }
-            string str2 = ConstStrings.Plus;
+            string sign = ConstStrings.Plus;
             // A negative hour already prints its own minus sign, so the plus prefix is dropped.
             // Zero and positive hours get the plus.
             if (timezoneHours < 0)
             {
-                str2 = string.Empty;
+                sign = string.Empty;
             }
-            return (str2 + timezoneHours.ToString(ConstStrings.TwoDigitFormat) + ConstStrings.Colon + minutes.ToString(ConstStrings.TwoDigitFormat));
+            return (sign + timezoneHours.ToString(ConstStrings.TwoDigitFormat) + ConstStrings.Colon + minutes.ToString(ConstStrings.TwoDigitFormat));
         }
         public static string GetStandardTimezone()
         {
@@ -337,8 +337,8 @@ namespace NorviDex.Business.Sync
         public void markUploadComplete(SyncType entity, string time)
         {
             object syncTypeEnum = entity.getSyncTypeByEnumOrgType();
-            if(syncTypeEnum is SyncTypeEnum ststeSyncTypeEnum) {
-                switch (ststeSyncTypeEnum)
+            if(syncTypeEnum is SyncTypeEnum syncTypeValue) {
+                switch (syncTypeValue)
                 {
                     case SyncTypeEnum.account:
                         this.AccountLastSyncTime = time;
@@ -460,12 +460,11 @@ namespace NorviDex.Business.Sync
             }
             catch (FormatException exception)
             {
-                string[] textArray1 = new string[] { ConstStrings.TimeFormatError, ENTER, exception.Message };
-                throw new Exception(string.Concat(textArray1));
+                throw new Exception(string.Concat(ConstStrings.TimeFormatError, ENTER, exception.Message));
             }
-            catch (Exception exception2)
+            catch (Exception ex)
             {
-                throw new Exception(exception2.Message);
+                throw new Exception(ex.Message);
             }
         }
 
@@ -633,7 +632,7 @@ namespace NorviDex.Business.Sync
         /// A plain pass-through. Unlike the last-sync properties, there is no time-zone adjustment
         /// and no DST flag.
         /// </summary>
-        public string VendorCurrntStartSyncTime
+        public string VendorCurrentStartSyncTime
         {
             get
             {
@@ -644,7 +643,7 @@ namespace NorviDex.Business.Sync
                 this.vendorCurrentStartSyncTime = value;
             }
         }
-        public string ClassCurrntStartSyncTime
+        public string ClassCurrentStartSyncTime
         {
             get
             {
@@ -655,7 +654,7 @@ namespace NorviDex.Business.Sync
                 this.classCurrentStartSyncTime = value;
             }
         }
-        public string AccountCurrntStartSyncTime
+        public string AccountCurrentStartSyncTime
         {
             get
             {
@@ -666,7 +665,7 @@ namespace NorviDex.Business.Sync
                 this.accountCurrentStartSyncTime = value;
             }
         }
-        public string CustomerCurrntStartSyncTime
+        public string CustomerCurrentStartSyncTime
         {
             get
             {
@@ -677,7 +676,7 @@ namespace NorviDex.Business.Sync
                 this.customerCurrentStartSyncTime = value;
             }
         }
-        public string ItemCurrntStartSyncTime
+        public string ItemCurrentStartSyncTime
         {
             get
             {
@@ -688,7 +687,7 @@ namespace NorviDex.Business.Sync
                 this.itemCurrentStartSyncTime = value;
             }
         }
-        public string InvoiceCurrntStartSyncTime
+        public string InvoiceCurrentStartSyncTime
         {
             get
             {

@@ -405,7 +405,7 @@ namespace NorviDex.Business.Sync
                         SyncUtil.addThreadActionLogEntry(i + ":ERROR: " + getExportResult.resultCode + ":" + getExportResult.errorDetail + ":" + getExportResult.message + ":" + getExportResult.content);
                         // Result code 110 shows the server's message to the user in a dialog
                         // before the download stops.
-                        if (getExportResult.resultCode == 110)
+                        if (getExportResult.resultCode == (int)NorviDex.Common.ErrorCodes.MilaniaResourceBusy)
                         {
                             MessageBox.Show(getExportResult.message, "System Message", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         }

@@ -73,12 +73,12 @@ namespace NorviDex.Business.Sync
         /// </summary>
         public static string getThreadActionLogAsString()
         {
-            var sb = "";
+            var logText = "";
             foreach (var logItem in getThreadActionLog())
             {
-                sb += logItem + "\n";
+                logText += logItem + "\n";
             }
-            return sb;
+            return logText;
         }
 
         public static NorviDex.Data.Database.PlogDataSetTableAdapters.SyncSettingTableAdapter getSyncSettingTableAdapter()
@@ -176,9 +176,7 @@ namespace NorviDex.Business.Sync
             var encodedQbXml = XmlEncode(qbXml);
             // Needs an open session from qbStart on this same thread; otherwise _qbProcessor is
             // null and this throws.
-            var response = _qbProcessor.ProcessRequest(_qbSessionTicket, encodedQbXml);
-
-            return response;
+            return _qbProcessor.ProcessRequest(_qbSessionTicket, encodedQbXml);
         }
 
         public static void setSyncCounts(SyncCounts counts)
@@ -219,10 +217,10 @@ namespace NorviDex.Business.Sync
                     high = c;
                     continue;
                 }
-                int idx = char.IsLowSurrogate(c) ? char.ConvertToUtf32(high, c) : Convert.ToInt32(c);
-                if (idx > 127)
+                int codePoint = char.IsLowSurrogate(c) ? char.ConvertToUtf32(high, c) : Convert.ToInt32(c);
+                if (codePoint > 127)
                 {
-                    result.AppendFormat("&#{0};", idx);
+                    result.AppendFormat("&#{0};", codePoint);
                 }
                 else
                 {
@@ -249,10 +247,10 @@ namespace NorviDex.Business.Sync
         {
             if (_currencies != null)
             {
-                XmlNode xnList = _currencies.SelectSingleNode(ConstStrings.CurrencyQueryRs);
-                if (xnList != null && xnList.HasChildNodes)
+                XmlNode currencyQueryRs = _currencies.SelectSingleNode(ConstStrings.CurrencyQueryRs);
+                if (currencyQueryRs != null && currencyQueryRs.HasChildNodes)
                 {
-                    foreach (XmlNode node in xnList.ChildNodes)
+                    foreach (XmlNode node in currencyQueryRs.ChildNodes)
                     {
                         // A currency entry with no code or name child throws a
                         // NullReferenceException here instead of CurrencyNotFound.
@@ -277,10 +275,10 @@ namespace NorviDex.Business.Sync
         {
             if (_currencies != null)
             {
-                XmlNode xnList = _currencies.SelectSingleNode(ConstStrings.CurrencyQueryRs);
-                if (xnList != null && xnList.HasChildNodes)
+                XmlNode currencyQueryRs = _currencies.SelectSingleNode(ConstStrings.CurrencyQueryRs);
+                if (currencyQueryRs != null && currencyQueryRs.HasChildNodes)
                 {
-                    foreach (XmlNode node in xnList.ChildNodes)
+                    foreach (XmlNode node in currencyQueryRs.ChildNodes)
                     {
                         if (node.SelectSingleNode(ConstStrings.CurrencyRetName).FirstChild.Value == currencyName)
                         {
