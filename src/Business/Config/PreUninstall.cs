@@ -19,7 +19,7 @@ namespace NorviDex.Business.Config
         private const string MessageHeaderSingle = "The following component of Milania Sync for QuickBooks is running: " + ENTER + ENTER;
         private const string MessageHeaderMultiple = "The following components of Milania Sync for QuickBooks are running: " + ENTER + ENTER;
         private const string MessageTail = ENTER + "The uninstaller will be stopped." + ENTER;
-        private const string ClosQuickBooksOnly = "Please close QuickBooks and try uninstaller again.";
+        private const string CloseQuickBooksOnly = "Please close QuickBooks and try uninstaller again.";
         private const string CloseDashBoardOnly = "Please close Dashboard and try uninstaller again.";
         private const string CloseQuickBooksAndDashBoard = "Please close QuickBooks and Dashboard,  try uninstaller again.";
 
@@ -52,14 +52,14 @@ namespace NorviDex.Business.Config
             {
                 // Anything other than exactly one argument exits without checking, so the
                 // uninstall goes ahead unblocked.
-                if (1 != args.Length)
+                if ((int)Args.Length != args.Length)
                 {
                     Environment.Exit(0);
                 }
                 // The argument is compared after lower-casing and trimming, so the constants it is
                 // checked against must be lower-case to ever match.
-                if (args[0].ToLower().Trim() != ConstStrings.UninstallSlashSwitch
-                    && args[0].ToLower().Trim() != ConstStrings.UninstallDashSwitch)
+                if (args[(int)Args.Uninstall].ToLower().Trim() != ConstStrings.UninstallSlashSwitch
+                    && args[(int)Args.Uninstall].ToLower().Trim() != ConstStrings.UninstallDashSwitch)
                 {
                     Environment.Exit(0);
                 }
@@ -106,7 +106,7 @@ namespace NorviDex.Business.Config
 
         /// <summary>
         /// Builds the message from a header (singular or plural by count), one running name per
-        /// line, a tail, and a closing instruction chosen by JudgeComponets.
+        /// line, a tail, and a closing instruction chosen by JudgeComponents.
         /// </summary>
         private static void ShowMessage(ArrayList nameList)
         {
@@ -128,18 +128,18 @@ namespace NorviDex.Business.Config
 
             sb.Append(MessageTail);
 
-            switch (JudgeComponets(nameList))
+            switch (JudgeComponents(nameList))
             {
                 case CloseMessage.Dashboard:
                     sb.Append(CloseDashBoardOnly);
                     break;
                 case CloseMessage.QuickBooks:
-                    sb.Append(ClosQuickBooksOnly);
+                    sb.Append(CloseQuickBooksOnly);
                     break;
                 case CloseMessage.QuickBooksAndDashboard:
                     sb.Append(CloseQuickBooksAndDashBoard);
                     break;
-                // JudgeComponets only returns the three handled values, so this branch is never
+                // JudgeComponents only returns the three handled values, so this branch is never
                 // reached today.
                 default:
                     sb.Append(CloseQuickBooksAndDashBoard);
@@ -158,7 +158,7 @@ namespace NorviDex.Business.Config
         /// QuickBooks and Dashboard if any is the dashboard, otherwise QuickBooks. For example,
         /// ["Export", "DashBoard"] gives QuickBooksAndDashboard.
         /// </summary>
-        private static CloseMessage JudgeComponets(ArrayList nameList)
+        private static CloseMessage JudgeComponents(ArrayList nameList)
         {
             CloseMessage c = CloseMessage.QuickBooks;
             if (nameList.Count == 1)
@@ -206,8 +206,7 @@ namespace NorviDex.Business.Config
 
         private static void CheckRunningProcess(string name, ref ArrayList list)
         {
-            Process[] processes = null;
-            processes = Process.GetProcessesByName(name);
+            Process[] processes = Process.GetProcessesByName(name);
             if (processes.Length != 0)
             {
                 // The listener only counts as running while the QuickBooks process is also up.

@@ -74,7 +74,7 @@ namespace NorviDex.Business.Config
 
         /// <summary>
         /// The 64-bit view is searched only when nothing was found under the native key. The
-        /// subResut array plus the break amount to "any version in range has a usable edition".
+        /// subResults array plus the break amount to "any version in range has a usable edition".
         /// </summary>
         private static bool IsAvailableEditions()
         {
@@ -82,21 +82,21 @@ namespace NorviDex.Business.Config
             if (qbsKey != null)
             {
                 string[] subKeyQbVersionArray = qbsKey.GetSubKeyNames();
-                bool[] subResut = new bool[subKeyQbVersionArray.Length];
+                bool[] subResults = new bool[subKeyQbVersionArray.Length];
                 for (int i = 0; i < subKeyQbVersionArray.Length; i++)
                 {
                     float ver = Single.Parse(subKeyQbVersionArray[i], CultureInfo.InvariantCulture);
                     if (ver < startVersion || ver >= endVersion) continue;
                     // OpenSubKey returns null if the subkey disappears between enumeration and
                     // open, which would throw here.
-                    string[] editons = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Resources.ConstStrings.QBsKey + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]).GetSubKeyNames();
-                    subResut[i] = CheckEditions(editons, Resources.ConstStrings.QBsKey + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]);
-                    if (subResut[i])
+                    string[] editions = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Resources.ConstStrings.QBsKey + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]).GetSubKeyNames();
+                    subResults[i] = CheckEditions(editions, Resources.ConstStrings.QBsKey + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]);
+                    if (subResults[i])
                     {
                         break;
                     }
                 }
-                foreach (bool t in subResut)
+                foreach (bool t in subResults)
                 {
                     result |= t;
                 }
@@ -105,19 +105,19 @@ namespace NorviDex.Business.Config
             if (!result && qbsKey6432 != null)
             {
                 string[] subKeyQbVersionArray = qbsKey6432.GetSubKeyNames();
-                bool[] subResut = new bool[subKeyQbVersionArray.Length];
+                bool[] subResults = new bool[subKeyQbVersionArray.Length];
                 for (int i = 0; i < subKeyQbVersionArray.Length; i++)
                 {
                     float ver = Single.Parse(subKeyQbVersionArray[i], CultureInfo.InvariantCulture);
                     if (ver < startVersion || ver >= endVersion) continue;
-                    string[] editons = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Resources.ConstStrings.QBsKey6432 + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]).GetSubKeyNames();
-                    subResut[i] = CheckEditions(editons, Resources.ConstStrings.QBsKey6432 + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]);
-                    if (subResut[i])
+                    string[] editions = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Resources.ConstStrings.QBsKey6432 + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]).GetSubKeyNames();
+                    subResults[i] = CheckEditions(editions, Resources.ConstStrings.QBsKey6432 + Resources.ConstStrings.Slash + subKeyQbVersionArray[i]);
+                    if (subResults[i])
                     {
                         break;
                     }
                 }
-                foreach (bool t in subResut)
+                foreach (bool t in subResults)
                 {
                     result |= t;
                 }
@@ -150,21 +150,21 @@ namespace NorviDex.Business.Config
             
            try
             {
-                 String QVT = Environment.CurrentDirectory + "\\QVT.txt";
+                 String qvtPath = Environment.CurrentDirectory + "\\QVT.txt";
 
-                 if (File.Exists(QVT))
+                 if (File.Exists(qvtPath))
                  {
-                     StreamReader streamReader = new StreamReader(QVT);
+                     StreamReader streamReader = new StreamReader(qvtPath);
                      string[] firstLine = streamReader.ReadLine().Split(Splitter);
                      // Versions are read with a decimal point whatever the culture; the split on
                      // commas also rules out decimal commas.
                      startVersion = Single.Parse(firstLine[0], CultureInfo.InvariantCulture);
                      endVersion = Single.Parse(firstLine[1], CultureInfo.InvariantCulture);
-                     string[] unavaibleEditions = streamReader.ReadLine().Split(Splitter);
-                     unAvailableEdition = new string[unavaibleEditions.Length];
+                     string[] unavailableEditions = streamReader.ReadLine().Split(Splitter);
+                     unAvailableEdition = new string[unavailableEditions.Length];
                      // Edition names are compared exactly, so spaces after the commas in the file
                      // end up as part of the names.
-                     unavaibleEditions.CopyTo(unAvailableEdition, 0);
+                     unavailableEditions.CopyTo(unAvailableEdition, 0);
                      streamReader.Close();
                  }
              
@@ -252,41 +252,41 @@ namespace NorviDex.Business.Config
         /// An edition counts only if it is not excluded, has a Path value, and that file exists on
         /// disk. The first match stops the loop.
         /// </summary>
-        private static bool CheckEditions(string[] editons, string version)
+        private static bool CheckEditions(string[] editions, string versionKeyPath)
         {
             bool result = false;
-            bool[] r = new bool[editons.Length];
-            for (int i = 0; i < editons.Length; i++)
+            bool[] editionResults = new bool[editions.Length];
+            for (int i = 0; i < editions.Length; i++)
             {
-                if (CheckValueInValues(editons[i], unAvailableEdition))
+                if (CheckValueInValues(editions[i], unAvailableEdition))
                 {
-                    r[i] = false;
+                    editionResults[i] = false;
                     continue;
                 }
                 else
                 {
-                    Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(version + Resources.ConstStrings.Slash + editons[i]);
+                    Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(versionKeyPath + Resources.ConstStrings.Slash + editions[i]);
                     if (CheckValueInValues(Resources.ConstStrings.Path, key.GetValueNames()))
                     {
                         if (!File.Exists(key.GetValue(Resources.ConstStrings.Path).ToString()))
                         {
-                            r[i] = false;
+                            editionResults[i] = false;
                             continue;
                         }
                         else
                         {
-                            r[i] = true;
+                            editionResults[i] = true;
                             break;
                         }
                     }
                     else
                     {
-                        r[i] = false;
+                        editionResults[i] = false;
                         continue;
                     }
                 }
             }
-            foreach (bool t in r)
+            foreach (bool t in editionResults)
             {
                 result |= t;
             }

@@ -19,8 +19,8 @@ namespace NorviDex.Business.Import
 {
     public class Writer
     {
-        private ExportRequest splitRequest;
-        private DependencyHandler dh;
+        private ExportRequest exportRequest;
+        private DependencyHandler dependencyHandler;
 
         private string companyPath;
         private SoapSessionId session;
@@ -43,9 +43,9 @@ namespace NorviDex.Business.Import
             // given. Without that account no exchange entry could be booked, so amounts would stay
             // in the foreign currency.
             isMultiCurrencyOffNonUsdSyncEnabled = !multiCurrencyEnable && !string.IsNullOrEmpty(qbFxGainLossAccountId);
-            dh = new DependencyHandler(path);
+            dependencyHandler = new DependencyHandler(path);
             this.enabled3WayMatch = enabled3WayMatch;
-            splitRequest = new ExportRequest(path, isShellOrg);
+            exportRequest = new ExportRequest(path, isShellOrg);
         }
 
         public static Dictionary<string, string> TempIdMap
@@ -69,7 +69,7 @@ namespace NorviDex.Business.Import
                 // unresolved id surfaces as a QBExceptions with DependencyIdMissing.
                 request = DependencyHandler.TranslateDependencyID(request);
 
-                request = dh.AddPayeeForBillPayment(request);
+                request = dependencyHandler.AddPayeeForBillPayment(request);
 
                 retVal = SyncUtil.qbProcessXml(request);
             }
@@ -138,7 +138,7 @@ namespace NorviDex.Business.Import
         {
             // A parse failure in the request leaves the action reported as Add.
             ExecutedAction executedAction = GetExecutedAction(exRecord.QueryXml, actionType);
-            string statusMessageNode = null; // This string is used for logging later in this function
+            string statusMessage = null; // This string is used for logging later in this function
             bool isSuccess;
             // An empty response means the request never reached QuickBooks or it threw. A canned
             // error response is built so the record still reports a status.
@@ -179,20 +179,20 @@ namespace NorviDex.Business.Import
                 XmlDocument newDoc = new XmlDocument();
                 newDoc.LoadXml(xmlResponse);
                 XmlNode msgsRsNode = newDoc.SelectSingleNode(ConstStrings.MsgsRsNode);
-                XmlNode uderNode = msgsRsNode.FirstChild;
-                if (uderNode == null)
+                XmlNode rsNode = msgsRsNode.FirstChild;
+                if (rsNode == null)
                 {
                     exRecord.Status = msgsRsNode.Attributes[ConstStrings.MessageSetStatusCode].Value;
                     ((XmlElement)msgsRsNode).SetAttribute(ConstStrings.ExecutedAction, executedAction.ToString());
                 }
                 else
                 {
-                    exRecord.Status = uderNode.Attributes[ConstStrings.StatusCode].Value;
-                    statusMessageNode = uderNode.Attributes[ConstStrings.StatusMessage].Value;
-                    ((XmlElement)uderNode).SetAttribute(ConstStrings.ExecutedAction, executedAction.ToString());
+                    exRecord.Status = rsNode.Attributes[ConstStrings.StatusCode].Value;
+                    statusMessage = rsNode.Attributes[ConstStrings.StatusMessage].Value;
+                    ((XmlElement)rsNode).SetAttribute(ConstStrings.ExecutedAction, executedAction.ToString());
 
                     // Add custom error message to response messages for specific error codes.
-                    string details = getDetails(exRecord.Status, statusMessageNode);
+                    string details = getDetails(exRecord.Status, statusMessage);
                     if (!string.IsNullOrEmpty(details))
                     {
                         string feeType = exRecord.FeeType;
@@ -206,8 +206,8 @@ namespace NorviDex.Business.Import
                         
                         // The log line carries the original status message plus the details, but
                         // the response attribute holds only the details.
-                        statusMessageNode = statusMessageNode + "    " + details;
-                        ((XmlElement)uderNode).SetAttribute(ConstStrings.StatusMessage, details);
+                        statusMessage = statusMessage + "    " + details;
+                        ((XmlElement)rsNode).SetAttribute(ConstStrings.StatusMessage, details);
                     }
                 }
                 exRecord.ResponseXml = newDoc.InnerXml;
@@ -224,7 +224,7 @@ namespace NorviDex.Business.Import
                 if (executedAction == ExecutedAction.Delete || executedAction == ExecutedAction.Deactivate)
                 {
                     Source.Common.Logger.Instance.logInfo("Setting unsuccessful delete to success for fenlerioId: " + exRecord.FenlerioId + " qbId: " + exRecord.QbId);
-                    isSuccess = String.Equals(exRecord.Status, "3120");
+                    isSuccess = String.Equals(exRecord.Status, Convert.ToInt32(ErrorCodes.ObjectNotFound).ToString());
                 }
             }
 
@@ -244,10 +244,10 @@ namespace NorviDex.Business.Import
                 }
             }
 
-            if (!isSuccess && statusMessageNode != null)
+            if (!isSuccess && statusMessage != null)
             {
                 SyncUtil.addThreadActionLogEntry("  1 QB download failed due to:");
-                SyncUtil.addThreadActionLogEntry("    " + statusMessageNode);
+                SyncUtil.addThreadActionLogEntry("    " + statusMessage);
             }
 
             // Change count
@@ -343,7 +343,7 @@ namespace NorviDex.Business.Import
                         case SyncTypeEnum.account:
                             // Account changes cannot be sent when the negotiated XML version is
                             // still the default.
-                            if (splitRequest.xmlVersion == ConstStrings.DefaultVersion)
+                            if (exportRequest.xmlVersion == ConstStrings.DefaultVersion)
                             {
                                 return false;
                             }
@@ -368,7 +368,7 @@ namespace NorviDex.Business.Import
                             {
                                 return false;
                             }
-                            if (splitRequest.xmlVersion == ConstStrings.DefaultVersion &&
+                            if (exportRequest.xmlVersion == ConstStrings.DefaultVersion &&
                                 xmlDocument.SelectSingleNode(ConstStrings.BillPaymentCheckModRq) != null)
                             {
                                 return false;
@@ -405,13 +405,13 @@ namespace NorviDex.Business.Import
 
                 xmlResponse.LoadXml(qbResponse);
 
-                XmlNodeList nodeListBillRps = xmlResponse.GetElementsByTagName(ConstStrings.BillRet);
-                if (nodeListBillRps.Count != 0)
+                XmlNodeList nodeListBillRets = xmlResponse.GetElementsByTagName(ConstStrings.BillRet);
+                if (nodeListBillRets.Count != 0)
                 {
-                    XmlNodeList nodeListExpensLineRets = nodeListBillRps.Item(0).SelectNodes(ConstStrings.ExpenseLineRet);
-                    for (int index = 0; index < nodeListExpensLineRets.Count; index++)
+                    XmlNodeList nodeListExpenseLineRets = nodeListBillRets.Item(0).SelectNodes(ConstStrings.ExpenseLineRet);
+                    for (int index = 0; index < nodeListExpenseLineRets.Count; index++)
                     {
-                        XmlNode xmlBillableStatus = nodeListExpensLineRets[index].SelectSingleNode(ConstStrings.BillableStatus);
+                        XmlNode xmlBillableStatus = nodeListExpenseLineRets[index].SelectSingleNode(ConstStrings.BillableStatus);
                         string billableStatus = (xmlBillableStatus != null) ? xmlBillableStatus.FirstChild.Value : string.Empty;
                         if (ConstStrings.HasBeenBilled.Equals(billableStatus))
                         {
@@ -432,7 +432,7 @@ namespace NorviDex.Business.Import
             if (!IsQBSupported(exRecord))
             {
                 exRecord.Status = Convert.ToInt32(ErrorCodes.Failed).ToString();
-                response = GetUnsupportActionResponse(exRecord);
+                response = GetUnsupportedActionResponse(exRecord);
             }
             else if (hasBeenBilledInQB(msgs))
             {
@@ -444,9 +444,9 @@ namespace NorviDex.Business.Import
             {
                 // A Mod needs the current EditSequence, so the record is queried first and the mod
                 // request is rebuilt from that result.
-                string query = ConstStrings.RequestHead.Replace(ConstStrings.DefaultVersion, splitRequest.xmlVersion) + splitRequest.GetQBRequestNodeByID(requestXml).OuterXml;
+                string query = ConstStrings.RequestHead.Replace(ConstStrings.DefaultVersion, exportRequest.xmlVersion) + exportRequest.GetQBRequestNodeByID(requestXml).OuterXml;
                 string queryResult = ProcessRequest(query);
-                string modQueryRequest = splitRequest.ConstructExportModRequestWithEditSequence(requestXml, queryResult);
+                string modQueryRequest = exportRequest.ConstructExportModRequestWithEditSequence(requestXml, queryResult);
                 response = ProcessRequest(modQueryRequest);
                 PostProcessing(ActionType.Mod, response, ref exRecord);
                 response = exRecord.ResponseXml;
@@ -455,7 +455,7 @@ namespace NorviDex.Business.Import
             return response;
         }
 
-        private string GetUnsupportActionResponse(DownloadRequest exRecord)
+        private string GetUnsupportedActionResponse(DownloadRequest exRecord)
         {
             XmlDocument document = new XmlDocument();
             string parentNode = string.Empty;
@@ -505,15 +505,13 @@ namespace NorviDex.Business.Import
         private string getHasBeenBilledResponse(DownloadRequest exRecord)
         {
             XmlDocument document = new XmlDocument();
-            string parentNode = string.Empty;
 
             document.LoadXml(ConstStrings.BillModHasBeenBilledResponse);
-            parentNode = ConstStrings.BillModRs;
 
             XmlElement element = (XmlElement)document.SelectSingleNode(ConstStrings.MsgsRsNode);
             element.SetAttribute(ConstStrings.NewMessageSetId, exRecord.MessageSetId);
 
-            ((XmlElement)element.SelectSingleNode(parentNode)).SetAttribute("requestID", exRecord.RequestId);
+            ((XmlElement)element.SelectSingleNode(ConstStrings.BillModRs)).SetAttribute("requestID", exRecord.RequestId);
 
             return document.InnerXml;
         }
@@ -555,7 +553,7 @@ namespace NorviDex.Business.Import
         {
             SyncUtil.addThreadActionLogEntry("Clearing message setid: " + msgId);
 
-            string clearRequest = ConstStrings.RequestHead.Replace(ConstStrings.DefaultVersion, splitRequest.xmlVersion) + ConstStrings.ClearRequestTemplate.Replace("#oldMessageSetID#", msgId);
+            string clearRequest = ConstStrings.RequestHead.Replace(ConstStrings.DefaultVersion, exportRequest.xmlVersion) + ConstStrings.ClearRequestTemplate.Replace("#oldMessageSetID#", msgId);
 
             ProcessRequest(clearRequest);
         }
@@ -767,8 +765,6 @@ namespace NorviDex.Business.Import
                 {
                     Dictionary<string, string> billItemLineQtyMap = BuildLineQuantityMap(msgs, "//ItemLineAdd");
 
-                    PurchaseOrderType purchaseOrderType = new PurchaseOrderType();
-
                     //Query linked item receipts
                     QbQueryGenerator purchaseOrderQueryGenerator = new QbQueryGenerator(PurchaseOrderType.getTypeName(), DAOPersistent.GetSupportedXMLVersion());
                     purchaseOrderQueryGenerator.IncludeLinkedTxns("1");
@@ -857,11 +853,11 @@ namespace NorviDex.Business.Import
 
         private static bool DeleteItemReceipt(string linkedItemReceiptId)
         {
-            QbQueryGenerator itemReceiptDeleleteQueryGenerator = new QbQueryGenerator(ItemReceiptType.getTypeName(), DAOPersistent.GetSupportedXMLVersion());
-            itemReceiptDeleleteQueryGenerator.WithAction(QbAction.Delete);
-            itemReceiptDeleleteQueryGenerator.WithTxnId(linkedItemReceiptId);
+            QbQueryGenerator itemReceiptDeleteQueryGenerator = new QbQueryGenerator(ItemReceiptType.getTypeName(), DAOPersistent.GetSupportedXMLVersion());
+            itemReceiptDeleteQueryGenerator.WithAction(QbAction.Delete);
+            itemReceiptDeleteQueryGenerator.WithTxnId(linkedItemReceiptId);
 
-            string deleteItemReceiptResponse = SyncUtil.qbProcessXml(itemReceiptDeleleteQueryGenerator.Build());
+            string deleteItemReceiptResponse = SyncUtil.qbProcessXml(itemReceiptDeleteQueryGenerator.Build());
 
             // Any Error severity in the response counts as a failed delete, and so does a null
             // response.
@@ -872,11 +868,11 @@ namespace NorviDex.Business.Import
             return true;
         }
 
-        private void AddItemReceiptToSumMap(Dictionary<string, string> itemReceiptLineQuanittyMap, Dictionary<string, string> itemReceiptTotalQtyMap)
+        private void AddItemReceiptToSumMap(Dictionary<string, string> itemReceiptLineQuantityMap, Dictionary<string, string> itemReceiptTotalQtyMap)
         {
             try
             {
-                foreach (KeyValuePair<string, string> dictionaryEntry in itemReceiptLineQuanittyMap)
+                foreach (KeyValuePair<string, string> dictionaryEntry in itemReceiptLineQuantityMap)
                 {
                     string key = dictionaryEntry.Key;
                     string value = !string.IsNullOrEmpty(dictionaryEntry.Value) ? dictionaryEntry.Value : "0";
@@ -903,17 +899,17 @@ namespace NorviDex.Business.Import
             }
         }
 
-        private bool IsBillItemReceiptMatchFound(Dictionary<string, string> itemReceiptLineQuanittyMap, Dictionary<string, string> billLineQuanittyMap)
+        private bool IsBillItemReceiptMatchFound(Dictionary<string, string> itemReceiptLineQuantityMap, Dictionary<string, string> billLineQuantityMap)
         {
             // Maps of different sizes never match. An equal size with the same keys and the same
             // quantity strings does. Quantities are compared as text, so "2" and "2.0" differ.
-            if (itemReceiptLineQuanittyMap.Count == billLineQuanittyMap.Count)
+            if (itemReceiptLineQuantityMap.Count == billLineQuantityMap.Count)
             {
                 bool result = true;
-                foreach (KeyValuePair<string, string> dictionaryEntry in billLineQuanittyMap)
+                foreach (KeyValuePair<string, string> dictionaryEntry in billLineQuantityMap)
                 {
                     string value;
-                    if (itemReceiptLineQuanittyMap.TryGetValue(dictionaryEntry.Key, out value))
+                    if (itemReceiptLineQuantityMap.TryGetValue(dictionaryEntry.Key, out value))
                     {
                         result &= (value == dictionaryEntry.Value);
                     }
@@ -1009,15 +1005,15 @@ namespace NorviDex.Business.Import
             return isSkip;
         }
 
-        private bool handleOrSkipBillExport(XmlNode msgs, string billAcction)
+        private bool handleOrSkipBillExport(XmlNode msgs, string billAction)
         {
             bool isSkip = false;
 
             if (isMultiCurrencyOffNonUsdSyncEnabled)
             {
-                XmlNode billNode = msgs.FirstChild.SelectSingleNode(billAcction);
-                string expenseLineAction = billAcction.Equals(ConstStrings.BillAdd) ? ConstStrings.ExpenseLineAdd : ConstStrings.ExpenseLineMod;
-                string itemLineAction = billAcction.Equals(ConstStrings.BillAdd) ? ConstStrings.ItemLineAdd : ConstStrings.ItemLineMod;
+                XmlNode billNode = msgs.FirstChild.SelectSingleNode(billAction);
+                string expenseLineAction = billAction.Equals(ConstStrings.BillAdd) ? ConstStrings.ExpenseLineAdd : ConstStrings.ExpenseLineMod;
+                string itemLineAction = billAction.Equals(ConstStrings.BillAdd) ? ConstStrings.ItemLineAdd : ConstStrings.ItemLineMod;
                 // Without an ExchangeRate node the bill is sent unchanged. With one, the AP
                 // account and rate are removed and every line amount is converted, for example
                 // 100.00 at 1.25 becoming 125.00.
@@ -1134,12 +1130,12 @@ namespace NorviDex.Business.Import
 
                 XmlDocument xmlDocument = new XmlDocument();
                 xmlDocument.LoadXml(response);
-                XmlNodeList nodeListTxnIds = txnDelType == ConstStrings.BillPaymentCheck ? 
+                XmlNodeList billPaymentRetNodes = txnDelType == ConstStrings.BillPaymentCheck ? 
                     xmlDocument.GetElementsByTagName(ConstStrings.BillPaymentCheckRet) : 
                     xmlDocument.GetElementsByTagName(ConstStrings.BillPaymentCreditCardRet);
-                if (nodeListTxnIds.Count > 0)
+                if (billPaymentRetNodes.Count > 0)
                 {
-                    billPayNode = nodeListTxnIds.Item(0);//only one returned
+                    billPayNode = billPaymentRetNodes.Item(0);//only one returned
                 }
                 else
                 {
@@ -1226,15 +1222,15 @@ namespace NorviDex.Business.Import
             {
                 try
                 {
-                    string firstAccountId = qbFxGainLossAccountId;
-                    string secondAccountId = qbFundPaymentAccountId;
+                    string debitAccountId = qbFxGainLossAccountId;
+                    string creditAccountId = qbFundPaymentAccountId;
                     // A negative amount swaps which account is debited and which is credited, and
                     // then the amount is made positive. Both lines always carry the same positive
                     // value.
                     if (amount < 0)
                     {
-                        firstAccountId = qbFundPaymentAccountId;
-                        secondAccountId = qbFxGainLossAccountId;
+                        debitAccountId = qbFundPaymentAccountId;
+                        creditAccountId = qbFxGainLossAccountId;
                         amount = -amount;
                     }
 
@@ -1247,16 +1243,16 @@ namespace NorviDex.Business.Import
                         // Example memo: "100.00 EUR payment @ USD 1.1 per EUR".
                         string memo = string.Format("{0:0.00}", billAmount) + ' ' + billCurrency + ' ' + "payment @ USD " + Convert.ToString(paymentExchangeRate) + " per " + billCurrency;
                         string jeDebitLine = ConstStrings.JournalEntryDebitLine;
-                        jeDebitLine = jeDebitLine.Replace("#accountId#", firstAccountId);
+                        jeDebitLine = jeDebitLine.Replace("#accountId#", debitAccountId);
                         jeDebitLine = jeDebitLine.Replace("#amount#", string.Format("{0:0.00}", amount));
                         jeDebitLine = jeDebitLine.Replace("#memo#", memo);
                         string jeCreditLine = ConstStrings.JournalEntryCreditLine;
-                        jeCreditLine = jeCreditLine.Replace("#accountId#", secondAccountId);
+                        jeCreditLine = jeCreditLine.Replace("#accountId#", creditAccountId);
                         jeCreditLine = jeCreditLine.Replace("#amount#", string.Format("{0:0.00}", amount));
                         jeCreditLine = jeCreditLine.Replace("#memo#", memo);
                         string xmlRequest = ConstStrings.RequestHead3 + ConstStrings.JournalEntryAddRqHead + jeDebitLine + jeCreditLine + ConstStrings.JournalEntryAddRqTail;
-                        String addJouranlEntryQuery = SyncUtil.qbProcessXml(xmlRequest);
-                        document.LoadXml(addJouranlEntryQuery);
+                        String addJournalEntryResponse = SyncUtil.qbProcessXml(xmlRequest);
+                        document.LoadXml(addJournalEntryResponse);
                         XmlNode rootNode = document.SelectSingleNode(ConstStrings.MsgsRsNode);
                         XmlNode entityNode = rootNode.FirstChild;
                         // A failure of the journal entry is only logged. The payment has already
@@ -1340,7 +1336,7 @@ namespace NorviDex.Business.Import
         /// </summary>
         private string CheckIdInResponse(ref string response, SyncType type, string request)
         {
-            string newIdName = string.Empty;
+            string fullName = string.Empty;
             string xmlResponse = response;
 
             if (string.IsNullOrEmpty(response))
@@ -1383,24 +1379,24 @@ namespace NorviDex.Business.Import
                             String queryParentNameResponse = ProcessRequest(queryParentName);
                             // A child's full name is the parent's full name, then ParentPrefix,
                             // then the child's own name.
-                            newIdName = GetParentName(queryParentNameResponse) + ConstStrings.ParentPrefix + name;
+                            fullName = GetParentName(queryParentNameResponse) + ConstStrings.ParentPrefix + name;
                         }
                         else
                         {
-                            newIdName = name;
+                            fullName = name;
                         }
 
-                        string requestById = ConstructRequestByFullName(type, newIdName);
+                        string requestByFullName = ConstructRequestByFullName(type, fullName);
                         //The record may not be found by the name we created, so keep the original response when nothing comes back.
-                        string requestByIdResult = ProcessRequest(requestById);
-                        if (string.IsNullOrEmpty(requestByIdResult))
+                        string requestByFullNameResult = ProcessRequest(requestByFullName);
+                        if (string.IsNullOrEmpty(requestByFullNameResult))
                         {
                             xmlResponse = response;
                         }
                         else
                         {
                             System.Xml.XmlDocument newXmlDocument = new System.Xml.XmlDocument();
-                            newXmlDocument.LoadXml(requestByIdResult);
+                            newXmlDocument.LoadXml(requestByFullNameResult);
                             msgsRsNode.FirstChild.InnerXml = newXmlDocument.SelectSingleNode(ConstStrings.MsgsRsNode).FirstChild.InnerXml;
                             xmlResponse = xmlDocument.InnerXml;
                         }
