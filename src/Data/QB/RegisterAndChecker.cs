@@ -356,7 +356,7 @@ namespace NorviDex.Data.QB
             try
             {
                 clsidKey = Registry.ClassesRoot.CreateSubKey(ConstStrings.ClsidKeyPrefix +
-                                                        guid.ToString(ConstStrings.GuidBracesFormat).ToUpper());
+                                                             guid.ToString(ConstStrings.GuidBracesFormat).ToUpper());
                 localServerKey = clsidKey.CreateSubKey(ConstStrings.LocalServer32);
                 // The listener path is taken from the startup folder of the current process, so
                 // registering from another folder points the CLSID at an executable there.
