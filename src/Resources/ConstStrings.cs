@@ -119,7 +119,6 @@ namespace NorviDex.Resources
         public const string ClickViewTransactionDetails = "ClickViewTransactionDetails";
         public const string Close = "Close";
         public const string Colon = ":";
-        public const string Comma = ", ";
         public const string CompanyFileEventOperation = "CompanyFileEventOperation";
         public const string CompanyFileEventSubscription = "CompanyFileEventSubscription";
         public const string CompanyName = "CompanyName";
